@@ -1,0 +1,100 @@
+using System;
+using System.IO;
+
+namespace Melratro.Dordanor.Tm.Util
+{
+	/// <summary>
+	/// The Path IO class has been extended to provide additional functionality not present
+	/// in the Microsoft Path class. This class includes a method for checking path and
+	/// drive validity.
+	/// </summary>
+	///     <threadsafety static="true" instance="true"/>
+	public sealed class PathIOExtension
+	{
+		#region Constructors
+
+		//This class has all Static Members.
+		//The constructor is made private to prevent any instances from being created.
+
+		private PathIOExtension() 
+		{
+		}
+
+		#endregion Constructors
+
+		#region Public Static Methods
+
+		/// <summary>
+		/// Checks the validity of the path. IOExtIsPathValid validates the drive as existing
+		/// and then checks the path on that drive; invalid paths return false.
+		/// </summary>
+		/// <param name="PathToValidate">
+		/// Path to validate IE.) "d:\test\test.doc"
+		/// </param>
+		/// <returns>
+		/// True = valid path
+		/// False = invalid path
+		/// </returns>
+		public static bool IOExtIsPathValid(string PathToValidate)
+		{
+			bool bReturn = false;
+
+			// Null or empty input returns false.
+			if ( (PathToValidate != null) && (PathToValidate.Length > 0) )
+			{
+				// Ensure that the path ends with a backslash
+				if (!PathToValidate.EndsWith("\\"))
+				{
+					// A bare drive such as "C:" becomes "C:\". The first three characters then
+					// match the "C:\" form returned by GetLogicalDrives, compared without case.
+					PathToValidate = PathToValidate + "\\";
+				}
+				// Get the first 3 characters that indicate the drive letter prefix and hope that it exists.
+				string drive = PathToValidate.Substring(0,3);
+				// The are physical drives on the local machine.
+				string[] drives = Directory.GetLogicalDrives();
+
+				// Check to see if the drive exists
+				foreach(string d in drives)
+				{
+					// compare both to uppercase
+					if (d.ToUpper() == drive.ToUpper())
+					{
+						// If the drive letter is matches then the drive exists.  Now check the path.
+						// Catch argument exceptions and turn them into a false return
+						try
+						{
+							// Only the drive is checked for existence; the rest of the path only
+							// has to parse. GetDirectoryName returns null for a root such as
+							// "C:\", which counts as valid. "d:\test\test.doc\" yields
+							// "d:\test\test.doc".
+							if (Path.GetDirectoryName(PathToValidate) != null)
+							{
+								if (Path.GetDirectoryName(PathToValidate).Length > 0)
+								{
+									// path is valid
+									bReturn = true;
+								}
+							}
+							else
+							{
+								// the path is the root directory of the drive
+								bReturn = true;
+							}
+						}
+						catch(ArgumentException)
+						{
+							// Invalid path characters make GetDirectoryName throw
+							// ArgumentException, which is reported as false.
+							bReturn = false;
+						}
+					}
+				}
+			}
+			// else return false, because there is a problem with the path.
+			return bReturn;
+		}
+
+		#endregion Public Static Methods
+	}
+}
