@@ -11,15 +11,12 @@ namespace Melratro.Dordanor.Tm.Util
 	/// and getting all files of a specific extension.
 	/// </summary>
 	///     <threadsafety static="true" instance="true"/>
-	public sealed class DirectoryIOExtension
+	public static class DirectoryIOExtension
 	{
 		#region Constructor(s)
 		
-		// Private constructor. Creating an instance is forbidden DirectoryIOExtension.
+		// Static class. Creating an instance is forbidden DirectoryIOExtension.
 		// The member functions available are static.
-		private DirectoryIOExtension() 
-		{
-		}
 
 		#endregion Constructor(s)
 
@@ -47,7 +44,7 @@ namespace Melratro.Dordanor.Tm.Util
 		/// 5 = CD-ROM drive,
 		/// 6 = RAM disk.
 		/// </returns>
-		public static int IOExtGetDriveType(string driveLetter)
+		public static int IOExtGetDriveType(this string driveLetter)
 		{
 			if ( (driveLetter == null) || (driveLetter.Length == 0) )
 			{

@@ -9,16 +9,13 @@ namespace Melratro.Dordanor.Tm.Util
 	/// drive validity.
 	/// </summary>
 	///     <threadsafety static="true" instance="true"/>
-	public sealed class PathIOExtension
+	public static class PathIOExtension
 	{
 		#region Constructors
 
 		//This class has all Static Members.
-		//The constructor is made private to prevent any instances from being created.
+		//The class is static, so no instances can be created.
 
-		private PathIOExtension() 
-		{
-		}
 
 		#endregion Constructors
 
@@ -35,7 +32,7 @@ namespace Melratro.Dordanor.Tm.Util
 		/// True = valid path
 		/// False = invalid path
 		/// </returns>
-		public static bool IOExtIsPathValid(string PathToValidate)
+		public static bool IOExtIsPathValid(this string PathToValidate)
 		{
 			bool bReturn = false;
 
@@ -45,12 +42,12 @@ namespace Melratro.Dordanor.Tm.Util
 				// Ensure that the path ends with a backslash
 				if (!PathToValidate.EndsWith("\\"))
 				{
-					// A bare drive such as "C:" becomes "C:\". The first three characters then
-					// match the "C:\" form returned by GetLogicalDrives, compared without case.
+					// A bare drive such as "C:" becomes "C:\". Its root then matches the "C:\"
+					// form returned by GetLogicalDrives, compared without case.
 					PathToValidate = PathToValidate + "\\";
 				}
-				// Get the first 3 characters that indicate the drive letter prefix and hope that it exists.
-				string drive = PathToValidate.Substring(0,3);
+				// Get the root of the path (the drive prefix, e.g. "C:\") and hope that it exists.
+				string drive = Path.GetPathRoot(PathToValidate);
 				// The are physical drives on the local machine.
 				string[] drives = Directory.GetLogicalDrives();
 

@@ -5,22 +5,18 @@ using System.Text;
 namespace Melratro.Dordanor.Tm.Util
 {
 	/// <summary>
-	/// The private constructor keeps this class static-only; its helpers build fixed-width record
+	/// The static class's extension helpers build fixed-width record
 	/// fields and count characters.
 	/// </summary>
-	public sealed class SystemStringExtension
+	public static class SystemStringExtension
 	{
-		private SystemStringExtension()
-		{
-		}
-
 		/// <summary>
 		/// Returns the count of the specified character instance within the string.
 		/// </summary>
 		/// <param name="stringToCheck">A string.</param>
 		/// <param name="character">An individual character, within the string.</param>
 		/// <returns>Returns the count of the char instance within the string.</returns>
-		public static int GetCharCount(string stringToCheck, char character)
+		public static int GetCharCount(this string stringToCheck, char character)
 		{
 			// Null is rejected here rather than counted as zero occurrences.
 			if (stringToCheck == null)
@@ -63,7 +59,7 @@ namespace Melratro.Dordanor.Tm.Util
     /// <param name="lineSegment">The line segment.</param>
     /// <param name="maxSegmentLength">Length of the max segment.</param>
     /// <returns></returns>
-		public static string PadLeftZeroMax(string lineSegment, int maxSegmentLength)
+		public static string PadLeftZeroMax(this string lineSegment, int maxSegmentLength)
 		{
 			if (lineSegment == null)
 			{
@@ -122,7 +118,7 @@ namespace Melratro.Dordanor.Tm.Util
 		/// <param name="lineSegment"></param>
 		/// <param name="maxSegmentLength"></param>
 		/// <returns></returns>
-		public static string PadRightMax(string lineSegment, int maxSegmentLength)
+		public static string PadRightMax(this string lineSegment, int maxSegmentLength)
 		{
 			if (lineSegment == null)
 			{
