@@ -1,0 +1,44 @@
+// STAND-IN: ADO (COM, the ADODB interop assembly): the enumerations the program names, with
+// ADO's values. See Connection.cs.
+namespace ADODB
+{
+	/// <summary>Whether an object is open (ADO's ObjectStateEnum).</summary>
+	public enum ObjectStateEnum
+	{
+		adStateClosed = 0,
+		adStateOpen = 1
+	}
+
+	/// <summary>Where a cursor lives (ADO's CursorLocationEnum).</summary>
+	public enum CursorLocationEnum
+	{
+		adUseServer = 2,
+		adUseClient = 3
+	}
+
+	/// <summary>The kind of cursor a recordset opens (ADO's CursorTypeEnum).</summary>
+	public enum CursorTypeEnum
+	{
+		adOpenForwardOnly = 0,
+		adOpenKeyset = 1,
+		adOpenDynamic = 2,
+		adOpenStatic = 3
+	}
+
+	/// <summary>How a recordset locks while editing (ADO's LockTypeEnum).</summary>
+	public enum LockTypeEnum
+	{
+		adLockReadOnly = 1,
+		adLockPessimistic = 2,
+		adLockOptimistic = 3,
+		adLockBatchOptimistic = 4
+	}
+
+	/// <summary>Which records an operation affects (ADO's AffectEnum).</summary>
+	public enum AffectEnum
+	{
+		adAffectCurrent = 1,
+		adAffectGroup = 2,
+		adAffectAll = 3
+	}
+}
