@@ -1,3 +1,4 @@
+using System.Data.OleDb;
 using System.Diagnostics;
 using System.IO;
 using Melratro.Dordanor.Tm.Util;
@@ -17,6 +18,27 @@ namespace TransferManager.Tests
 		{
 			Create(TMDatabaseHelper.GetConfigFilePath(), "TMConfig.sql");
 			Create(TMDatabaseHelper.GetLoggingFilePath(), "TMLogging.sql");
+		}
+
+		/// <summary>
+		/// Makes the databases anew and applies the schema upgrade that start-up's DatabaseCheck
+		/// makes, for the engine tests that run without the main program.
+		/// </summary>
+		public static void ResetUpgraded()
+		{
+			Reset();
+			using (OleDbConnection connection = new OleDbConnection(TMDatabaseHelper.GetConfigConnectionString()))
+			{
+				connection.Open();
+				foreach (string upgrade in new string[] {
+					"ALTER TABLE [Mailbox] ADD COLUMN [AuthKey1] Text(255)", "ALTER TABLE [Mailbox] ADD COLUMN [AuthKey2] Text(255)",
+					"ALTER TABLE [Mailbox] ADD COLUMN [EncryptedPassword] Text(255)", "ALTER TABLE [DialProfile] ADD COLUMN [EncryptedPassword] Text(255)",
+					"CREATE TABLE [AgencyManagementSystem] ([Company] Text(30), [Product] Text(50), [Version] Text(50), [Active] Bit, [UpdateTimestamp] DateTime, [CustomerData] Text(255))",
+					"ALTER TABLE [Mailbox] ADD COLUMN [CustomerData] Text(255)" })
+				{
+					OleDbHelper.ProcessNonQueryTransaction(connection, upgrade);
+				}
+			}
 		}
 
 		private static void Create(string database, string script)
