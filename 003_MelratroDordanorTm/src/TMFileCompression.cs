@@ -1,5 +1,3 @@
-using Xceed.Zip.Singleton;
-using Xceed.Zip;
 
 namespace Melratro.Dordanor.Tm
 {

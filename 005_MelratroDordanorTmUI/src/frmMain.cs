@@ -9,7 +9,6 @@ using System.IO;
 using System.Windows.Forms;
 
 using Melratro.Dordanor.Tm.Archive;
-using Melratro.Dordanor.Tm.Logging;
 using Melratro.Dordanor.Tm.Util;
 
 #endregion

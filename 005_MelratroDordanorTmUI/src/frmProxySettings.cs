@@ -5,7 +5,6 @@ using System.Windows.Forms;
 
 using Melratro.Dordanor.Tm.Util;
 using Melratro.Dordanor.Tm;
-using Melratro.Dordanor.Tm.TMServices;
 
 namespace Melratro.Dordanor.Tm.UI
 {

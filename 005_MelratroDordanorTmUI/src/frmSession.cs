@@ -10,7 +10,6 @@ using System.IO;
 
 using Melratro.Dordanor.Tm;
 using Melratro.Dordanor.Tm.Util;
-using Melratro.Dordanor.Tm.Dao;
 using Melratro.Dordanor.Tm.Archive;
 
 namespace Melratro.Dordanor.Tm.UI
@@ -1515,9 +1514,9 @@ namespace Melratro.Dordanor.Tm.UI
 			m_SendTotalStatusBar.Panels[0].Text = "Total Send Files : " + sendItems.Count.ToString();
 			// Each label's Tag holds its fixed caption, set in the designer, so the count can be
 			// rewritten without the previous number building up.
-			m_SendTotalCancelledLabel.Text = m_SendTotalCancelledLabel.Tag + ((int) statEnum[ArchiveStatus.Cancelled.ToString()]).ToString();
-			m_SendTotalCompletedLabel.Text = m_SendTotalCompletedLabel.Tag + ((int) statEnum[ArchiveStatus.Completed.ToString()]).ToString();
-			m_SendTotalErrorsLabel.Text = m_SendTotalErrorsLabel.Tag + ((int) statEnum[ArchiveStatus.Failed.ToString()]).ToString();
+			m_SendTotalCancelledLabel.Text = m_SendTotalCancelledLabel.Tag + ((int) statEnum[ArchiveStatus.Canceled.ToString()]).ToString();
+			m_SendTotalCompletedLabel.Text = m_SendTotalCompletedLabel.Tag + ((int) statEnum[ArchiveStatus.Complete.ToString()]).ToString();
+			m_SendTotalErrorsLabel.Text = m_SendTotalErrorsLabel.Tag + ((int) statEnum[ArchiveStatus.Error.ToString()]).ToString();
 			m_SendTotalPendingLabel.Text = m_SendTotalPendingLabel.Tag + ((int) statEnum[ArchiveStatus.Pending.ToString()]).ToString();
 			m_SendTotalSkippedLabel.Text = m_SendTotalSkippedLabel.Tag + ((int) statEnum[ArchiveStatus.Skipped.ToString()]).ToString();
 		}
@@ -1580,9 +1579,9 @@ namespace Melratro.Dordanor.Tm.UI
 			}
 			m_RecvListView.EndUpdate();
 			m_ReceiveTotalStatusBar.Panels[0].Text = "Total Receive Files : " + recvItems.Count.ToString();
-			m_RecvTotalCancelledLabel.Text = m_RecvTotalCancelledLabel.Tag + ((int) statEnum[ArchiveStatus.Cancelled.ToString()]).ToString();
-			m_RecvTotalCompletedLabel.Text = m_RecvTotalCompletedLabel.Tag + ((int) statEnum[ArchiveStatus.Completed.ToString()]).ToString();
-			m_RecvTotalErrorsLabel.Text = m_RecvTotalErrorsLabel.Tag + ((int) statEnum[ArchiveStatus.Failed.ToString()]).ToString();
+			m_RecvTotalCancelledLabel.Text = m_RecvTotalCancelledLabel.Tag + ((int) statEnum[ArchiveStatus.Canceled.ToString()]).ToString();
+			m_RecvTotalCompletedLabel.Text = m_RecvTotalCompletedLabel.Tag + ((int) statEnum[ArchiveStatus.Complete.ToString()]).ToString();
+			m_RecvTotalErrorsLabel.Text = m_RecvTotalErrorsLabel.Tag + ((int) statEnum[ArchiveStatus.Error.ToString()]).ToString();
 			m_RecvTotalPendingLabel.Text = m_RecvTotalPendingLabel.Tag + ((int) statEnum[ArchiveStatus.Pending.ToString()]).ToString();
 			m_RecvTotalSkippedLabel.Text = m_RecvTotalSkippedLabel.Tag + ((int) statEnum[ArchiveStatus.Skipped.ToString()]).ToString();
 		}
@@ -1633,9 +1632,9 @@ namespace Melratro.Dordanor.Tm.UI
 			}
 			m_AckListView.EndUpdate();
 			m_AcksTotalStatusBar.Panels[0].Text = "Total Acknowledgments : " + ackItems.Count.ToString();
-			m_AckTotalCancelledLabel.Text = m_AckTotalCancelledLabel.Tag + ((int) statEnum[ArchiveStatus.Cancelled.ToString()]).ToString();
-			m_AckTotalCompletedLabel.Text = m_AckTotalCompletedLabel.Tag + ((int) statEnum[ArchiveStatus.Completed.ToString()]).ToString();
-			m_AckTotalErrorsLabel.Text = m_AckTotalErrorsLabel.Tag + ((int) statEnum[ArchiveStatus.Failed.ToString()]).ToString();
+			m_AckTotalCancelledLabel.Text = m_AckTotalCancelledLabel.Tag + ((int) statEnum[ArchiveStatus.Canceled.ToString()]).ToString();
+			m_AckTotalCompletedLabel.Text = m_AckTotalCompletedLabel.Tag + ((int) statEnum[ArchiveStatus.Complete.ToString()]).ToString();
+			m_AckTotalErrorsLabel.Text = m_AckTotalErrorsLabel.Tag + ((int) statEnum[ArchiveStatus.Error.ToString()]).ToString();
 			m_AckTotalPendingLabel.Text = m_AckTotalPendingLabel.Tag + ((int) statEnum[ArchiveStatus.Pending.ToString()]).ToString();
 			m_AckTotalSkippedLabel.Text = m_AckTotalSkippedLabel.Tag + ((int) statEnum[ArchiveStatus.Skipped.ToString()]).ToString();
 		}

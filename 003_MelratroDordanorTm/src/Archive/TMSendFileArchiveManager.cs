@@ -40,6 +40,8 @@ namespace Melratro.Dordanor.Tm.Archive
 
 		private const string SELECT_BY_ID = SELECT_COLUMNS + " WHERE [ID] = ?";
 
+		private const string SELECT_ALL = SELECT_COLUMNS + " ORDER BY [DateTimeSent] DESC";
+
 		private const string SELECT_EXPIRY_CANDIDATES = SELECT_COLUMNS + " WHERE [ArchiveDays] <> ? ORDER BY [DateTimeSent]";
 
 		private const string SELECT_ID_EXISTS = "SELECT [ID] FROM [SendFileArchive] WHERE [ID] = ?";
@@ -73,6 +75,30 @@ namespace Melratro.Dordanor.Tm.Archive
 		#endregion Constructor(s)
 
 		#region Public Methods
+
+		/// <summary>
+		/// Gets every archive, the latest send first (the Archive > Send Archives list).
+		/// </summary>
+		/// <param name="connection">An open logging database connection.</param>
+		/// <returns>The archives (SendFileArchive), keyed by ID, in the order read.</returns>
+		public static OrderedHashtable GetSendFileArchives(OleDbConnection connection)
+		{
+			CheckConnection(connection);
+
+			OrderedHashtable archives = new OrderedHashtable();
+			using (OleDbCommand command = new OleDbCommand(SELECT_ALL, connection))
+			{
+				using (OleDbDataReader reader = command.ExecuteReader())
+				{
+					while (reader.Read())
+					{
+						SendFileArchive archive = PopulateSendFileArchive(reader);
+						archives.Add(archive.ID, archive);
+					}
+				}
+			}
+			return archives;
+		}
 
 		/// <summary>
 		/// Gets the archive of a file ID.

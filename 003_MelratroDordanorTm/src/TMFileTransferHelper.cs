@@ -1,0 +1,108 @@
+using System;
+using System.Globalization;
+using System.Net;
+using System.Net.Http;
+
+namespace Melratro.Dordanor.Tm
+{
+	/// <summary>
+	/// Makes the HTTP clients of the DORDANOR calls: the user's proxy settings (saved by the
+	/// Proxy Settings screen in the user configuration) and the general timeout.
+	/// </summary>
+	public sealed class TMFileTransferHelper
+	{
+		#region Constants
+
+		/// <summary>
+		/// The timeout of one DORDANOR call in milliseconds, as DORDANORServiceManager's
+		/// DORDANOR_GENERAL_TIMEOUT.
+		/// </summary>
+		internal const int DORDANOR_GENERAL_TIMEOUT = 120000;
+
+		#endregion Constants
+
+		#region Constructor(s)
+
+		private TMFileTransferHelper()
+		{
+		}
+
+		#endregion Constructor(s)
+
+		#region Public Methods
+
+		/// <summary>
+		/// Creates an HTTP client with the general timeout that goes through the proxy of the
+		/// user configuration when UseProxyServer is "true", and straight to the server
+		/// otherwise. With ProxyNTLM the proxy gets the logged-on user's credentials, else the
+		/// ProxyUserID, ProxyPassword and ProxyDomain when a user ID is set. The caller disposes
+		/// the client.
+		/// </summary>
+		/// <returns>A new HTTP client.</returns>
+		public static HttpClient GetHttpClient()
+		{
+			HttpClientHandler handler = new HttpClientHandler();
+			handler.Proxy = GetConfiguredProxy();
+			handler.UseProxy = (handler.Proxy != null);
+
+			HttpClient client = new HttpClient(handler, true);
+			client.Timeout = TimeSpan.FromMilliseconds(DORDANOR_GENERAL_TIMEOUT);
+			return client;
+		}
+
+		#endregion Public Methods
+
+		#region Private Methods
+
+		/// <summary>
+		/// Builds the proxy of the user configuration.
+		/// </summary>
+		/// <returns>The proxy, or null when no proxy is to be used.</returns>
+		private static IWebProxy GetConfiguredProxy()
+		{
+			if (TMUserConfigManager.GetConfigValue("UseProxyServer").Trim().ToLower() != "true")
+			{
+				return null;
+			}
+
+			string address = TMUserConfigManager.GetConfigValue("ProxyAddress").Trim();
+			if (address.Length == 0)
+			{
+				throw new TransferManagerException("A proxy server is to be used, but no proxy server address is set.");
+			}
+			if (address.IndexOf("://") < 0)
+			{
+				address = "http://" + address;
+			}
+			UriBuilder proxyUri = new UriBuilder(address);
+
+			string port = TMUserConfigManager.GetConfigValue("ProxyPort").Trim();
+			if (port.Length > 0)
+			{
+				int portNumber;
+				if (!int.TryParse(port, NumberStyles.None, CultureInfo.InvariantCulture, out portNumber) || portNumber < 1 || portNumber > 65535)
+				{
+					throw new TransferManagerException("The proxy port " + port + " is not a port number.");
+				}
+				proxyUri.Port = portNumber;
+			}
+
+			WebProxy proxy = new WebProxy(proxyUri.Uri);
+			if (TMUserConfigManager.GetConfigValue("ProxyNTLM").Trim().ToLower() == "true")
+			{
+				proxy.UseDefaultCredentials = true;
+			}
+			else
+			{
+				string userID = TMUserConfigManager.GetConfigValue("ProxyUserID");
+				if (userID.Length > 0)
+				{
+					proxy.Credentials = new NetworkCredential(userID, TMUserConfigManager.GetConfigValue("ProxyPassword"), TMUserConfigManager.GetConfigValue("ProxyDomain"));
+				}
+			}
+			return proxy;
+		}
+
+		#endregion Private Methods
+	}
+}
