@@ -1633,6 +1633,7 @@ namespace Melratro.Dordanor.Tm.UI
 			// m_TotalTradingPartners, because the lookup below is dereferenced without a null
 			// check.
 			string key = currentDirectory.GetConfigCombinationKey();
+			currentDirectory.DotNetClient = ((DORDANORDirectory)m_TotalTradingPartners[key]).DotNetClient;
 
 			// Each partner appears at most once among the modified partners. A later toggle
 			// overwrites the Enabled value of that entry, so only the last choice is saved.
@@ -1860,7 +1861,7 @@ namespace Melratro.Dordanor.Tm.UI
 								item.Checked = false;
 							}				
 						}
-						else if (item.Index == 1)
+						else if ((item.Index == 1) && (item != m_MailboxExportMenuItem))
 						{
 							// Site says whether It's public or private mailbox. We don't need to show
 							// menu otherwise.
@@ -1885,7 +1886,7 @@ namespace Melratro.Dordanor.Tm.UI
 								}
 							}
 						}
-						else if ((item.Index == 2) && (TMUserConfigManager.SupportMode == false))
+						else if ((item == m_MailboxExportMenuItem) && (TMUserConfigManager.SupportMode == false))
 						{
 							// export should only work if support mode is on.
 							// set false in all other non-support mode cases

@@ -229,7 +229,6 @@ namespace Melratro.Dordanor.Tm.UI
 			// m_OKButton
 			// 
 			this.m_OKButton.Anchor = (System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right);
-			this.m_OKButton.DialogResult = System.Windows.Forms.DialogResult.OK;
 			this.m_OKButton.Location = new System.Drawing.Point(224, 321);
 			this.m_OKButton.Name = "m_OKButton";
 			this.m_OKButton.Size = new System.Drawing.Size(89, 24);
@@ -320,8 +319,8 @@ namespace Melratro.Dordanor.Tm.UI
 		}
 
 		/// <summary>
-		/// The OK button carries DialogResult.OK, so each failure resets DialogResult to None to
-		/// keep the dialog open. All blank and password checks run together so every bad field is
+		/// The dialog closes with DialogResult.OK only once every check passes; each failure
+		/// leaves DialogResult at None to keep the dialog open. All blank and password checks run together so every bad field is
 		/// marked at once. Site and duplicate checks run only after those pass.
 		/// </summary>
 		private void ValidateAndSaveBoxEntry()
@@ -445,7 +444,7 @@ namespace Melratro.Dordanor.Tm.UI
                         {
                             m_AddMailbox = ecMailbox;
                         }	
-						Close();
+						DialogResult = System.Windows.Forms.DialogResult.OK;
 					}
 				}
 				else

@@ -295,7 +295,6 @@ namespace Melratro.Dordanor.Tm.UI
 			// m_OKButton
 			// 
 			this.m_OKButton.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
-			this.m_OKButton.DialogResult = System.Windows.Forms.DialogResult.OK;
 			this.m_OKButton.Location = new System.Drawing.Point(355, 342);
 			this.m_OKButton.Name = "m_OKButton";
 			this.m_OKButton.Size = new System.Drawing.Size(106, 27);
@@ -404,9 +403,8 @@ namespace Melratro.Dordanor.Tm.UI
 			{
 				m_ErrorProvider.SetError(m_CodeTextBox, "Code cannot be blank.");
 				bValue = false;
-				// The OK button carries DialogResult.OK, which would close the form after this
-				// handler returns. Resetting the result to None keeps the dialog open so the
-				// errors stay visible.
+				// Only a valid entry sets DialogResult.OK, which closes the form. Leaving the
+				// result at None keeps the dialog open so the errors stay visible.
 				DialogResult = DialogResult.None;
 			}
 			if (m_FilePathTextBox.Text == "")
@@ -501,7 +499,7 @@ namespace Melratro.Dordanor.Tm.UI
 				m_EditRecvClass.Name = m_NameTextBox.Text.Trim();
 				m_EditRecvClass.ReceiveBinary = m_BinaryCheckBox.Checked;
 				m_EditRecvClass.LocalFileName = m_FileNameTextBox.Text.Trim();
-				
+				DialogResult = DialogResult.OK;
 			}
 		} // ValidateAndSaveEntries()
 
@@ -620,7 +618,7 @@ namespace Melratro.Dordanor.Tm.UI
 		private void m_OKButton_Click(object sender, System.EventArgs e)
 		{
 			// If validation fails, DialogResult is left at None and the form stays open. Otherwise
-			// the OK result set on the button closes it.
+			// the OK result that validation sets closes it.
 			ValidateAndSaveEntries();
 		}
 	}

@@ -379,7 +379,6 @@ namespace Melratro.Dordanor.Tm.UI
 			// m_OKButton
 			// 
 			this.m_OKButton.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
-			this.m_OKButton.DialogResult = System.Windows.Forms.DialogResult.OK;
 			this.m_OKButton.Location = new System.Drawing.Point(352, 370);
 			this.m_OKButton.Name = "m_OKButton";
 			this.m_OKButton.Size = new System.Drawing.Size(106, 27);
@@ -469,7 +468,7 @@ namespace Melratro.Dordanor.Tm.UI
 			if (m_CodeTextBox.Text.Length == 0)
 			{
 				m_ErrorProvider.SetError(m_CodeTextBox, "Code cannot be blank.");
-				// The OK button carries DialogResult.OK, so resetting it to None keeps the dialog
+				// Only a valid entry sets DialogResult.OK, so leaving it at None keeps the dialog
 				// open. Every check runs, so all blank fields get flagged in one pass.
 				DialogResult = DialogResult.None;
 				valid = false;
@@ -553,6 +552,7 @@ namespace Melratro.Dordanor.Tm.UI
 				m_EditSendClass.DeleteAfterSend = m_DeleteAfterSendCheckBox.Checked;
 				m_EditSendClass.Name = m_NameTextBox.Text.Trim();
 				m_EditSendClass.SendBinary = m_BinaryCheckBox.Checked;
+				DialogResult = DialogResult.OK;
 			}
 		}		
 		
