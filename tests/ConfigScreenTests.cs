@@ -1,0 +1,341 @@
+using System;
+using System.Collections;
+using System.IO;
+using System.Net;
+using System.Reflection;
+using System.Windows.Forms;
+using Melratro.Dordanor.Tm;
+using Melratro.Dordanor.Tm.UI;
+using Melratro.Dordanor.Tm.Util;
+using Xunit;
+
+namespace TransferManager.Tests
+{
+	/// <summary>
+	/// The configuration screens (jobs 4 to 10): each one's OK saves what its controls hold and
+	/// refuses a mistake it checks. The screens open as the program opens them, modally, and are
+	/// answered from inside their message loop.
+	/// </summary>
+	public class ConfigScreenTests
+	{
+		private readonly string m_Folder;
+
+		public ConfigScreenTests()
+		{
+			TestDatabases.Reset();
+			typeof(MainEntry).GetMethod("RunClientInit", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, null);
+			m_Folder = TestFolder.Create();
+			string tmc = Path.Combine(m_Folder, "seed.tmc");
+			File.WriteAllText(tmc, "[SITE]\r\nSiteCode=API-1\r\nName=DORDANOR Exchange\r\nServerAddress=localhost:8443\r\nDORDANOR=True\r\nSSL=True\r\nActive=True\r\n\r\n"
+				+ "[SITE]\r\nSiteCode=IE-OLD\r\nName=Retired IE\r\nServerAddress=ie.ws.exchange-service.example\r\nDORDANOR=False\r\nActive=False\r\n\r\n"
+				+ "[MAILBOX]\r\nAccount=LOCAL\r\nUserID=ME\r\nSiteCode=API-1\r\nOnline=True\r\n\r\n"
+				+ "[MAILBOX]\r\nAccount=IEBOX\r\nUserID=ME\r\nSiteCode=IE-FTP\r\nOnline=True\r\n\r\n"
+				+ "[GROUP]\r\nGroup=G1\r\nName=Group one\r\n\r\n"
+				+ "[SENDCLASS]\r\nClassCode=INVOICE\r\nName=Invoices\r\nLocalPath=" + Path.Combine(m_Folder, "invoice") + "\r\nSendFrom=LOCAL.ME\r\nBatchMode=S\r\nArchiveDays=7\r\nDefaultClass=True\r\n\r\n"
+				+ "[SENDCLASS]\r\nClassCode=ORDERS\r\nName=Orders\r\nLocalPath=" + Path.Combine(m_Folder, "orders") + "\r\nSendFrom=LOCAL.ME\r\nBatchMode=S\r\nArchiveDays=7\r\nDefaultClass=False\r\n\r\n"
+				+ "[RECVCLASS]\r\nClassCode=INVRCV\r\nName=Inbound\r\nLocalPath=" + Path.Combine(m_Folder, "recv") + "\r\nLocalFileName=IN.DAT\r\nBatchMode=S\r\nSaveBehavior=A\r\nDefaultIEClass=True\r\n\r\n"
+				+ "[RECVCLASS]\r\nClassCode=ORDRCV\r\nName=Orders in\r\nLocalPath=" + Path.Combine(m_Folder, "ordrcv") + "\r\nLocalFileName=ORD.DAT\r\nBatchMode=S\r\nSaveBehavior=A\r\nDefaultIEClass=False\r\n");
+			new TMCFileParser().UpdateConfig(new string[] { tmc });
+		}
+
+		private static T Field<T>(object form, string name)
+		{
+			return (T)form.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
+		}
+
+		private static void Click(object form, string button)
+		{
+			Field<Button>(form, button).PerformClick();
+		}
+
+		private static string Error(Form form, string control)
+		{
+			return Field<ErrorProvider>(form, "m_ErrorProvider").GetError(Field<Control>(form, control));
+		}
+
+		/// <summary>
+		/// Runs <paramref name="open"/>, which shows a T modally as the program does, and answers
+		/// the T from inside its message loop. Any other modal box (a message box) is closed and
+		/// fails the test, so no test waits on one.
+		/// </summary>
+		private static void Drive<T>(Action open, Action<T> answer) where T : Form
+		{
+			Exception failure = null;
+			bool answered = false;
+			using (Timer answerer = new Timer(), watchdog = new Timer())
+			{
+				answerer.Interval = watchdog.Interval = 50;
+				answerer.Tick += delegate
+				{
+					foreach (Form form in new ArrayList(Application.OpenForms))
+					{
+						if (form is T && form.Visible && !answered)
+						{
+							answered = true;
+							answerer.Stop();
+							bool closed = false;
+							form.FormClosed += delegate { closed = true; };
+							try
+							{
+								answer((T)form);
+							}
+							catch (Exception e)
+							{
+								failure = e;
+							}
+							if (!closed && form.DialogResult == DialogResult.None)
+							{
+								failure = failure ?? new Exception(typeof(T).Name + " stayed open.");
+								form.Close();
+							}
+						}
+					}
+				};
+				watchdog.Tick += delegate
+				{
+					foreach (Form form in new ArrayList(Application.OpenForms))
+					{
+						if (form.Modal && !(form is T))
+						{
+							failure = failure ?? new Exception("A modal box opened: " + form.Text);
+							form.Close();
+						}
+					}
+				};
+				answerer.Start();
+				watchdog.Start();
+				// A quit that an earlier window's Application.Exit left queued (AutoXfr's) would end
+				// the next modal loop at once; DoEvents takes it off the queue.
+				Application.DoEvents();
+				open();
+			}
+			if (failure != null)
+			{
+				throw new Exception(failure.Message, failure);
+			}
+			Assert.True(answered, typeof(T).Name + " did not open.");
+		}
+
+		/// <summary>The configuration window as the main window's menu opens it, on one tab.</summary>
+		private static frmConfig OpenConfig(int tab)
+		{
+			frmConfig config = new frmConfig(tab);
+			config.Show();
+			return config;
+		}
+
+		[Fact]
+		public void MailboxScreenRefusesBlankAccountAndUnconfirmedPasswordAndAddsAGoodMailbox()
+		{
+			frmConfig config = OpenConfig(ConfigType.Mailbox);
+			Drive<frmMailboxEdit>(() => Click(config, "m_AddBoxButton"), edit =>
+			{
+				Field<TextBox>(edit, "m_UserIDTextBox").Text = "NEWUSER";
+				Field<TextBox>(edit, "m_PasswordTextBox").Text = "Secret=2";
+				Field<TextBox>(edit, "m_ConfirmPasswordTextBox").Text = "Secret=3";
+				Click(edit, "m_OKButton");
+				Assert.Equal(DialogResult.None, edit.DialogResult);
+				Assert.NotEqual("", Error(edit, "m_AccountTextBox"));
+				Assert.NotEqual("", Error(edit, "m_ConfirmPasswordTextBox"));
+				Assert.Null(edit.AddedMailbox);
+
+				Field<TextBox>(edit, "m_AccountTextBox").Text = "NEWACCT";
+				Field<TextBox>(edit, "m_ConfirmPasswordTextBox").Text = "Secret=2";
+				Field<CheckBox>(edit, "m_OnlineCheckBox").Checked = false;
+				Click(edit, "m_OKButton");
+			});
+			Assert.Null(TMConfigSearcher.FindMailbox("NEWACCT", "NEWUSER", "API-1"));
+			Click(config, "m_OKButton");
+
+			Mailbox added = TMConfigSearcher.FindMailbox("NEWACCT", "NEWUSER", "API-1");
+			Assert.Equal("Secret=2", added.Password);
+			Assert.False(added.Online);
+		}
+
+		[Fact]
+		public void SendClassScreenRefusesABlankPathAndSavesTheClassAsTheOnlyDefault()
+		{
+			frmConfig config = OpenConfig(ConfigType.SendClass);
+			string path = Path.Combine(m_Folder, "orders2");
+			Drive<frmSendClassEdit>(() =>
+			{
+				Field<ListView>(config, "m_SendClassListView").Items[1].Selected = true;
+				Click(config, "m_EditSendClassButton");
+			}, edit =>
+			{
+				Field<TextBox>(edit, "m_FilePathTextBox").Text = "";
+				Click(edit, "m_OKButton");
+				Assert.Equal(DialogResult.None, edit.DialogResult);
+				Assert.NotEqual("", Error(edit, "m_FilePathTextBox"));
+
+				Field<TextBox>(edit, "m_FilePathTextBox").Text = path;
+				Field<TextBox>(edit, "m_NameTextBox").Text = "Orders out";
+				Field<ComboBox>(edit, "m_BatchModeComboBox").SelectedIndex = 0;
+				Field<ComboBox>(edit, "m_GroupComboBox").SelectedIndex = 0;
+				Field<NumericUpDown>(edit, "m_ArchiveDaysNumericUpDown").Value = 30;
+				Field<CheckBox>(edit, "m_CompressionCheckBox").Checked = true;
+				Field<CheckBox>(edit, "m_DefaultCheckBox").Checked = true;
+				Click(edit, "m_OKButton");
+			});
+			Click(config, "m_OKButton");
+
+			SendClass orders = TMConfigSearcher.FindSendClass("ORDERS");
+			Assert.Equal(new object[] { path, "Orders out", "A", "G1", 30, "LOCAL.ME", true, true, true },
+				new object[] { orders.LocalPath, orders.Name, orders.BatchMode, orders.GroupCode, orders.ArchiveDays, orders.SendFrom, orders.Compression, orders.SendBinary, orders.DefaultClass });
+			Assert.True(Directory.Exists(path));
+			Assert.False(TMConfigSearcher.FindSendClass("INVOICE").DefaultClass);
+		}
+
+		[Fact]
+		public void ReceiveClassScreenRefusesABlankPathAndSavesTheClassAsTheOnlyIEDefault()
+		{
+			frmConfig config = OpenConfig(ConfigType.ReceiveClass);
+			string path = Path.Combine(m_Folder, "ordrcv2");
+			Drive<frmRecvClassEdit>(() =>
+			{
+				Field<ListView>(config, "m_ReceiveClassListView").Items[1].Selected = true;
+				Click(config, "m_EditRecvClassButton");
+			}, edit =>
+			{
+				Field<TextBox>(edit, "m_FilePathTextBox").Text = "";
+				Click(edit, "m_OKButton");
+				Assert.Equal(DialogResult.None, edit.DialogResult);
+				Assert.NotEqual("", Error(edit, "m_FilePathTextBox"));
+
+				Field<TextBox>(edit, "m_FilePathTextBox").Text = path;
+				Field<TextBox>(edit, "m_FileNameTextBox").Text = "ORD-%DATE%.DAT";
+				Field<ComboBox>(edit, "m_SaveBehaveComboBox").SelectedIndex = 1;
+				Field<ComboBox>(edit, "m_BatchModeComboBox").SelectedIndex = 0;
+				Field<ComboBox>(edit, "m_GroupComboBox").SelectedIndex = 0;
+				Field<CheckBox>(edit, "m_IEDefaultCheckBox").Checked = true;
+				Click(edit, "m_OKButton");
+			});
+			Click(config, "m_OKButton");
+
+			ReceiveClass orders = TMConfigSearcher.FindReceiveClass("ORDRCV");
+			Assert.Equal(new object[] { path, "ORD-%DATE%.DAT", "O", "A", "G1", true },
+				new object[] { orders.LocalPath, orders.LocalFileName, orders.SaveBehavior, orders.BatchMode, orders.GroupCode, orders.DefaultIEClass });
+			Assert.False(TMConfigSearcher.FindReceiveClass("INVRCV").DefaultIEClass);
+		}
+
+		[Fact]
+		public void ConfigOkSavesADeletedMailboxAndADisabledTradingPartner()
+		{
+			DORDANORDirectory partner = new DORDANORDirectory();
+			partner.DirectoryAccount = "P1";
+			partner.DirectoryUserID = "U";
+			partner.LocalMailboxAccount = "LOCAL";
+			partner.LocalMailboxUserID = "ME";
+			partner.SiteCode = "API-1";
+			partner.Enabled = true;
+			OrderedHashtable partners = new OrderedHashtable();
+			partners.Add(partner.GetConfigCombinationKey(), partner);
+			TMConfigManager.AddUpdateDeleteTradingPartnerLists(partners, null, null);
+
+			frmConfig config = OpenConfig(ConfigType.TradingPartner);
+			Field<ListView>(config, "m_TradingPartnerListView").Items[0].Selected = true;
+			Click(config, "m_TPDisableButton");
+			Field<TabControl>(config, "m_ConfigTabs").SelectedIndex = ConfigType.Mailbox;
+			foreach (ListViewItem row in Field<ListView>(config, "m_BoxListView").Items)
+			{
+				row.Selected = row.Text == "IEBOX";
+			}
+			Click(config, "m_DeleteBoxButton");
+			Assert.NotNull(TMConfigSearcher.FindMailbox("IEBOX", "ME", "IE-FTP"));
+			Click(config, "m_OKButton");
+
+			Assert.Null(TMConfigSearcher.FindMailbox("IEBOX", "ME", "IE-FTP"));
+			Assert.NotNull(TMConfigSearcher.FindMailbox("LOCAL", "ME", "API-1"));
+			Assert.False(TMConfigSearcher.FindDORDANORDirectory("P1", "U", "LOCAL", "ME", "API-1").Enabled);
+		}
+
+		[Fact]
+		public void SiteSettingsRefuseARetiredSiteAndSaveTheChosenActiveSites()
+		{
+			Drive<frmSiteSettings>(() => new frmSiteSettings().ShowDialog(), sites =>
+			{
+				ComboBox ie = Field<ComboBox>(sites, "m_IESiteComboBox");
+				ie.SelectedIndex = ie.Items.IndexOf("Retired IE");
+				Click(sites, "m_OKButton");
+				Assert.NotEqual("", Error(sites, "m_IESiteComboBox"));
+				Assert.True(TMConfigSearcher.FindTMSite("IE-FTP").Active);
+
+				ie.SelectedIndex = ie.Items.IndexOf("Information Exchange Internet");
+				Click(sites, "m_OKButton");
+			});
+
+			Assert.True(TMConfigSearcher.FindTMSite("IE-INT").Active);
+			Assert.False(TMConfigSearcher.FindTMSite("IE-FTP").Active);
+			Assert.False(TMConfigSearcher.FindTMSite("IE-OLD").Active);
+			Assert.True(TMConfigSearcher.FindTMSite("API-1").Active);
+		}
+
+		[Fact]
+		public void SystemScreenRefusesAMissingFolderAndSavesArchivePathAndSessionsKept()
+		{
+			try
+			{
+				Drive<frmSystemConfig>(() => new frmSystemConfig().ShowDialog(), system =>
+				{
+					Field<TextBox>(system, "m_ArchiveDataPathTextBox").Text = Path.Combine(m_Folder, "missing");
+					Click(system, "m_OKButton");
+					Assert.NotEqual("", Error(system, "m_ArchiveDataPathTextBox"));
+					Assert.NotEqual(Path.Combine(m_Folder, "missing"), TMUserConfigManager.GetConfigValue("ArchiveDataPath"));
+
+					Field<TextBox>(system, "m_ArchiveDataPathTextBox").Text = m_Folder;
+					Field<NumericUpDown>(system, "m_SaveSessionNumericUpDown").Value = 25;
+					Click(system, "m_OKButton");
+				});
+
+				Assert.Equal(m_Folder, TMUserConfigManager.GetConfigValue("ArchiveDataPath"));
+				Assert.Equal("25", TMUserConfigManager.GetConfigValue("MaxSessionLogs"));
+				Assert.True(File.Exists(TMDatabaseHelper.GetConfigFilePath().Replace('\\', '/')));
+			}
+			finally
+			{
+				// The user configuration's defaults, for the tests that follow.
+				TMUserConfigManager.SetConfigValue("ConfigPath", "!EXEPATH!\\Data\\Config");
+				TMUserConfigManager.SetConfigValue("ArchiveDataPath", "!EXEPATH!\\Data");
+				TMUserConfigManager.SetConfigValue("MaxSessionLogs", "10");
+			}
+		}
+
+		[Fact]
+		public void ProxyScreenRefusesAProxyWithoutAddressAndItsSettingsReachTheHttpClient()
+		{
+			try
+			{
+				Drive<frmProxySettings>(() => new frmProxySettings().ShowDialog(), proxy =>
+				{
+					Field<CheckBox>(proxy, "m_UseProxyServerCheckbox").Checked = true;
+					Field<TextBox>(proxy, "m_ProxyAddressTextBox").Text = "";
+					Click(proxy, "m_ProxyOKButton");
+					Assert.NotEqual("", Error(proxy, "m_ProxyAddressTextBox"));
+					Assert.Equal("false", TMUserConfigManager.GetConfigValue("UseProxyServer"));
+
+					Field<TextBox>(proxy, "m_ProxyAddressTextBox").Text = "proxy.example";
+					Field<TextBox>(proxy, "m_PortTextBox").Text = "3128";
+					Field<TextBox>(proxy, "m_UserIDTextBox").Text = "puser";
+					Field<TextBox>(proxy, "m_PasswordTextBox").Text = "ppass";
+					Field<TextBox>(proxy, "m_DomainTextBox").Text = "DOM";
+					Click(proxy, "m_ProxyOKButton");
+				});
+
+				IWebProxy used = (IWebProxy)typeof(TMFileTransferHelper).GetMethod("GetConfiguredProxy", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, null);
+				Uri target = new Uri("https://exchange.example/api/token");
+				Assert.Equal(new Uri("http://proxy.example:3128/"), used.GetProxy(target));
+				NetworkCredential credential = used.Credentials.GetCredential(target, "Basic");
+				Assert.Equal(new[] { "puser", "ppass", "DOM" }, new[] { credential.UserName, credential.Password, credential.Domain });
+			}
+			finally
+			{
+				TMUserConfigManager.SetConfigValue("UseProxyServer", "false");
+				foreach (string key in new string[] { "ProxyAddress", "ProxyUserID", "ProxyPassword", "ProxyDomain" })
+				{
+					TMUserConfigManager.SetConfigValue(key, "");
+				}
+				TMUserConfigManager.SetConfigValue("ProxyPort", "80");
+			}
+		}
+	}
+}
