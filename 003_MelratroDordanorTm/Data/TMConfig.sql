@@ -15,5 +15,5 @@ CREATE TABLE [PreProcess] ([ProcessCode] Text(12) COLLATE NOCASE PRIMARY KEY, [P
 CREATE TABLE [PostProcess] ([ProcessCode] Text(12) COLLATE NOCASE PRIMARY KEY, [ProcessPath] Text(255) NOT NULL DEFAULT '', [Command] Text(255) NOT NULL DEFAULT '', [Parameters] Memo NOT NULL DEFAULT '', [WorkingDirectory] Text(255) NOT NULL DEFAULT '', [ProcessMode] Text(1) NOT NULL DEFAULT 'S', [AsynchLaunch] Bit NOT NULL DEFAULT 1, [RunHidden] Bit NOT NULL DEFAULT 0, [RequireFiles] Bit NOT NULL DEFAULT 0);
 CREATE TABLE [DORDANORDirectory] ([DORDANORMailboxAccount] Text(12) COLLATE NOCASE NOT NULL, [DORDANORMailboxUserID] Text(12) COLLATE NOCASE NOT NULL, [LocalMailboxAccount] Text(12) COLLATE NOCASE NOT NULL, [LocalMailboxUserID] Text(12) COLLATE NOCASE NOT NULL, [SiteCode] Text(20) COLLATE NOCASE NOT NULL, [DotNetClient] Bit NOT NULL DEFAULT 0, [Enabled] Bit NOT NULL DEFAULT 1);
 CREATE INDEX [IX_DORDANORDirectory] ON [DORDANORDirectory] ([LocalMailboxAccount], [LocalMailboxUserID], [SiteCode]);
--- The Information Exchange FTP interface site, the active IE site of a new install.
-INSERT INTO [Site] ([SiteCode], [Name], [ServerAddress], [DialRequired], [DORDANOR], [SSL], [Private], [Active]) VALUES ('IE-FTP', 'Information Exchange FTP', 'localhost', 0, 0, 0, 0, 1);
+-- The Information Exchange FTP interface site (this machine), the active IE site of a new install.
+INSERT INTO [Site] ([SiteCode], [Name], [ServerAddress], [DialRequired], [DORDANOR], [SSL], [Private], [Active]) VALUES ('IE-FTP', 'Information Exchange FTP', 'localhost:2121', 0, 0, 0, 0, 1);
