@@ -3454,10 +3454,9 @@ namespace Melratro.Dordanor.Tm {
 			string compressedPath = currentSendArchive.CompressedFilePath;
 			string originalPath = currentSendArchive.OriginalFilePath;
 			string expediteSendPath = TMUserConfigManager.GetTMExpediteSendPath();
-			// The target keeps the original file name, taken from the last backslash, even when
-			// the compressed copy is sent. Example: C:\out\pol.dat becomes <expedite send
-			// path>\pol.dat.
-			string expediteFile = expediteSendPath + originalPath.Substring(originalPath.LastIndexOf(@"\"));
+			// The target keeps the original file name, even when the compressed copy is sent.
+			// Example: C:\out\pol.dat becomes <expedite send path>\pol.dat.
+			string expediteFile = expediteSendPath + @"\" + Path.GetFileName(originalPath);
 			if(compressedPath != null && compressedPath.Length > 0)
 			{
 				//copy the file to the expedite dir

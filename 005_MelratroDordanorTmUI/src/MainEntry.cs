@@ -571,8 +571,9 @@ namespace Melratro.Dordanor.Tm.UI
 		}
 
 		/// <summary>
-		/// Splits an upper-cased path around "IEBASE.EXE". For example, "C:\X\IEBASE.EXE -Q" gives
-		/// path "C:\X\" and args " -Q"; the 10 is the length of "IEBASE.EXE".
+		/// Splits a path around "IEBASE.EXE", found in any case. For example, "C:\X\IEBASE.EXE -q"
+		/// gives path "C:\X\" as written and args " -Q" upper-cased; the 10 is the length of
+		/// "IEBASE.EXE".
 		/// </summary>
 		static void SetExpediteBaseValues(string ParamValue)
 		{
@@ -581,8 +582,7 @@ namespace Melratro.Dordanor.Tm.UI
 				throw new System.ArgumentException("Invalid Expedite Base Path.  Path is empty.");
 			}
 
-			ParamValue = ParamValue.ToUpper();
-			int extensionPos = ParamValue.IndexOf("IEBASE.EXE");
+			int extensionPos = ParamValue.ToUpper().IndexOf("IEBASE.EXE");
 
 			// A match at index 0 is also rejected, because it would leave an empty directory.
 			if (extensionPos <= 0)
@@ -592,7 +592,7 @@ namespace Melratro.Dordanor.Tm.UI
 			else
 			{
 				m_ExpediteBasePath = ParamValue.Substring(0, extensionPos);
-				m_ExpediteBaseArgs = ParamValue.Substring(extensionPos + 10);
+				m_ExpediteBaseArgs = ParamValue.Substring(extensionPos + 10).ToUpper();
 			}
 			
 			m_RunExpediteBase = true;
