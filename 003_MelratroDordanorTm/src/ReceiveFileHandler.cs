@@ -443,7 +443,7 @@ namespace Melratro.Dordanor.Tm {
 		/// </summary>
 		private static string CombineInsideFolder(string folder, string fileName) {
 			string combined = folder + "\\" + fileName;
-			string fullFolder = Path.GetFullPath(folder).TrimEnd('\\') + "\\";
+			string fullFolder = Path.GetFullPath(folder).TrimEnd('\\', Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
 			string fullPath = Path.GetFullPath(combined);
 			
 			if (!fullPath.StartsWith(fullFolder, StringComparison.OrdinalIgnoreCase)) {
