@@ -1,6 +1,5 @@
 namespace Melratro.Dordanor.Tm
 {
-	using System;
 	using System.Data.OleDb;
 
 	using Melratro.Dordanor.Tm.Util;
@@ -293,32 +292,10 @@ namespace Melratro.Dordanor.Tm
 		/// <returns>A Hashtable contianing all Objects in the database.</returns>
 		public OrderedHashtable GetConfigFullItemList(OleDbConnection connection)
 		{
-			if (connection == null)
-			{
-				throw new ArgumentNullException("connection", "The parameter cannot be null.");
-			}
-			OrderedHashtable codeList = new OrderedHashtable();
-			string cmd = GetFullListConfigSearchCommand();
-
-			using (OleDbDataReader reader = OleDbHelper.ExecuteReader(connection, cmd))
-			{
-				if (reader.HasRows)
-				{
-					while (reader.Read())
-					{
-						DORDANORDirectory item = this.PopulateDORDANORDirectory(reader);
-						string key = item.GetConfigCombinationKey();
-						// The table has no unique key, and the plain join can make two different
-						// rows give one key ("AB"+"C" and "A"+"BC"), so the first row read wins
-						// rather than Add throwing and losing the whole list.
-						if (!codeList.ContainsKey(key))
-						{
-							codeList.Add(key, item);
-						}
-					}
-				}
-			}
-			return codeList;
+			// The table has no unique key, and the plain join can make two different rows give one
+			// key ("AB"+"C" and "A"+"BC"), so the first row read wins rather than Add throwing and
+			// losing the whole list.
+			return ConfigItemReader.ReadFullItemList(this, connection, PopulateDORDANORDirectory, true);
 		}
 
 		/// <summary>
@@ -330,31 +307,7 @@ namespace Melratro.Dordanor.Tm
 		/// <returns>An Object if the current object's key is found, otherwise null.</returns>
 		public IConfigurable GetConfigItemByKey(OleDbConnection connection)
 		{
-			if (connection == null)
-			{
-				throw new ArgumentNullException("connection", "The parameter cannot be null.");
-			}
-			IConfigurable matchingItem = null;
-			string key = GetConfigCombinationKey();
-			// An empty key returns null without querying.
-			if (key.Length > 0)
-			{
-				string cmd = GetSearchConfigCommand();
-
-				using (OleDbDataReader reader = OleDbHelper.ExecuteReader(connection, cmd))
-				{
-					if (reader.HasRows)
-					{
-						// If several rows match, the last one read is the one returned.
-						while (reader.Read())
-						{
-							DORDANORDirectory item = PopulateDORDANORDirectory(reader);
-							matchingItem = item;
-						}
-					}
-				}
-			}
-			return matchingItem;
+			return ConfigItemReader.ReadItemByKey(this, connection, PopulateDORDANORDirectory);
 		}
 
 		#endregion

@@ -484,32 +484,10 @@ namespace Melratro.Dordanor.Tm
 		/// <returns>A Hashtable contianing all Objects in the database.</returns>
 		public OrderedHashtable GetConfigFullItemList(OleDbConnection connection)
 		{
-			if (connection == null)
-			{
-				throw new ArgumentNullException("connection", "The parameter cannot be null.");
-			}
-			OrderedHashtable codeList = new OrderedHashtable();
-			string cmd = GetFullListConfigSearchCommand();
-
-			using (OleDbDataReader reader = OleDbHelper.ExecuteReader(connection, cmd))
-			{
-				if (reader.HasRows)
-				{
-					while (reader.Read())
-					{
-						Mailbox item = this.PopulateMailbox(reader);
-						string key = item.GetConfigCombinationKey();
-						// The table does not enforce the key, and moving mailboxes between sites
-						// can leave two rows with the same key; the first one read is kept, and a
-						// delete through it removes both.
-						if (!codeList.ContainsKey(key))
-						{
-							codeList.Add(key, item);
-						}
-					}
-				}
-			}
-			return codeList;
+			// The table does not enforce the key, and moving mailboxes between sites can leave two
+			// rows with the same key; the first one read is kept, and a delete through it removes
+			// both.
+			return ConfigItemReader.ReadFullItemList(this, connection, PopulateMailbox, true);
 		}
 
 		/// <summary>
@@ -521,31 +499,7 @@ namespace Melratro.Dordanor.Tm
 		/// <returns>An Object if the current object's key is found, otherwise null.</returns>
 		public IConfigurable GetConfigItemByKey(OleDbConnection connection)
 		{
-			if (connection == null)
-			{
-				throw new ArgumentNullException("connection", "The parameter cannot be null.");
-			}
-			IConfigurable matchingItem = null;
-			string key = GetConfigCombinationKey();
-			// An empty key returns null without querying.
-			if (key.Length > 0)
-			{
-				string cmd = GetSearchConfigCommand();
-
-				using (OleDbDataReader reader = OleDbHelper.ExecuteReader(connection, cmd))
-				{
-					if (reader.HasRows)
-					{
-						// If several rows match, the last one read is the one returned.
-						while (reader.Read())
-						{
-							Mailbox item = PopulateMailbox(reader);
-							matchingItem = item;
-						}
-					}
-				}
-			}
-			return matchingItem;
+			return ConfigItemReader.ReadItemByKey(this, connection, PopulateMailbox);
 		}
 
 		#endregion

@@ -1,6 +1,5 @@
 namespace Melratro.Dordanor.Tm
 {
-	using System;
 	using System.Data.OleDb;
 	using System.Text;
 
@@ -8,100 +7,27 @@ namespace Melratro.Dordanor.Tm
 
 	/// <summary>
 	/// This class is used for pre-process maintenance. A pre-process is an external program that
-	/// a session runs, and waits for, before it sends the files of a send class.
+	/// a session runs, and waits for, before it sends the files of a send class. Its columns and
+	/// most of its IConfigurable methods are those of ExternalProcess.
 	/// </summary>
-	public class PreProcess : IConfigurable
+	public class PreProcess : ExternalProcess
 	{
-		#region Private member variables
+		#region Internal Properties
 
 		/// <summary>
-		/// Represents the PreProcess.ProcessCode property and column.
+		/// The [PreProcess] table.
 		/// </summary>
-		private string m_ProcessCode;
-
-		/// <summary>
-		/// Represents the PreProcess.ProcessPath property and column.
-		/// </summary>
-		private string m_ProcessPath;
-
-		/// <summary>
-		/// Represents the PreProcess.Command property and column.
-		/// </summary>
-		private string m_Command;
-
-		/// <summary>
-		/// Represents the PreProcess.Parameters property and column.
-		/// </summary>
-		private string m_Parameters;
-
-		/// <summary>
-		/// Represents the PreProcess.WorkingDirectory property and column.
-		/// </summary>
-		private string m_WorkingDirectory;
-
-		/// <summary>
-		/// Represents the PreProcess.RunHidden property and column.
-		/// </summary>
-		private bool m_RunHidden;
-
-		#endregion
-
-
-		#region Public Properties
-
-		/// <summary>
-		/// ProcessCode is the record key, kept exactly as given. Send classes refer to it through
-		/// SendClass.ProcessCode.
-		/// </summary>
-		public string ProcessCode
+		internal override string TableName
 		{
-			get { return m_ProcessCode; }
-			set { m_ProcessCode = value; }
+			get { return "PreProcess"; }
 		}
 
 		/// <summary>
-		/// ProcessPath Column: the folder that holds the program, without a trailing separator.
+		/// The [PREPROC] section.
 		/// </summary>
-		public string ProcessPath
+		internal override string TMCSectionName
 		{
-			get { return m_ProcessPath; }
-			set { m_ProcessPath = value; }
-		}
-
-		/// <summary>
-		/// Command Column: the program's file name inside ProcessPath.
-		/// </summary>
-		public string Command
-		{
-			get { return m_Command; }
-			set { m_Command = value; }
-		}
-
-		/// <summary>
-		/// Parameters Column: the command-line arguments.
-		/// </summary>
-		public string Parameters
-		{
-			get { return m_Parameters; }
-			set { m_Parameters = value; }
-		}
-
-		/// <summary>
-		/// WorkingDirectory Column.
-		/// </summary>
-		public string WorkingDirectory
-		{
-			get { return m_WorkingDirectory; }
-			set { m_WorkingDirectory = value; }
-		}
-
-		/// <summary>
-		/// RunHidden Column: start the program with a hidden window.
-		/// </summary>
-		public bool RunHidden
-		{
-			get { return m_RunHidden; }
-			set { m_RunHidden = value; }
+			get { return "PREPROC"; }
 		}
 
 		#endregion
@@ -111,13 +37,6 @@ namespace Melratro.Dordanor.Tm
 		/// </summary>
 		public PreProcess()
 		{
-			// Every string field starts as "" rather than null, so a new object can build SQL and
-			// TMC text without null checks.
-			m_ProcessCode = "";
-			m_ProcessPath = "";
-			m_Command = "";
-			m_Parameters = "";
-			m_WorkingDirectory = "";
 		}
 
 		#region Public Methods
@@ -130,47 +49,23 @@ namespace Melratro.Dordanor.Tm
 		/// <exception cref="TransferManagerException">The process could not be started.</exception>
 		public int Launch()
 		{
-			ProcessHelper helper = new ProcessHelper();
-			return helper.LaunchProcess(m_ProcessPath, m_Command, m_Parameters, m_WorkingDirectory, m_RunHidden, false);
-		}
-
-		/// <summary>
-		/// IConfigurable.GetConfigTMC() method.  Converts the process to a [PREPROC] section
-		/// of name=value lines used to write data to a TMC file.
-		/// </summary>
-		/// <returns>The section text.</returns>
-		public string GetConfigTMC()
-		{
-			StringBuilder sb = new StringBuilder();
-			// The names are the ones TMCFileParser reads for [PREPROC]. Booleans are appended
-			// through bool.ToString, giving "True" or "False", and the section ends with a blank
-			// line.
-			sb.Append("[PREPROC]\r\n");
-			sb.Append("ProcessCode=");
-			sb.Append(m_ProcessCode);
-			sb.Append("\r\n");
-			sb.Append("ProcessPath=");
-			sb.Append(m_ProcessPath);
-			sb.Append("\r\n");
-			sb.Append("Command=");
-			sb.Append(m_Command);
-			sb.Append("\r\n");
-			sb.Append("Parameters=");
-			sb.Append(m_Parameters);
-			sb.Append("\r\n");
-			sb.Append("WorkingDirectory=");
-			sb.Append(m_WorkingDirectory);
-			sb.Append("\r\n");
-			sb.Append("RunHidden=");
-			sb.Append(m_RunHidden);
-			sb.Append("\r\n");
-			sb.Append("\r\n");
-			return sb.ToString();
+			return LaunchProcess(false);
 		}
 
 		#endregion
 
-		#region Private Methods
+		#region Internal Methods
+
+		/// <summary>
+		/// Appends the RunHidden line, the last of the [PREPROC] section.
+		/// </summary>
+		/// <param name="sb">The section text so far.</param>
+		internal override void AppendOwnConfigTMC(StringBuilder sb)
+		{
+			sb.Append("RunHidden=");
+			sb.Append(RunHidden);
+			sb.Append("\r\n");
+		}
 
 		/// <summary>
 		/// Create a PreProcess object from the given OleDbDataReader
@@ -178,17 +73,10 @@ namespace Melratro.Dordanor.Tm
 		/// <param name="Reader">An OleDbDataReader containing the valid PreProcess
 		/// table columns.</param>
 		/// <returns>An initialized PreProcess object.</returns>
-		private PreProcess PopulatePreProcess(OleDbDataReader Reader)
+		internal override ExternalProcess PopulateProcess(OleDbDataReader Reader)
 		{
 			PreProcess process = new PreProcess();
-			// Direct casts require every column to be non-null and of the exact type; the columns
-			// are NOT NULL.
-			process.ProcessCode = (string)Reader["ProcessCode"];
-			process.ProcessPath = (string)Reader["ProcessPath"];
-			process.Command = (string)Reader["Command"];
-			process.Parameters = (string)Reader["Parameters"];
-			process.WorkingDirectory = (string)Reader["WorkingDirectory"];
-			process.RunHidden = (bool)Reader["RunHidden"];
+			process.ReadCommonColumns(Reader);
 			return process;
 		}
 
@@ -197,33 +85,22 @@ namespace Melratro.Dordanor.Tm
 		#region IConfigurable Methods
 
 		/// <summary>
-		/// IConfigurable.GetFullListConfigSearchCommand() method.  Creates a command string
-		/// to select all PreProcess properties.
-		/// </summary>
-		/// <returns>A string SQL Query.</returns>
-		public string GetFullListConfigSearchCommand()
-		{
-			string cmd = "SELECT * FROM [PreProcess]";
-			return cmd;
-		}
-
-		/// <summary>
 		/// IConfigurable.GetAddConfigCommand() method.  Creates a command string to add a new
 		/// record from the current PreProcess object.
 		/// </summary>
 		/// <returns>A string SQL Query.</returns>
-		public string GetAddConfigCommand()
+		public override string GetAddConfigCommand()
 		{
 			// Every string value goes through TerminateLiteralItems before it is placed inside
 			// single quotes in the command text.
-			string processCode = TMDatabaseHelper.TerminateLiteralItems(m_ProcessCode);
-			string processPath = TMDatabaseHelper.TerminateLiteralItems(m_ProcessPath);
-			string command = TMDatabaseHelper.TerminateLiteralItems(m_Command);
-			string parameters = TMDatabaseHelper.TerminateLiteralItems(m_Parameters);
-			string workingDirectory = TMDatabaseHelper.TerminateLiteralItems(m_WorkingDirectory);
+			string processCode = TMDatabaseHelper.TerminateLiteralItems(ProcessCode);
+			string processPath = TMDatabaseHelper.TerminateLiteralItems(ProcessPath);
+			string command = TMDatabaseHelper.TerminateLiteralItems(Command);
+			string parameters = TMDatabaseHelper.TerminateLiteralItems(Parameters);
+			string workingDirectory = TMDatabaseHelper.TerminateLiteralItems(WorkingDirectory);
 
 			string cmd = string.Format("INSERT INTO [PreProcess]([ProcessCode],[ProcessPath],[Command],[Parameters],[WorkingDirectory],[RunHidden]) values('{0}','{1}','{2}','{3}','{4}',{5})",
-				processCode, processPath, command, parameters, workingDirectory, m_RunHidden);
+				processCode, processPath, command, parameters, workingDirectory, RunHidden);
 
 			return cmd;
 		}
@@ -233,131 +110,19 @@ namespace Melratro.Dordanor.Tm
 		/// the current record from the current PreProcess object.
 		/// </summary>
 		/// <returns>A string SQL Query.</returns>
-		public string GetUpdateConfigCommand()
+		public override string GetUpdateConfigCommand()
 		{
-			string processCode = TMDatabaseHelper.TerminateLiteralItems(m_ProcessCode);
-			string processPath = TMDatabaseHelper.TerminateLiteralItems(m_ProcessPath);
-			string command = TMDatabaseHelper.TerminateLiteralItems(m_Command);
-			string parameters = TMDatabaseHelper.TerminateLiteralItems(m_Parameters);
-			string workingDirectory = TMDatabaseHelper.TerminateLiteralItems(m_WorkingDirectory);
+			string processCode = TMDatabaseHelper.TerminateLiteralItems(ProcessCode);
+			string processPath = TMDatabaseHelper.TerminateLiteralItems(ProcessPath);
+			string command = TMDatabaseHelper.TerminateLiteralItems(Command);
+			string parameters = TMDatabaseHelper.TerminateLiteralItems(Parameters);
+			string workingDirectory = TMDatabaseHelper.TerminateLiteralItems(WorkingDirectory);
 
 			// ProcessCode appears only in the WHERE clause, so an update can never change the key.
 			string cmd = string.Format("UPDATE [PreProcess] SET [ProcessPath]='{0}',[Command]='{1}',[Parameters]='{2}',[WorkingDirectory]='{3}',[RunHidden]={4} WHERE [ProcessCode]='{5}'",
-				processPath, command, parameters, workingDirectory, m_RunHidden, processCode);
+				processPath, command, parameters, workingDirectory, RunHidden, processCode);
 
 			return cmd;
-		}
-
-		/// <summary>
-		/// IConfigurable.GetDeleteConfigCommand() method.  Creates a command string to delete
-		/// the current record from the current PreProcess object.
-		/// </summary>
-		/// <returns>A string SQL Query.</returns>
-		public string GetDeleteConfigCommand()
-		{
-			string processCode = TMDatabaseHelper.TerminateLiteralItems(m_ProcessCode);
-
-			string cmd = string.Format("DELETE FROM [PreProcess] WHERE [ProcessCode]='{0}'", processCode);
-
-			return cmd;
-		}
-
-		/// <summary>
-		/// IConfigurable.GetSearchConfigCommand() method.  Creates a command string to find
-		/// the current record using the current PreProcess object.
-		/// </summary>
-		/// <returns>A string SQL Query.</returns>
-		public string GetSearchConfigCommand()
-		{
-			string processCode = TMDatabaseHelper.TerminateLiteralItems(m_ProcessCode);
-
-			string cmd = string.Format("SELECT * FROM [PreProcess] WHERE [ProcessCode]='{0}'", processCode);
-			return cmd;
-		}
-
-		/// <summary>
-		/// IConfigurable.GetConfigCombinationKey() method.  Returns the key value of the
-		/// current PreProcess object: the ProcessCode as given.
-		/// </summary>
-		/// <returns>A string containing the key value.</returns>
-		public string GetConfigCombinationKey()
-		{
-			// Returns "" instead of null for a missing ProcessCode, and GetConfigItemByKey uses
-			// that "" to skip the query.
-			string key = "";
-			if (m_ProcessCode != null && m_ProcessCode.Length > 0)
-			{
-				key = m_ProcessCode;
-			}
-			return key;
-		}
-
-		/// <summary>
-		/// IConfigurable.GetConfigFullItemList() method.  Returns a table of all Objects of
-		/// this type found in the database.  The keys to the objects are the values returned by
-		/// IConfigurable.GetConfigCombinationKey().
-		/// </summary>
-		/// <param name="connection">An OleDbConnection to the DORDANOR database.
-		/// This connection must be open.</param>
-		/// <returns>A Hashtable contianing all Objects in the database.</returns>
-		public OrderedHashtable GetConfigFullItemList(OleDbConnection connection)
-		{
-			if (connection == null)
-			{
-				throw new ArgumentNullException("connection", "The parameter cannot be null.");
-			}
-			OrderedHashtable codeList = new OrderedHashtable();
-			string cmd = GetFullListConfigSearchCommand();
-
-			using (OleDbDataReader reader = OleDbHelper.ExecuteReader(connection, cmd))
-			{
-				if (reader.HasRows)
-				{
-					while (reader.Read())
-					{
-						PreProcess item = this.PopulatePreProcess(reader);
-						string key = item.GetConfigCombinationKey();
-						codeList.Add(key, item);
-					}
-				}
-			}
-			return codeList;
-		}
-
-		/// <summary>
-		/// IConfigurable.GetConfigItemByKey() method.  Returns a Object from the database
-		/// using the key properties of the current Object.
-		/// </summary>
-		/// <param name="connection">An OleDbConnection to the DORDANOR database.
-		/// This connection must be open.</param>
-		/// <returns>An Object if the current object's key is found, otherwise null.</returns>
-		public IConfigurable GetConfigItemByKey(OleDbConnection connection)
-		{
-			if (connection == null)
-			{
-				throw new ArgumentNullException("connection", "The parameter cannot be null.");
-			}
-			IConfigurable matchingItem = null;
-			string key = GetConfigCombinationKey();
-			// An empty key returns null without querying.
-			if (key.Length > 0)
-			{
-				string cmd = GetSearchConfigCommand();
-
-				using (OleDbDataReader reader = OleDbHelper.ExecuteReader(connection, cmd))
-				{
-					if (reader.HasRows)
-					{
-						// If several rows match, the last one read is the one returned.
-						while (reader.Read())
-						{
-							PreProcess item = PopulatePreProcess(reader);
-							matchingItem = item;
-						}
-					}
-				}
-			}
-			return matchingItem;
 		}
 
 		#endregion

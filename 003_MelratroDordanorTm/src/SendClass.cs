@@ -1,6 +1,5 @@
 namespace Melratro.Dordanor.Tm
 {
-	using System;
 	using System.Data.OleDb;
 	using System.Text;
 
@@ -503,26 +502,7 @@ namespace Melratro.Dordanor.Tm
 		/// <returns>A Hashtable contianing all Objects in the database.</returns>
 		public OrderedHashtable GetConfigFullItemList(OleDbConnection connection)
 		{
-			if (connection == null)
-			{
-				throw new ArgumentNullException("connection", "The parameter cannot be null.");
-			}
-			OrderedHashtable codeList = new OrderedHashtable();
-			string cmd = GetFullListConfigSearchCommand();
-
-			using (OleDbDataReader reader = OleDbHelper.ExecuteReader(connection, cmd))
-			{
-				if (reader.HasRows)
-				{
-					while (reader.Read())
-					{
-						SendClass item = this.PopulateSendClass(reader);
-						string key = item.GetConfigCombinationKey();
-						codeList.Add(key, item);
-					}
-				}
-			}
-			return codeList;
+			return ConfigItemReader.ReadFullItemList(this, connection, PopulateSendClass, false);
 		}
 
 		/// <summary>
@@ -534,31 +514,7 @@ namespace Melratro.Dordanor.Tm
 		/// <returns>An Object if the current object's key is found, otherwise null.</returns>
 		public IConfigurable GetConfigItemByKey(OleDbConnection connection)
 		{
-			if (connection == null)
-			{
-				throw new ArgumentNullException("connection", "The parameter cannot be null.");
-			}
-			IConfigurable matchingItem = null;
-			string key = GetConfigCombinationKey();
-			// An empty key returns null without querying.
-			if (key.Length > 0)
-			{
-				string cmd = GetSearchConfigCommand();
-
-				using (OleDbDataReader reader = OleDbHelper.ExecuteReader(connection, cmd))
-				{
-					if (reader.HasRows)
-					{
-						// If several rows match, the last one read is the one returned.
-						while (reader.Read())
-						{
-							SendClass item = PopulateSendClass(reader);
-							matchingItem = item;
-						}
-					}
-				}
-			}
-			return matchingItem;
+			return ConfigItemReader.ReadItemByKey(this, connection, PopulateSendClass);
 		}
 
 		#endregion

@@ -326,28 +326,9 @@ namespace Melratro.Dordanor.Tm
 		/// <returns>A Hashtable contianing all Objects in the database.</returns>
 		public OrderedHashtable GetConfigFullItemList(OleDbConnection connection)
 		{
-			if (connection == null)
-			{
-				throw new ArgumentNullException("connection", "The parameter cannot be null.");
-			}
-			OrderedHashtable codeList = new OrderedHashtable();
-			string cmd = GetFullListConfigSearchCommand();
-
-			using (OleDbDataReader reader = OleDbHelper.ExecuteReader(connection, cmd))
-			{
-				if (reader.HasRows)
-				{
-					while (reader.Read())
-					{
-						TMSite item = this.PopulateSite(reader);
-						string key = item.GetConfigCombinationKey();
-						// SiteCode is the table's key, compared without case, so keys do not
-						// collide in the case-insensitive OrderedHashtable.
-						codeList.Add(key, item);
-					}
-				}
-			}
-			return codeList;
+			// SiteCode is the table's key, compared without case, so keys do not collide in the
+			// case-insensitive OrderedHashtable.
+			return ConfigItemReader.ReadFullItemList(this, connection, PopulateSite, false);
 		}
 
 		/// <summary>
@@ -359,31 +340,7 @@ namespace Melratro.Dordanor.Tm
 		/// <returns>An Object if the current object's key is found, otherwise null.</returns>
 		public IConfigurable GetConfigItemByKey(OleDbConnection connection)
 		{
-			if (connection == null)
-			{
-				throw new ArgumentNullException("connection", "The parameter cannot be null.");
-			}
-			IConfigurable matchingItem = null;
-			string key = GetConfigCombinationKey();
-			// An empty key returns null without querying.
-			if (key.Length > 0)
-			{
-				string cmd = GetSearchConfigCommand();
-
-				using (OleDbDataReader reader = OleDbHelper.ExecuteReader(connection, cmd))
-				{
-					if (reader.HasRows)
-					{
-						// If several rows match, the last one read is the one returned.
-						while (reader.Read())
-						{
-							TMSite item = PopulateSite(reader);
-							matchingItem = item;
-						}
-					}
-				}
-			}
-			return matchingItem;
+			return ConfigItemReader.ReadItemByKey(this, connection, PopulateSite);
 		}
 
 		#endregion

@@ -1,8 +1,6 @@
 using System;
 using System.Data.OleDb;
 
-using Melratro.Dordanor.Tm.Util;
-
 namespace Melratro.Dordanor.Tm.Archive
 {
 	/// <summary>
@@ -13,12 +11,12 @@ namespace Melratro.Dordanor.Tm.Archive
 	/// archive by TMSessionArchiveManager.CreateUniqueSessionArchiveID, which
 	/// GetSessionArchiveCombinationKey matches.
 	/// </summary>
-	public class SessionAckArchive : ISessionArchive, ISessionArchiveParameters
+	public class SessionAckArchive : SessionFileArchive
 	{
 		#region Private Constants
 
 		/// <summary>
-		/// Every column of the table, in the order PopulateSessionAckArchive reads them.
+		/// Every column of the table, in the order PopulateArchive reads them.
 		/// </summary>
 		private const string SELECT_SESSION_ARCHIVES = "SELECT [ID], [SessionID], [DateTimeReceived], [OriginalFileName], [ReceiveAccount], [ReceiveUserID], [SendAccount], [SendUserID], [SiteCode], [Status], [ErrorText] FROM [SessionAck] WHERE " + TMSessionArchiveManager.SESSION_CONDITION;
 
@@ -39,16 +37,6 @@ namespace Melratro.Dordanor.Tm.Archive
 		#endregion Private Constants
 
 		#region Private member variables
-
-		/// <summary>
-		/// Represents the SessionAckArchive.ID property and column.
-		/// </summary>
-		private string m_ID;
-
-		/// <summary>
-		/// Represents the SessionAckArchive.SessionID property and column.
-		/// </summary>
-		private DateTime m_SessionID;
 
 		/// <summary>
 		/// Represents the SessionAckArchive.DateTimeReceived property and column.
@@ -103,9 +91,8 @@ namespace Melratro.Dordanor.Tm.Archive
 		/// Creates an empty archive: blank texts, Pending, and unset (DateTime.MinValue) dates.
 		/// </summary>
 		public SessionAckArchive()
+			: base(SELECT_SESSION_ARCHIVES, SELECT_ARCHIVE_KEY, INSERT_ARCHIVE, UPDATE_ARCHIVE)
 		{
-			m_ID = string.Empty;
-			m_SessionID = DateTime.MinValue;
 			m_DateTimeReceived = DateTime.MinValue;
 			m_OriginalFileName = string.Empty;
 			m_ReceiveAccount = string.Empty;
@@ -120,37 +107,6 @@ namespace Melratro.Dordanor.Tm.Archive
 		#endregion Constructor(s)
 
 		#region Public Properties
-
-		/// <summary>
-		/// The file ID of the acknowledged send, with SessionID the record key.
-		/// </summary>
-		public string ID
-		{
-			get
-			{
-				return m_ID;
-			}
-			set
-			{
-				m_ID = value;
-			}
-		}
-
-		/// <summary>
-		/// The start time of the session that listed the acknowledgment, stored to the whole
-		/// second.
-		/// </summary>
-		public DateTime SessionID
-		{
-			get
-			{
-				return m_SessionID;
-			}
-			set
-			{
-				m_SessionID = value;
-			}
-		}
 
 		/// <summary>
 		/// When the partner received the file (the server's status date).
@@ -289,120 +245,13 @@ namespace Melratro.Dordanor.Tm.Archive
 
 		#endregion Public Properties
 
-		#region ISessionArchive Members
-
-		/// <summary>
-		/// Gets the statement that adds the row; TMSessionArchiveManager binds its values.
-		/// </summary>
-		public string GetAddSessionArchiveCommand()
-		{
-			return INSERT_ARCHIVE;
-		}
-
-		/// <summary>
-		/// Gets the statement that reads every acknowledgment of a session. The text is the same
-		/// for any start time: its two marks take the bounds of the start time's second, which
-		/// GetFullSessionArchiveList binds.
-		/// </summary>
-		/// <param name="startDateTime">The start time of the session.</param>
-		public string GetSessionSearchCommand(DateTime startDateTime)
-		{
-			return SELECT_SESSION_ARCHIVES;
-		}
-
-		/// <summary>
-		/// Gets the statement that finds the row of this archive (by session and ID);
-		/// TMSessionArchiveManager binds its values.
-		/// </summary>
-		public string GetSessionArchiveSearchCommand()
-		{
-			return SELECT_ARCHIVE_KEY;
-		}
-
-		/// <summary>
-		/// Gets the statement that updates the row of this archive; TMSessionArchiveManager binds
-		/// its values.
-		/// </summary>
-		public string GetUpdateSessionArchiveCommand()
-		{
-			return UPDATE_ARCHIVE;
-		}
-
-		/// <summary>
-		/// Gets the key of the archive, in the live session and in saved sessions alike:
-		/// TMSessionArchiveManager.CreateUniqueSessionArchiveID(ID, SessionID).
-		/// </summary>
-		public string GetSessionArchiveCombinationKey()
-		{
-			return TMSessionArchiveManager.CreateUniqueSessionArchiveID(m_ID, m_SessionID);
-		}
-
-		/// <summary>
-		/// Reads every acknowledgment of a session.
-		/// </summary>
-		/// <param name="startDateTime">The start time of the session, matched to the whole
-		/// second.</param>
-		/// <param name="connection">An open logging database connection.</param>
-		/// <returns>The acknowledgments (SessionAckArchive) keyed by
-		/// GetSessionArchiveCombinationKey, in the order they were stored.</returns>
-		public OrderedHashtable GetFullSessionArchiveList(DateTime startDateTime, OleDbConnection connection)
-		{
-			OrderedHashtable archives = new OrderedHashtable();
-			using (OleDbCommand command = new OleDbCommand(GetSessionSearchCommand(startDateTime), connection))
-			{
-				TMSessionArchiveManager.AddSessionBoundParameters(command, startDateTime);
-				using (OleDbDataReader reader = command.ExecuteReader())
-				{
-					while (reader.Read())
-					{
-						SessionAckArchive archive = PopulateSessionAckArchive(reader);
-						archives.Add(archive.GetSessionArchiveCombinationKey(), archive);
-					}
-				}
-			}
-			return archives;
-		}
-
-		#endregion ISessionArchive Members
-
-		#region ISessionArchiveParameters Members
-
-		void ISessionArchiveParameters.AddInsertParameters(OleDbCommand command)
-		{
-			command.Parameters.AddWithValue("@ID", TMSessionArchiveManager.ToDbText(m_ID));
-			command.Parameters.AddWithValue("@SessionID", TMSessionArchiveManager.ToSessionSecond(m_SessionID));
-			AddValueParameters(command);
-		}
-
-		void ISessionArchiveParameters.AddUpdateParameters(OleDbCommand command)
-		{
-			AddValueParameters(command);
-			AddKeyParameters(command);
-		}
-
-		void ISessionArchiveParameters.AddSearchParameters(OleDbCommand command)
-		{
-			AddKeyParameters(command);
-		}
-
-		#endregion ISessionArchiveParameters Members
-
-		#region Private Methods
-
-		/// <summary>
-		/// Adds the parameters of the key: the session's bounds, then the ID.
-		/// </summary>
-		private void AddKeyParameters(OleDbCommand command)
-		{
-			TMSessionArchiveManager.AddSessionBoundParameters(command, m_SessionID);
-			command.Parameters.AddWithValue("@ID", TMSessionArchiveManager.ToDbText(m_ID));
-		}
+		#region Internal Methods
 
 		/// <summary>
 		/// Adds the parameters of the columns from DateTimeReceived to ErrorText, in the order of
 		/// the SET list of UPDATE_ARCHIVE and of the column list of INSERT_ARCHIVE after its key.
 		/// </summary>
-		private void AddValueParameters(OleDbCommand command)
+		internal override void AddValueParameters(OleDbCommand command)
 		{
 			command.Parameters.AddWithValue("@DateTimeReceived", TMSessionArchiveManager.ToDbDate(m_DateTimeReceived));
 			command.Parameters.AddWithValue("@OriginalFileName", TMSessionArchiveManager.ToDbText(m_OriginalFileName));
@@ -418,7 +267,7 @@ namespace Melratro.Dordanor.Tm.Archive
 		/// <summary>
 		/// Creates a SessionAckArchive from a row of SELECT_SESSION_ARCHIVES.
 		/// </summary>
-		private static SessionAckArchive PopulateSessionAckArchive(OleDbDataReader reader)
+		internal override SessionFileArchive PopulateArchive(OleDbDataReader reader)
 		{
 			SessionAckArchive archive = new SessionAckArchive();
 			archive.ID = TMSessionArchiveManager.ReadText(reader["ID"]);
@@ -435,6 +284,6 @@ namespace Melratro.Dordanor.Tm.Archive
 			return archive;
 		}
 
-		#endregion Private Methods
+		#endregion Internal Methods
 	}
 }

@@ -199,20 +199,8 @@ namespace Melratro.Dordanor.Tm.Archive
 		/// GetSessionArchiveCombinationKey, in the order they were stored.</returns>
 		public OrderedHashtable GetFullSessionArchiveList(DateTime startDateTime, OleDbConnection connection)
 		{
-			OrderedHashtable archives = new OrderedHashtable();
-			using (OleDbCommand command = new OleDbCommand(GetSessionSearchCommand(startDateTime), connection))
-			{
-				TMSessionArchiveManager.AddSessionBoundParameters(command, startDateTime);
-				using (OleDbDataReader reader = command.ExecuteReader())
-				{
-					while (reader.Read())
-					{
-						SessionMailboxArchive archive = PopulateSessionMailboxArchive(reader);
-						archives.Add(archive.GetSessionArchiveCombinationKey(), archive);
-					}
-				}
-			}
-			return archives;
+			return TMSessionArchiveManager.ReadSessionArchives(GetSessionSearchCommand(startDateTime), startDateTime,
+				connection, PopulateSessionMailboxArchive);
 		}
 
 		#endregion ISessionArchive Members

@@ -1,8 +1,6 @@
 using System;
 using System.Data.OleDb;
 
-using Melratro.Dordanor.Tm.Util;
-
 namespace Melratro.Dordanor.Tm.Archive
 {
 	/// <summary>
@@ -13,12 +11,12 @@ namespace Melratro.Dordanor.Tm.Archive
 	/// TMSessionArchiveManager.CreateUniqueSessionArchiveID, which GetSessionArchiveCombinationKey
 	/// matches.
 	/// </summary>
-	public class SessionReceiveArchive : ISessionArchive, ISessionArchiveParameters
+	public class SessionReceiveArchive : SessionFileArchive
 	{
 		#region Private Constants
 
 		/// <summary>
-		/// Every column of the table, in the order PopulateSessionReceiveArchive reads them.
+		/// Every column of the table, in the order PopulateArchive reads them.
 		/// </summary>
 		private const string SELECT_SESSION_ARCHIVES = "SELECT [ID], [SessionID], [RemoteName], [OriginalName], [SendAccount], [SendUserID], [SiteCode], [ClassCode], [OverClassCode], [FileSize], [Status], [ErrorText], [DateTimeReceived], [SavedPath] FROM [SessionReceive] WHERE " + TMSessionArchiveManager.SESSION_CONDITION;
 
@@ -39,16 +37,6 @@ namespace Melratro.Dordanor.Tm.Archive
 		#endregion Private Constants
 
 		#region Private member variables
-
-		/// <summary>
-		/// Represents the SessionReceiveArchive.ID property and column.
-		/// </summary>
-		private string m_ID;
-
-		/// <summary>
-		/// Represents the SessionReceiveArchive.SessionID property and column.
-		/// </summary>
-		private DateTime m_SessionID;
 
 		/// <summary>
 		/// Represents the SessionReceiveArchive.RemoteName property and column.
@@ -119,9 +107,8 @@ namespace Melratro.Dordanor.Tm.Archive
 		/// dates.
 		/// </summary>
 		public SessionReceiveArchive()
+			: base(SELECT_SESSION_ARCHIVES, SELECT_ARCHIVE_KEY, INSERT_ARCHIVE, UPDATE_ARCHIVE)
 		{
-			m_ID = string.Empty;
-			m_SessionID = DateTime.MinValue;
 			m_RemoteName = string.Empty;
 			m_OriginalName = string.Empty;
 			m_SendAccount = string.Empty;
@@ -139,36 +126,6 @@ namespace Melratro.Dordanor.Tm.Archive
 		#endregion Constructor(s)
 
 		#region Public Properties
-
-		/// <summary>
-		/// The file ID of the received file, with SessionID the record key.
-		/// </summary>
-		public string ID
-		{
-			get
-			{
-				return m_ID;
-			}
-			set
-			{
-				m_ID = value;
-			}
-		}
-
-		/// <summary>
-		/// The start time of the session that listed the file, stored to the whole second.
-		/// </summary>
-		public DateTime SessionID
-		{
-			get
-			{
-				return m_SessionID;
-			}
-			set
-			{
-				m_SessionID = value;
-			}
-		}
 
 		/// <summary>
 		/// The name of the file on the server.
@@ -352,120 +309,13 @@ namespace Melratro.Dordanor.Tm.Archive
 
 		#endregion Public Properties
 
-		#region ISessionArchive Members
-
-		/// <summary>
-		/// Gets the statement that adds the row; TMSessionArchiveManager binds its values.
-		/// </summary>
-		public string GetAddSessionArchiveCommand()
-		{
-			return INSERT_ARCHIVE;
-		}
-
-		/// <summary>
-		/// Gets the statement that reads every receive of a session. The text is the same for any
-		/// start time: its two marks take the bounds of the start time's second, which
-		/// GetFullSessionArchiveList binds.
-		/// </summary>
-		/// <param name="startDateTime">The start time of the session.</param>
-		public string GetSessionSearchCommand(DateTime startDateTime)
-		{
-			return SELECT_SESSION_ARCHIVES;
-		}
-
-		/// <summary>
-		/// Gets the statement that finds the row of this archive (by session and ID);
-		/// TMSessionArchiveManager binds its values.
-		/// </summary>
-		public string GetSessionArchiveSearchCommand()
-		{
-			return SELECT_ARCHIVE_KEY;
-		}
-
-		/// <summary>
-		/// Gets the statement that updates the row of this archive; TMSessionArchiveManager binds
-		/// its values.
-		/// </summary>
-		public string GetUpdateSessionArchiveCommand()
-		{
-			return UPDATE_ARCHIVE;
-		}
-
-		/// <summary>
-		/// Gets the key of the archive, in the live session and in saved sessions alike:
-		/// TMSessionArchiveManager.CreateUniqueSessionArchiveID(ID, SessionID).
-		/// </summary>
-		public string GetSessionArchiveCombinationKey()
-		{
-			return TMSessionArchiveManager.CreateUniqueSessionArchiveID(m_ID, m_SessionID);
-		}
-
-		/// <summary>
-		/// Reads every receive of a session.
-		/// </summary>
-		/// <param name="startDateTime">The start time of the session, matched to the whole
-		/// second.</param>
-		/// <param name="connection">An open logging database connection.</param>
-		/// <returns>The receives (SessionReceiveArchive) keyed by GetSessionArchiveCombinationKey,
-		/// in the order they were stored.</returns>
-		public OrderedHashtable GetFullSessionArchiveList(DateTime startDateTime, OleDbConnection connection)
-		{
-			OrderedHashtable archives = new OrderedHashtable();
-			using (OleDbCommand command = new OleDbCommand(GetSessionSearchCommand(startDateTime), connection))
-			{
-				TMSessionArchiveManager.AddSessionBoundParameters(command, startDateTime);
-				using (OleDbDataReader reader = command.ExecuteReader())
-				{
-					while (reader.Read())
-					{
-						SessionReceiveArchive archive = PopulateSessionReceiveArchive(reader);
-						archives.Add(archive.GetSessionArchiveCombinationKey(), archive);
-					}
-				}
-			}
-			return archives;
-		}
-
-		#endregion ISessionArchive Members
-
-		#region ISessionArchiveParameters Members
-
-		void ISessionArchiveParameters.AddInsertParameters(OleDbCommand command)
-		{
-			command.Parameters.AddWithValue("@ID", TMSessionArchiveManager.ToDbText(m_ID));
-			command.Parameters.AddWithValue("@SessionID", TMSessionArchiveManager.ToSessionSecond(m_SessionID));
-			AddValueParameters(command);
-		}
-
-		void ISessionArchiveParameters.AddUpdateParameters(OleDbCommand command)
-		{
-			AddValueParameters(command);
-			AddKeyParameters(command);
-		}
-
-		void ISessionArchiveParameters.AddSearchParameters(OleDbCommand command)
-		{
-			AddKeyParameters(command);
-		}
-
-		#endregion ISessionArchiveParameters Members
-
-		#region Private Methods
-
-		/// <summary>
-		/// Adds the parameters of the key: the session's bounds, then the ID.
-		/// </summary>
-		private void AddKeyParameters(OleDbCommand command)
-		{
-			TMSessionArchiveManager.AddSessionBoundParameters(command, m_SessionID);
-			command.Parameters.AddWithValue("@ID", TMSessionArchiveManager.ToDbText(m_ID));
-		}
+		#region Internal Methods
 
 		/// <summary>
 		/// Adds the parameters of the columns from RemoteName to SavedPath, in the order of the
 		/// SET list of UPDATE_ARCHIVE and of the column list of INSERT_ARCHIVE after its key.
 		/// </summary>
-		private void AddValueParameters(OleDbCommand command)
+		internal override void AddValueParameters(OleDbCommand command)
 		{
 			command.Parameters.AddWithValue("@RemoteName", TMSessionArchiveManager.ToDbText(m_RemoteName));
 			command.Parameters.AddWithValue("@OriginalName", TMSessionArchiveManager.ToDbText(m_OriginalName));
@@ -484,7 +334,7 @@ namespace Melratro.Dordanor.Tm.Archive
 		/// <summary>
 		/// Creates a SessionReceiveArchive from a row of SELECT_SESSION_ARCHIVES.
 		/// </summary>
-		private static SessionReceiveArchive PopulateSessionReceiveArchive(OleDbDataReader reader)
+		internal override SessionFileArchive PopulateArchive(OleDbDataReader reader)
 		{
 			SessionReceiveArchive archive = new SessionReceiveArchive();
 			archive.ID = TMSessionArchiveManager.ReadText(reader["ID"]);
@@ -504,6 +354,6 @@ namespace Melratro.Dordanor.Tm.Archive
 			return archive;
 		}
 
-		#endregion Private Methods
+		#endregion Internal Methods
 	}
 }

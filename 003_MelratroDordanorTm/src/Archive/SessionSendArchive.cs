@@ -1,8 +1,6 @@
 using System;
 using System.Data.OleDb;
 
-using Melratro.Dordanor.Tm.Util;
-
 namespace Melratro.Dordanor.Tm.Archive
 {
 	/// <summary>
@@ -13,13 +11,15 @@ namespace Melratro.Dordanor.Tm.Archive
 	/// DateTimeReceived is written when the row is added and later only by
 	/// TMSessionArchiveManager.MarkSessionSendAsReceived, so saving the live archive again does not
 	/// wipe a received time that an acknowledgment recorded.
+	/// GetSessionArchiveCombinationKey is the key within saved sessions; a live session keys its
+	/// sends by ID alone.
 	/// </summary>
-	public class SessionSendArchive : ISessionArchive, ISessionArchiveParameters
+	public class SessionSendArchive : SessionFileArchive
 	{
 		#region Private Constants
 
 		/// <summary>
-		/// Every column of the table, in the order PopulateSessionSendArchive reads them.
+		/// Every column of the table, in the order PopulateArchive reads them.
 		/// </summary>
 		private const string SELECT_SESSION_ARCHIVES = "SELECT [ID], [SessionID], [ClassCode], [OverClassCode], [OriginalFilePath], [TriggerFilePath], [ReceiveAccount], [ReceiveUserID], [ReceiveAccountDotNet], [SendAccount], [SendUserID], [SiteCode], [EDI], [EDIAlias], [OriginalFileSize], [CompressedFileSize], [Compressed], [CompressedFilePath], [CompressedType], [ArchiveDays], [SendBinary], [DORDANORDestination], [Status], [ErrorText], [DateTimeSent], [DateTimeReceived] FROM [SessionSend] WHERE " + TMSessionArchiveManager.SESSION_CONDITION;
 
@@ -27,7 +27,7 @@ namespace Melratro.Dordanor.Tm.Archive
 
 		/// <summary>
 		/// The parameters are added by AddInsertParameters: ID, SessionID, the values of
-		/// AddValueParameters, DateTimeReceived.
+		/// AddValueParameters, then DateTimeReceived from AddInsertOnlyParameters.
 		/// </summary>
 		private const string INSERT_ARCHIVE = "INSERT INTO [SessionSend] ([ID], [SessionID], [ClassCode], [OverClassCode], [OriginalFilePath], [TriggerFilePath], [ReceiveAccount], [ReceiveUserID], [ReceiveAccountDotNet], [SendAccount], [SendUserID], [SiteCode], [EDI], [EDIAlias], [OriginalFileSize], [CompressedFileSize], [Compressed], [CompressedFilePath], [CompressedType], [ArchiveDays], [SendBinary], [DORDANORDestination], [Status], [ErrorText], [DateTimeSent], [DateTimeReceived]) VALUES (?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?)";
 
@@ -40,16 +40,6 @@ namespace Melratro.Dordanor.Tm.Archive
 		#endregion Private Constants
 
 		#region Private member variables
-
-		/// <summary>
-		/// Represents the SessionSendArchive.ID property and column.
-		/// </summary>
-		private string m_ID;
-
-		/// <summary>
-		/// Represents the SessionSendArchive.SessionID property and column.
-		/// </summary>
-		private DateTime m_SessionID;
 
 		/// <summary>
 		/// Represents the SessionSendArchive.ClassCode property and column.
@@ -180,9 +170,8 @@ namespace Melratro.Dordanor.Tm.Archive
 		/// column's default), Pending, and unset (DateTime.MinValue) dates.
 		/// </summary>
 		public SessionSendArchive()
+			: base(SELECT_SESSION_ARCHIVES, SELECT_ARCHIVE_KEY, INSERT_ARCHIVE, UPDATE_ARCHIVE)
 		{
-			m_ID = string.Empty;
-			m_SessionID = DateTime.MinValue;
 			m_ClassCode = string.Empty;
 			m_OverClassCode = string.Empty;
 			m_OriginalFilePath = string.Empty;
@@ -212,36 +201,6 @@ namespace Melratro.Dordanor.Tm.Archive
 		#endregion Constructor(s)
 
 		#region Public Properties
-
-		/// <summary>
-		/// The file ID of the send (the send profile's ID), with SessionID the record key.
-		/// </summary>
-		public string ID
-		{
-			get
-			{
-				return m_ID;
-			}
-			set
-			{
-				m_ID = value;
-			}
-		}
-
-		/// <summary>
-		/// The start time of the session that queued the send, stored to the whole second.
-		/// </summary>
-		public DateTime SessionID
-		{
-			get
-			{
-				return m_SessionID;
-			}
-			set
-			{
-				m_SessionID = value;
-			}
-		}
 
 		/// <summary>
 		/// The send class code the file was queued under.
@@ -607,122 +566,13 @@ namespace Melratro.Dordanor.Tm.Archive
 
 		#endregion Public Properties
 
-		#region ISessionArchive Members
-
-		/// <summary>
-		/// Gets the statement that adds the row; TMSessionArchiveManager binds its values.
-		/// </summary>
-		public string GetAddSessionArchiveCommand()
-		{
-			return INSERT_ARCHIVE;
-		}
-
-		/// <summary>
-		/// Gets the statement that reads every send of a session. The text is the same for any
-		/// start time: its two marks take the bounds of the start time's second, which
-		/// GetFullSessionArchiveList binds.
-		/// </summary>
-		/// <param name="startDateTime">The start time of the session.</param>
-		public string GetSessionSearchCommand(DateTime startDateTime)
-		{
-			return SELECT_SESSION_ARCHIVES;
-		}
-
-		/// <summary>
-		/// Gets the statement that finds the row of this archive (by session and ID);
-		/// TMSessionArchiveManager binds its values.
-		/// </summary>
-		public string GetSessionArchiveSearchCommand()
-		{
-			return SELECT_ARCHIVE_KEY;
-		}
-
-		/// <summary>
-		/// Gets the statement that updates the row of this archive; TMSessionArchiveManager binds
-		/// its values.
-		/// </summary>
-		public string GetUpdateSessionArchiveCommand()
-		{
-			return UPDATE_ARCHIVE;
-		}
-
-		/// <summary>
-		/// Gets the key of the archive within saved sessions:
-		/// TMSessionArchiveManager.CreateUniqueSessionArchiveID(ID, SessionID). (A live session
-		/// keys its sends by ID alone.)
-		/// </summary>
-		public string GetSessionArchiveCombinationKey()
-		{
-			return TMSessionArchiveManager.CreateUniqueSessionArchiveID(m_ID, m_SessionID);
-		}
-
-		/// <summary>
-		/// Reads every send of a session.
-		/// </summary>
-		/// <param name="startDateTime">The start time of the session, matched to the whole
-		/// second.</param>
-		/// <param name="connection">An open logging database connection.</param>
-		/// <returns>The sends (SessionSendArchive) keyed by GetSessionArchiveCombinationKey, in the
-		/// order they were stored.</returns>
-		public OrderedHashtable GetFullSessionArchiveList(DateTime startDateTime, OleDbConnection connection)
-		{
-			OrderedHashtable archives = new OrderedHashtable();
-			using (OleDbCommand command = new OleDbCommand(GetSessionSearchCommand(startDateTime), connection))
-			{
-				TMSessionArchiveManager.AddSessionBoundParameters(command, startDateTime);
-				using (OleDbDataReader reader = command.ExecuteReader())
-				{
-					while (reader.Read())
-					{
-						SessionSendArchive archive = PopulateSessionSendArchive(reader);
-						archives.Add(archive.GetSessionArchiveCombinationKey(), archive);
-					}
-				}
-			}
-			return archives;
-		}
-
-		#endregion ISessionArchive Members
-
-		#region ISessionArchiveParameters Members
-
-		void ISessionArchiveParameters.AddInsertParameters(OleDbCommand command)
-		{
-			command.Parameters.AddWithValue("@ID", TMSessionArchiveManager.ToDbText(m_ID));
-			command.Parameters.AddWithValue("@SessionID", TMSessionArchiveManager.ToSessionSecond(m_SessionID));
-			AddValueParameters(command);
-			command.Parameters.AddWithValue("@DateTimeReceived", TMSessionArchiveManager.ToDbDate(m_DateTimeReceived));
-		}
-
-		void ISessionArchiveParameters.AddUpdateParameters(OleDbCommand command)
-		{
-			AddValueParameters(command);
-			AddKeyParameters(command);
-		}
-
-		void ISessionArchiveParameters.AddSearchParameters(OleDbCommand command)
-		{
-			AddKeyParameters(command);
-		}
-
-		#endregion ISessionArchiveParameters Members
-
-		#region Private Methods
-
-		/// <summary>
-		/// Adds the parameters of the key: the session's bounds, then the ID.
-		/// </summary>
-		private void AddKeyParameters(OleDbCommand command)
-		{
-			TMSessionArchiveManager.AddSessionBoundParameters(command, m_SessionID);
-			command.Parameters.AddWithValue("@ID", TMSessionArchiveManager.ToDbText(m_ID));
-		}
+		#region Internal Methods
 
 		/// <summary>
 		/// Adds the parameters of the columns from ClassCode to DateTimeSent, in the order of the
 		/// SET list of UPDATE_ARCHIVE and of the column list of INSERT_ARCHIVE after its key.
 		/// </summary>
-		private void AddValueParameters(OleDbCommand command)
+		internal override void AddValueParameters(OleDbCommand command)
 		{
 			command.Parameters.AddWithValue("@ClassCode", TMSessionArchiveManager.ToDbText(m_ClassCode));
 			command.Parameters.AddWithValue("@OverClassCode", TMSessionArchiveManager.ToDbText(m_OverClassCode));
@@ -750,9 +600,18 @@ namespace Melratro.Dordanor.Tm.Archive
 		}
 
 		/// <summary>
+		/// Adds the parameter of DateTimeReceived, which only INSERT_ARCHIVE writes (see the class
+		/// remarks).
+		/// </summary>
+		internal override void AddInsertOnlyParameters(OleDbCommand command)
+		{
+			command.Parameters.AddWithValue("@DateTimeReceived", TMSessionArchiveManager.ToDbDate(m_DateTimeReceived));
+		}
+
+		/// <summary>
 		/// Creates a SessionSendArchive from a row of SELECT_SESSION_ARCHIVES.
 		/// </summary>
-		private static SessionSendArchive PopulateSessionSendArchive(OleDbDataReader reader)
+		internal override SessionFileArchive PopulateArchive(OleDbDataReader reader)
 		{
 			SessionSendArchive archive = new SessionSendArchive();
 			archive.ID = TMSessionArchiveManager.ReadText(reader["ID"]);
@@ -784,6 +643,6 @@ namespace Melratro.Dordanor.Tm.Archive
 			return archive;
 		}
 
-		#endregion Private Methods
+		#endregion Internal Methods
 	}
 }

@@ -83,7 +83,7 @@ namespace Melratro.Dordanor.Tm.Archive
 		/// <returns>The archives (SendFileArchive), keyed by ID, in the order read.</returns>
 		public static OrderedHashtable GetSendFileArchives(OleDbConnection connection)
 		{
-			CheckConnection(connection);
+			TMSessionArchiveManager.CheckConnection(connection);
 
 			OrderedHashtable archives = new OrderedHashtable();
 			using (OleDbCommand command = new OleDbCommand(SELECT_ALL, connection))
@@ -108,12 +108,12 @@ namespace Melratro.Dordanor.Tm.Archive
 		/// <returns>The archive, or null when there is none for the ID.</returns>
 		public static SendFileArchive GetSendFileArchive(string id, OleDbConnection connection)
 		{
-			CheckConnection(connection);
+			TMSessionArchiveManager.CheckConnection(connection);
 
 			SendFileArchive archive = null;
 			using (OleDbCommand command = new OleDbCommand(SELECT_BY_ID, connection))
 			{
-				command.Parameters.AddWithValue("@ID", ToDbText(id));
+				command.Parameters.AddWithValue("@ID", TMSessionArchiveManager.ToDbText(id));
 				using (OleDbDataReader reader = command.ExecuteReader())
 				{
 					if (reader.Read())
@@ -142,7 +142,7 @@ namespace Melratro.Dordanor.Tm.Archive
 			{
 				throw new ArgumentException("The archive ID cannot be null or blank.", "archive");
 			}
-			CheckConnection(connection);
+			TMSessionArchiveManager.CheckConnection(connection);
 
 			if (DoesSendFileArchiveExist(archive.ID, connection))
 			{
@@ -172,12 +172,12 @@ namespace Melratro.Dordanor.Tm.Archive
 		/// <param name="connection">An open logging database connection.</param>
 		public static void MarkSendFileArchiveAsReceived(string fileId, DateTime dateTimeReceived, OleDbConnection connection)
 		{
-			CheckConnection(connection);
+			TMSessionArchiveManager.CheckConnection(connection);
 
 			using (OleDbCommand command = new OleDbCommand(UPDATE_RECEIVED, connection))
 			{
-				command.Parameters.AddWithValue("@DateTimeReceived", ToDbDate(dateTimeReceived));
-				command.Parameters.AddWithValue("@ID", ToDbText(fileId));
+				command.Parameters.AddWithValue("@DateTimeReceived", TMSessionArchiveManager.ToDbDate(dateTimeReceived));
+				command.Parameters.AddWithValue("@ID", TMSessionArchiveManager.ToDbText(fileId));
 				command.ExecuteNonQuery();
 			}
 		}
@@ -192,7 +192,7 @@ namespace Melratro.Dordanor.Tm.Archive
 		/// before the method returns, so the archives can be deleted at once.</returns>
 		public static OrderedHashtable GetExpiredSendFileArchives(OleDbConnection connection)
 		{
-			CheckConnection(connection);
+			TMSessionArchiveManager.CheckConnection(connection);
 
 			OrderedHashtable expiredArchives = new OrderedHashtable();
 			DateTime now = DateTime.Now;
@@ -232,7 +232,7 @@ namespace Melratro.Dordanor.Tm.Archive
 				connection.Open();
 				using (OleDbCommand command = new OleDbCommand(DELETE_ARCHIVE, connection))
 				{
-					command.Parameters.AddWithValue("@ID", ToDbText(archive.ID));
+					command.Parameters.AddWithValue("@ID", TMSessionArchiveManager.ToDbText(archive.ID));
 					command.ExecuteNonQuery();
 				}
 			}
@@ -256,7 +256,7 @@ namespace Melratro.Dordanor.Tm.Archive
 				using (OleDbCommand command = new OleDbCommand(UPDATE_ARCHIVE_DAYS, connection))
 				{
 					command.Parameters.AddWithValue("@ArchiveDays", sendClass.ArchiveDays);
-					command.Parameters.AddWithValue("@ClassCode", ToDbText(sendClass.ClassCode));
+					command.Parameters.AddWithValue("@ClassCode", TMSessionArchiveManager.ToDbText(sendClass.ClassCode));
 					command.ExecuteNonQuery();
 				}
 			}
@@ -298,24 +298,13 @@ namespace Melratro.Dordanor.Tm.Archive
 		#region Private Methods
 
 		/// <summary>
-		/// Throws unless the connection is given.
-		/// </summary>
-		private static void CheckConnection(OleDbConnection connection)
-		{
-			if (connection == null)
-			{
-				throw new ArgumentNullException("connection", "The parameter cannot be null.");
-			}
-		}
-
-		/// <summary>
 		/// Checks whether the table has a row for the ID.
 		/// </summary>
 		private static bool DoesSendFileArchiveExist(string id, OleDbConnection connection)
 		{
 			using (OleDbCommand command = new OleDbCommand(SELECT_ID_EXISTS, connection))
 			{
-				command.Parameters.AddWithValue("@ID", ToDbText(id));
+				command.Parameters.AddWithValue("@ID", TMSessionArchiveManager.ToDbText(id));
 				using (OleDbDataReader reader = command.ExecuteReader())
 				{
 					return reader.Read();
@@ -355,24 +344,24 @@ namespace Melratro.Dordanor.Tm.Archive
 		private static void AddArchiveValueParameters(OleDbCommand command, SendFileArchive archive)
 		{
 			command.Parameters.AddWithValue("@ArchiveDays", archive.ArchiveDays);
-			command.Parameters.AddWithValue("@ClassCode", ToDbText(archive.ClassCode));
-			command.Parameters.AddWithValue("@OverClassCode", ToDbText(archive.OverClassCode));
+			command.Parameters.AddWithValue("@ClassCode", TMSessionArchiveManager.ToDbText(archive.ClassCode));
+			command.Parameters.AddWithValue("@OverClassCode", TMSessionArchiveManager.ToDbText(archive.OverClassCode));
 			command.Parameters.AddWithValue("@Compressed", archive.Compressed);
-			command.Parameters.AddWithValue("@CompressedFilePath", ToDbText(archive.CompressedFilePath));
+			command.Parameters.AddWithValue("@CompressedFilePath", TMSessionArchiveManager.ToDbText(archive.CompressedFilePath));
 			command.Parameters.AddWithValue("@CompressedType", (int)archive.CompressedType);
-			command.Parameters.AddWithValue("@DateTimeReceived", ToDbDate(archive.DateTimeReceived));
-			command.Parameters.AddWithValue("@DateTimeSent", ToDbDate(archive.DateTimeSent));
+			command.Parameters.AddWithValue("@DateTimeReceived", TMSessionArchiveManager.ToDbDate(archive.DateTimeReceived));
+			command.Parameters.AddWithValue("@DateTimeSent", TMSessionArchiveManager.ToDbDate(archive.DateTimeSent));
 			command.Parameters.AddWithValue("@NumberOfSends", archive.NumberOfSends);
-			command.Parameters.AddWithValue("@OriginalFilePath", ToDbText(archive.OriginalFilePath));
+			command.Parameters.AddWithValue("@OriginalFilePath", TMSessionArchiveManager.ToDbText(archive.OriginalFilePath));
 			command.Parameters.AddWithValue("@OriginalFileSize", archive.OriginalFileSize);
 			command.Parameters.AddWithValue("@CompressedFileSize", archive.CompressedFileSize);
-			command.Parameters.AddWithValue("@ReceiveAccount", ToDbText(archive.ReceiveAccount));
-			command.Parameters.AddWithValue("@ReceiveUserID", ToDbText(archive.ReceiveUserID));
-			command.Parameters.AddWithValue("@SendAccount", ToDbText(archive.SendAccount));
-			command.Parameters.AddWithValue("@SendUserID", ToDbText(archive.SendUserID));
-			command.Parameters.AddWithValue("@SiteCode", ToDbText(archive.SiteCode));
+			command.Parameters.AddWithValue("@ReceiveAccount", TMSessionArchiveManager.ToDbText(archive.ReceiveAccount));
+			command.Parameters.AddWithValue("@ReceiveUserID", TMSessionArchiveManager.ToDbText(archive.ReceiveUserID));
+			command.Parameters.AddWithValue("@SendAccount", TMSessionArchiveManager.ToDbText(archive.SendAccount));
+			command.Parameters.AddWithValue("@SendUserID", TMSessionArchiveManager.ToDbText(archive.SendUserID));
+			command.Parameters.AddWithValue("@SiteCode", TMSessionArchiveManager.ToDbText(archive.SiteCode));
 			command.Parameters.AddWithValue("@EDI", archive.EDI);
-			command.Parameters.AddWithValue("@EDIAlias", ToDbText(archive.EDIAlias));
+			command.Parameters.AddWithValue("@EDIAlias", TMSessionArchiveManager.ToDbText(archive.EDIAlias));
 		}
 
 		/// <summary>
@@ -383,80 +372,27 @@ namespace Melratro.Dordanor.Tm.Archive
 		private static SendFileArchive PopulateSendFileArchive(OleDbDataReader reader)
 		{
 			SendFileArchive archive = new SendFileArchive();
-			archive.ID = ReadText(reader["ID"]);
-			archive.ArchiveDays = ReadInt(reader["ArchiveDays"]);
-			archive.ClassCode = ReadText(reader["ClassCode"]);
-			archive.OverClassCode = ReadText(reader["OverClassCode"]);
-			archive.Compressed = ReadBool(reader["Compressed"]);
-			archive.CompressedFilePath = ReadText(reader["CompressedFilePath"]);
-			archive.CompressedType = (CompressionType)ReadInt(reader["CompressedType"]);
-			archive.DateTimeReceived = ReadDate(reader["DateTimeReceived"]);
-			archive.DateTimeSent = ReadDate(reader["DateTimeSent"]);
-			archive.NumberOfSends = ReadInt(reader["NumberOfSends"]);
-			archive.OriginalFilePath = ReadText(reader["OriginalFilePath"]);
-			archive.OriginalFileSize = ReadInt(reader["OriginalFileSize"]);
-			archive.CompressedFileSize = ReadInt(reader["CompressedFileSize"]);
-			archive.ReceiveAccount = ReadText(reader["ReceiveAccount"]);
-			archive.ReceiveUserID = ReadText(reader["ReceiveUserID"]);
-			archive.SendAccount = ReadText(reader["SendAccount"]);
-			archive.SendUserID = ReadText(reader["SendUserID"]);
-			archive.SiteCode = ReadText(reader["SiteCode"]);
-			archive.EDI = ReadBool(reader["EDI"]);
-			archive.EDIAlias = ReadText(reader["EDIAlias"]);
+			archive.ID = TMSessionArchiveManager.ReadText(reader["ID"]);
+			archive.ArchiveDays = TMSessionArchiveManager.ReadInt(reader["ArchiveDays"]);
+			archive.ClassCode = TMSessionArchiveManager.ReadText(reader["ClassCode"]);
+			archive.OverClassCode = TMSessionArchiveManager.ReadText(reader["OverClassCode"]);
+			archive.Compressed = TMSessionArchiveManager.ReadBool(reader["Compressed"]);
+			archive.CompressedFilePath = TMSessionArchiveManager.ReadText(reader["CompressedFilePath"]);
+			archive.CompressedType = (CompressionType)TMSessionArchiveManager.ReadInt(reader["CompressedType"]);
+			archive.DateTimeReceived = TMSessionArchiveManager.ReadDate(reader["DateTimeReceived"]);
+			archive.DateTimeSent = TMSessionArchiveManager.ReadDate(reader["DateTimeSent"]);
+			archive.NumberOfSends = TMSessionArchiveManager.ReadInt(reader["NumberOfSends"]);
+			archive.OriginalFilePath = TMSessionArchiveManager.ReadText(reader["OriginalFilePath"]);
+			archive.OriginalFileSize = TMSessionArchiveManager.ReadInt(reader["OriginalFileSize"]);
+			archive.CompressedFileSize = TMSessionArchiveManager.ReadInt(reader["CompressedFileSize"]);
+			archive.ReceiveAccount = TMSessionArchiveManager.ReadText(reader["ReceiveAccount"]);
+			archive.ReceiveUserID = TMSessionArchiveManager.ReadText(reader["ReceiveUserID"]);
+			archive.SendAccount = TMSessionArchiveManager.ReadText(reader["SendAccount"]);
+			archive.SendUserID = TMSessionArchiveManager.ReadText(reader["SendUserID"]);
+			archive.SiteCode = TMSessionArchiveManager.ReadText(reader["SiteCode"]);
+			archive.EDI = TMSessionArchiveManager.ReadBool(reader["EDI"]);
+			archive.EDIAlias = TMSessionArchiveManager.ReadText(reader["EDIAlias"]);
 			return archive;
-		}
-
-		/// <summary>
-		/// The value to store for a text: the text columns are NOT NULL, so null becomes blank.
-		/// </summary>
-		private static string ToDbText(string value)
-		{
-			return (value == null) ? string.Empty : value;
-		}
-
-		/// <summary>
-		/// The value to store for a date: DateTime.MinValue (unset) becomes NULL. Others are kept
-		/// to the whole second, the precision a Jet date holds.
-		/// </summary>
-		private static object ToDbDate(DateTime value)
-		{
-			if (value == DateTime.MinValue)
-			{
-				return DBNull.Value;
-			}
-			return new DateTime(value.Ticks - (value.Ticks % TimeSpan.TicksPerSecond), value.Kind);
-		}
-
-		/// <summary>
-		/// Reads a text column; NULL reads as blank.
-		/// </summary>
-		private static string ReadText(object value)
-		{
-			return (value == null || value is DBNull) ? string.Empty : (string)value;
-		}
-
-		/// <summary>
-		/// Reads a Long column; NULL reads as 0.
-		/// </summary>
-		private static int ReadInt(object value)
-		{
-			return (value == null || value is DBNull) ? 0 : Convert.ToInt32(value);
-		}
-
-		/// <summary>
-		/// Reads a Bit column; NULL reads as false.
-		/// </summary>
-		private static bool ReadBool(object value)
-		{
-			return (value == null || value is DBNull) ? false : Convert.ToBoolean(value);
-		}
-
-		/// <summary>
-		/// Reads a DateTime column; NULL reads as DateTime.MinValue (unset).
-		/// </summary>
-		private static DateTime ReadDate(object value)
-		{
-			return (value == null || value is DBNull) ? DateTime.MinValue : (DateTime)value;
 		}
 
 		/// <summary>

@@ -323,6 +323,49 @@ namespace Melratro.Dordanor.Tm.Archive
 		#region Internal Methods
 
 		/// <summary>
+		/// Throws unless the connection is given.
+		/// </summary>
+		internal static void CheckConnection(OleDbConnection connection)
+		{
+			if (connection == null)
+			{
+				throw new ArgumentNullException("connection", "The parameter cannot be null.");
+			}
+		}
+
+		/// <summary>
+		/// Reads the archives of one kind that belong to a session, for the
+		/// GetFullSessionArchiveList of every session archive of this namespace: runs the kind's
+		/// session search command with the bounds of the start time's second bound to its two
+		/// marks, and keys each archive read by its GetSessionArchiveCombinationKey.
+		/// </summary>
+		/// <param name="sessionSearchCommand">The GetSessionSearchCommand of the kind.</param>
+		/// <param name="startDateTime">The start time of the session, matched to the whole
+		/// second.</param>
+		/// <param name="connection">An open logging database connection.</param>
+		/// <param name="populate">Makes an archive of the current row of the reader.</param>
+		/// <returns>The archives keyed by GetSessionArchiveCombinationKey, in the order they were
+		/// stored.</returns>
+		internal static OrderedHashtable ReadSessionArchives(string sessionSearchCommand, DateTime startDateTime,
+			OleDbConnection connection, Func<OleDbDataReader, ISessionArchive> populate)
+		{
+			OrderedHashtable archives = new OrderedHashtable();
+			using (OleDbCommand command = new OleDbCommand(sessionSearchCommand, connection))
+			{
+				AddSessionBoundParameters(command, startDateTime);
+				using (OleDbDataReader reader = command.ExecuteReader())
+				{
+					while (reader.Read())
+					{
+						ISessionArchive archive = populate(reader);
+						archives.Add(archive.GetSessionArchiveCombinationKey(), archive);
+					}
+				}
+			}
+			return archives;
+		}
+
+		/// <summary>
 		/// Binds the two marks of SESSION_CONDITION: the start time's whole second and the next
 		/// second.
 		/// </summary>
@@ -397,17 +440,6 @@ namespace Melratro.Dordanor.Tm.Archive
 		#endregion Internal Methods
 
 		#region Private Methods
-
-		/// <summary>
-		/// Throws unless the connection is given.
-		/// </summary>
-		private static void CheckConnection(OleDbConnection connection)
-		{
-			if (connection == null)
-			{
-				throw new ArgumentNullException("connection", "The parameter cannot be null.");
-			}
-		}
 
 		/// <summary>
 		/// The start time to the whole second as yyyyMMddHHmmss, the same in every culture.
