@@ -35,11 +35,7 @@ namespace Melratro.Dordanor.Tm
 		/// <summary>The class that stands for an explicit blank over class.</summary>
 		private const string BLANK_OVER_CLASS = "Z*BLK*Z";
 
-		/// <summary>How much of an error answer goes into the exception's message.</summary>
-		private const int MAX_ERROR_TEXT = 200;
-
 		private HttpClient m_Client = null;
-		private Mailbox m_Mailbox = null;
 		private DORDANORUser m_User = null;
 
 		#endregion Private Data Members
@@ -93,10 +89,6 @@ namespace Melratro.Dordanor.Tm
 		/// <param name="sessionLog">The session's log; may be null.</param>
 		protected override void StartMailboxSession(Mailbox mailbox, StreamWriter sessionLog)
 		{
-			if (mailbox == null)
-			{
-				throw new ArgumentNullException("mailbox", "The parameter cannot be null.");
-			}
 
 			if (sessionLog != null)
 			{
@@ -107,7 +99,6 @@ namespace Melratro.Dordanor.Tm
 			{
 				m_Client = TMFileTransferHelper.GetHttpClient();
 			}
-			m_Mailbox = mailbox;
 			m_User = new DORDANORUser();
 			TMFileTransferWSEHelper.PrepareForFileTransfer(mailbox, m_User, Site.ServerAddress, AbortToken);
 
@@ -154,11 +145,6 @@ namespace Melratro.Dordanor.Tm
 		/// <param name="file">The file of the ack list.</param>
 		protected override void MarkFileAsAcknowledged(TransferFile file)
 		{
-			if (file == null)
-			{
-				throw new ArgumentNullException("file", "The parameter cannot be null.");
-			}
-
 			using (Send(HttpMethod.Delete, "acks/" + Uri.EscapeDataString(file.FileID ?? ""), null, null, AbortToken))
 			{
 			}
@@ -174,65 +160,33 @@ namespace Melratro.Dordanor.Tm
 		}
 
 		/// <summary>
-		/// Downloads a file (GET .../inbox/{fileId}) into the folder under its original name (or
-		/// its remote name), overwriting a file of that name. The service moves the file to its
-		/// sender's ack box as it hands it out. The bytes are kept as sent whatever the file's
-		/// Binary flag says.
+		/// Downloads a file (GET .../inbox/{fileId}) into a new .tmp file of the folder. The
+		/// service moves the file to its sender's ack box as it hands it out. The bytes are kept
+		/// as sent whatever the file's Binary flag says.
 		/// </summary>
 		/// <param name="file">The file of the inbox list.</param>
 		/// <param name="destinationDirectory">The folder to save the file in.</param>
 		/// <returns>The full path of the saved file.</returns>
 		protected override string ReceiveFile(TransferFile file, string destinationDirectory)
 		{
-			if (file == null)
-			{
-				throw new ArgumentNullException("file", "The parameter cannot be null.");
-			}
-			if (destinationDirectory == null || destinationDirectory.Length == 0)
-			{
-				throw new ArgumentException("The parameter cannot be null or blank.", "destinationDirectory");
-			}
-
-			if (!Directory.Exists(destinationDirectory))
-			{
-				Directory.CreateDirectory(destinationDirectory);
-			}
-			string savePath = Path.Combine(destinationDirectory, GetLocalFileName(file));
 			CancellationToken cancelToken = AbortToken;
-
 			using (HttpResponseMessage response = Send(HttpMethod.Get, "inbox/" + Uri.EscapeDataString(file.FileID ?? ""), null, null, cancelToken, HttpCompletionOption.ResponseHeadersRead))
 			{
-				bool saved = false;
 				try
 				{
 					// Not every framework's body stream watches the abort signal in its reads;
 					// closing the answer ends such a read as well.
 					using (cancelToken.Register(response.Dispose))
 					using (Stream body = response.Content.ReadAsStreamAsync().GetAwaiter().GetResult())
-					using (FileStream saveStream = new FileStream(savePath, FileMode.Create, FileAccess.Write, FileShare.None))
 					{
-						body.CopyToAsync(saveStream, 81920, cancelToken).GetAwaiter().GetResult();
-						long? expectedLength = response.Content.Headers.ContentLength;
-						if (expectedLength.HasValue && expectedLength.Value != saveStream.Length)
-						{
-							throw new TransferManagerException("The download of file " + file.FileID + " ended after " + saveStream.Length + " of " + expectedLength.Value + " bytes.");
-						}
+						return new ReceiveFileHandler().SaveRecvStreamToTempFile(body, destinationDirectory).GetAwaiter().GetResult();
 					}
-					saved = true;
 				}
 				catch (Exception ex) when (cancelToken.IsCancellationRequested && !(ex is OperationCanceledException))
 				{
 					throw new OperationCanceledException("The download of file " + file.FileID + " was aborted.", ex, cancelToken);
 				}
-				finally
-				{
-					if (!saved && File.Exists(savePath))
-					{
-						File.Delete(savePath);
-					}
-				}
 			}
-			return savePath;
 		}
 
 		/// <summary>
@@ -245,21 +199,7 @@ namespace Melratro.Dordanor.Tm
 		/// <returns>The FileID of the stored record; "" when the answer had none.</returns>
 		protected override string SendFile(TransferFile file, string sendingDirectory)
 		{
-			if (file == null)
-			{
-				throw new ArgumentNullException("file", "The parameter cannot be null.");
-			}
-
-			string fileName = file.OriginalFileName;
-			if (file.Compressed && file.CompressedFileName != null && file.CompressedFileName.Length > 0)
-			{
-				fileName = file.CompressedFileName;
-			}
-			string sendPath = Path.Combine(sendingDirectory ?? "", fileName ?? "");
-			if (!File.Exists(sendPath))
-			{
-				throw new FileNotFoundException("The file to send was not found: " + sendPath, sendPath);
-			}
+			string sendPath = GetSendFilePath(file, sendingDirectory);
 			long length = new FileInfo(sendPath).Length;
 			if (length > int.MaxValue)
 			{
@@ -339,115 +279,49 @@ namespace Melratro.Dordanor.Tm
 		/// <param name="completion">When the answer counts as arrived: its headers or all of it.</param>
 		private HttpResponseMessage Send(HttpMethod method, string relativePath, string fileRecord, string contentPath, CancellationToken cancelToken, HttpCompletionOption completion)
 		{
-			if (m_User == null || m_Client == null)
+			if (m_User.Token.IsExpiring())
 			{
-				throw new TransferManagerException("The DORDANOR mailbox is not logged in.");
-			}
-			if (m_User.Token == null || m_User.Token.IsExpiring())
-			{
-				RenewToken(cancelToken);
+				AuthService authService = new AuthService(TMFileTransferHelper.DORDANOR_GENERAL_TIMEOUT, Site.ServerAddress);
+				m_User.Token = authService.RefreshAccessToken(m_User.Token.refresh_token, cancelToken);
 			}
 
 			Uri uri = new Uri(URL_SCHEME + Site.ServerAddress + "/api/mailboxes/" + Uri.EscapeDataString(m_User.MailboxName) + "/" + relativePath);
-			for (int attempt = 1; ; attempt++)
+			HttpResponseMessage response;
+			using (HttpRequestMessage request = new HttpRequestMessage(method, uri))
 			{
-				HttpResponseMessage response;
-				using (HttpRequestMessage request = new HttpRequestMessage(method, uri))
+				request.Headers.Authorization = new AuthenticationHeaderValue("Bearer", m_User.Token.access_token);
+				if (fileRecord != null)
 				{
-					request.Headers.Authorization = new AuthenticationHeaderValue("Bearer", m_User.Token.access_token);
-					if (fileRecord != null)
-					{
-						request.Headers.TryAddWithoutValidation(FILE_RECORD_HEADER, fileRecord);
-					}
-					if (contentPath != null)
-					{
-						StreamContent content = new StreamContent(new FileStream(contentPath, FileMode.Open, FileAccess.Read, FileShare.Read), 81920);
-						content.Headers.ContentType = new MediaTypeHeaderValue("application/octet-stream");
-						request.Content = content;
-					}
-
-					try
-					{
-						response = m_Client.SendAsync(request, completion, cancelToken).GetAwaiter().GetResult();
-					}
-					catch (OperationCanceledException ex) when (!cancelToken.IsCancellationRequested)
-					{
-						throw new TransferManagerException("The DORDANOR service at " + Site.ServerAddress + " did not answer " + method + " " + uri.AbsolutePath + " within " + (m_Client.Timeout.TotalMilliseconds / 1000) + " seconds.", ex);
-					}
-					catch (Exception ex) when (cancelToken.IsCancellationRequested && !(ex is OperationCanceledException))
-					{
-						// An abort that closed the connection under the call.
-						throw new OperationCanceledException(method + " " + uri.AbsolutePath + " was aborted.", ex, cancelToken);
-					}
+					request.Headers.TryAddWithoutValidation(FILE_RECORD_HEADER, fileRecord);
+				}
+				if (contentPath != null)
+				{
+					StreamContent content = new StreamContent(new FileStream(contentPath, FileMode.Open, FileAccess.Read, FileShare.Read), 81920);
+					content.Headers.ContentType = new MediaTypeHeaderValue("application/octet-stream");
+					request.Content = content;
 				}
 
-				if (response.IsSuccessStatusCode)
-				{
-					return response;
-				}
-
-				HttpStatusCode status = response.StatusCode;
-				string reason = response.ReasonPhrase;
-				string answer = ReadErrorText(response);
-				response.Dispose();
-
-				if (status == HttpStatusCode.Unauthorized && attempt == 1)
-				{
-					RenewToken(cancelToken);
-					continue;
-				}
-				if (status == HttpStatusCode.Conflict)
-				{
-					throw new DORDANORConcurrentMailboxException("The mailbox " + m_User.MailboxName + " is in use by another session (the DORDANOR service answered 409 Conflict to " + method + " " + uri.AbsolutePath + ")." + answer);
-				}
-				throw new TransferManagerException("The DORDANOR service answered " + (int)status + " " + reason + " to " + method + " " + uri.AbsolutePath + "." + answer);
-			}
-		}
-
-		/// <summary>
-		/// Gets a new token: a refresh with the refresh token, or, when that is refused, a new
-		/// login with the mailbox's password.
-		/// </summary>
-		/// <param name="cancelToken">Ends the calls.</param>
-		private void RenewToken(CancellationToken cancelToken)
-		{
-			if (m_User.Token != null && m_User.Token.refresh_token != null && m_User.Token.refresh_token.Length > 0)
-			{
 				try
 				{
-					AuthService authService = new AuthService(TMFileTransferHelper.DORDANOR_GENERAL_TIMEOUT, Site.ServerAddress);
-					m_User.Token = authService.RefreshAccessToken(m_User.Token.refresh_token, cancelToken);
-					return;
+					response = m_Client.SendAsync(request, completion, cancelToken).GetAwaiter().GetResult();
 				}
-				catch (TransferManagerException)
+				catch (Exception ex) when (cancelToken.IsCancellationRequested && !(ex is OperationCanceledException))
 				{
-					// The refresh was refused; the login below decides.
+					// An abort that closed the connection under the call.
+					throw new OperationCanceledException(method + " " + uri.AbsolutePath + " was aborted.", ex, cancelToken);
 				}
 			}
-			TMFileTransferWSEHelper.PrepareForFileTransfer(m_Mailbox, m_User, Site.ServerAddress, cancelToken);
-		}
 
-		/// <summary>
-		/// Reads the start of an error answer for an exception's message.
-		/// </summary>
-		/// <param name="response">The error answer.</param>
-		/// <returns>" " and the text, or "" when there is none.</returns>
-		private static string ReadErrorText(HttpResponseMessage response)
-		{
-			try
+			if (response.IsSuccessStatusCode)
 			{
-				string text = response.Content == null ? "" : response.Content.ReadAsStringAsync().GetAwaiter().GetResult();
-				text = (text ?? "").Trim();
-				if (text.Length > MAX_ERROR_TEXT)
-				{
-					text = text.Substring(0, MAX_ERROR_TEXT) + "...";
-				}
-				return text.Length == 0 ? "" : " " + text;
+				return response;
 			}
-			catch (Exception)
+			response.Dispose();
+			if (response.StatusCode == HttpStatusCode.Conflict)
 			{
-				return "";
+				throw new DORDANORConcurrentMailboxException("The mailbox " + m_User.MailboxName + " is in use by another session (the DORDANOR service answered 409 Conflict to " + method + " " + uri.AbsolutePath + ").");
 			}
+			throw new TransferManagerException("The DORDANOR service answered " + (int)response.StatusCode + " " + response.ReasonPhrase + " to " + method + " " + uri.AbsolutePath + ".");
 		}
 
 		/// <summary>
@@ -574,35 +448,6 @@ namespace Melratro.Dordanor.Tm
 				}
 			}
 			return CompressionType.None;
-		}
-
-		/// <summary>
-		/// Picks the local name of a received file: its original name, else its remote name,
-		/// else its ID, without any folder part (of either kind of slash) and with the
-		/// characters that a file name cannot hold replaced by '_'.
-		/// </summary>
-		/// <param name="file">The received file.</param>
-		/// <returns>The file name.</returns>
-		private static string GetLocalFileName(TransferFile file)
-		{
-			string[] candidates = new string[] { file.OriginalFileName, file.RemoteName, file.FileID };
-			foreach (string candidate in candidates)
-			{
-				if (candidate == null)
-				{
-					continue;
-				}
-				string name = candidate.Substring(candidate.LastIndexOfAny(new char[] { '\\', '/' }) + 1).Trim();
-				foreach (char invalid in Path.GetInvalidFileNameChars())
-				{
-					name = name.Replace(invalid, '_');
-				}
-				if (name.Length > 0 && name != "." && name != "..")
-				{
-					return name;
-				}
-			}
-			throw new TransferManagerException("The received file has no name and no ID.");
 		}
 
 		#endregion Private Methods

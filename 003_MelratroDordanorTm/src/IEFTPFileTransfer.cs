@@ -38,7 +38,7 @@ namespace Melratro.Dordanor.Tm
 	/// Information Exchange keeps no acknowledgment box: receipts arrive as messages.
 	/// </para>
 	/// </summary>
-	public class IEFTPFileTransfer : TMFileTransfer, IDistributionLists
+	public class IEFTPFileTransfer : IEFileTransfer
 	{
 		#region Constants
 
@@ -49,7 +49,6 @@ namespace Melratro.Dordanor.Tm
 		private const int BUFFER_SIZE = 65536;
 		private const string ROOT_DIRECTORY = "/";
 		private const string NO_CLASS = "*";
-		private const string TEMP_FILE_EXTENSION = ".tmp";
 
 		private const SslProtocols TLS_PROTOCOLS = SslProtocols.Tls12 | SslProtocols.Tls11 | SslProtocols.Tls;
 
@@ -60,12 +59,6 @@ namespace Melratro.Dordanor.Tm
 		private static readonly Regex m_ListLine = new Regex(@"^(\S+)\s+(\S+)\s+(\S+)\s+(\S+)\s+([YNyn])\s+(\d+)\s+(\d{14})\s(.+)$");
 		private static readonly Regex m_PassiveReply = new Regex(@"(\d+),\s*(\d+),\s*(\d+),\s*(\d+),\s*(\d+),\s*(\d+)");
 		private static readonly Regex m_MessageIDReply = new Regex(@"MSGID=(\S+)");
-
-		private bool m_SendIEAcknowledgmentCommand = false;
-		private ArrayList m_DistributionLists = null;
-
-		private Mailbox m_Mailbox = null;
-		private StreamWriter m_SessionLog = null;
 
 		private readonly object m_ConnectionLock = new object();
 		private string m_Host = "";
@@ -90,42 +83,6 @@ namespace Melratro.Dordanor.Tm
 		}
 
 		#endregion Constructor(s)
-
-		#region Public Properties
-
-		/// <summary>
-		/// Information Exchange has no acknowledgment box: a partner's receipt comes back as a
-		/// message in the inbox when "site msgrcpts d" asked for it.
-		/// </summary>
-		public override bool AcksSupported
-		{
-			get { return false; }
-		}
-
-		/// <summary>
-		/// True to ask Information Exchange ("site msgrcpts d") for delivery receipts of the files
-		/// sent in this session.
-		/// </summary>
-		public bool SendIEAcknowledgmentCommand
-		{
-			set { m_SendIEAcknowledgmentCommand = value; }
-		}
-
-		#endregion Public Properties
-
-		#region IDistributionLists Members
-
-		/// <summary>
-		/// Keeps the distribution lists (IEDistributionList items); each is defined on the server
-		/// right after the login.
-		/// </summary>
-		/// <param name="DistributionLists">The IEDistributionList items.</param>
-		public void ApplyDistributionLists(ArrayList DistributionLists)
-		{
-			m_DistributionLists = DistributionLists;
-		}
-
-		#endregion IDistributionLists Members
 
 		#region Public Methods
 
@@ -157,11 +114,7 @@ namespace Melratro.Dordanor.Tm
 					Connect(token);
 					Login();
 					Expect(TMFileTransferInfoExchHelper.SHORT_NAME_SITE_COMMAND);
-					if (m_SendIEAcknowledgmentCommand)
-					{
-						SendOptionalCommand(TMFileTransferInfoExchHelper.SITE_IEACKNOWLEDGEMENTS, "The request for delivery receipts");
-					}
-					DefineDistributionLists();
+					SendSessionCommands();
 				}
 				catch
 				{
@@ -203,22 +156,6 @@ namespace Melratro.Dordanor.Tm
 		}
 
 		/// <summary>
-		/// Information Exchange keeps no acknowledgment box.
-		/// </summary>
-		protected override TransferFile[] ListInAckBox()
-		{
-			return TMFileTransferInfoExchHelper.ListInAckBox();
-		}
-
-		/// <summary>
-		/// Not supported: Information Exchange keeps no acknowledgment box (AcksSupported is false).
-		/// </summary>
-		protected override void MarkFileAsAcknowledged(TransferFile file)
-		{
-			throw new NotSupportedException("Information Exchange has no acknowledgment box.");
-		}
-
-		/// <summary>
 		/// Lists the mailbox (LIST in the "filename" list style).
 		/// </summary>
 		protected override TransferFile[] ListInBox()
@@ -253,7 +190,7 @@ namespace Melratro.Dordanor.Tm
 		}
 
 		/// <summary>
-		/// Retrieves the file (RETR) into a new .tmp file of the folder, then deletes it from the
+		/// Retrieves the file (RETR) and saves it as a new .tmp file of the folder, then deletes it from the
 		/// mailbox (DELE), which tells Information Exchange that it was received.
 		/// </summary>
 		/// <returns>The full path of the received file.</returns>
@@ -262,25 +199,12 @@ namespace Melratro.Dordanor.Tm
 			return RunOnConnection(delegate(CancellationToken token)
 			{
 				LeaveEdiDirectory();
-				if (!Directory.Exists(destinationDirectory))
-				{
-					Directory.CreateDirectory(destinationDirectory);
-				}
-				string localPath = Path.Combine(destinationDirectory, Guid.NewGuid().ToString() + TEMP_FILE_EXTENSION);
-				try
-				{
-					Expect(file.Binary ? "TYPE I" : "TYPE A");
-					using (FileStream localFile = new FileStream(localPath, FileMode.Create, FileAccess.Write))
-					{
-						TransferData("RETR " + file.FileID, localFile, null, false, token);
-					}
-					Expect("DELE " + file.FileID);
-				}
-				catch
-				{
-					DeleteQuietly(localPath);
-					throw;
-				}
+				Expect(file.Binary ? "TYPE I" : "TYPE A");
+				MemoryStream received = new MemoryStream();
+				TransferData("RETR " + file.FileID, received, null, false, token);
+				received.Position = 0;
+				string localPath = new ReceiveFileHandler().SaveRecvStreamToTempFile(received, destinationDirectory).GetAwaiter().GetResult();
+				Expect("DELE " + file.FileID);
 				return localPath;
 			});
 		}
@@ -294,13 +218,9 @@ namespace Melratro.Dordanor.Tm
 		{
 			return RunOnConnection(delegate(CancellationToken token)
 			{
+				string localPath = GetSendFilePath(file, sendingDirectory);
 				bool compressedCopy = file.Compressed && file.CompressedFileName != null && file.CompressedFileName.Length > 0;
-				string localName = compressedCopy ? file.CompressedFileName : file.OriginalFileName;
-				string localPath = Path.Combine(sendingDirectory, localName);
-				if (!File.Exists(localPath))
-				{
-					throw new FileNotFoundException("The file to send does not exist.", localPath);
-				}
+				string localName = Path.GetFileName(localPath);
 				string remoteName = (file.OriginalFileName != null && file.OriginalFileName.Length > 0) ? file.OriginalFileName : localName;
 				// A compressed copy is binary whatever the send class says.
 				bool binary = file.Binary || compressedCopy;
@@ -433,41 +353,9 @@ namespace Melratro.Dordanor.Tm
 		}
 
 		/// <summary>
-		/// Defines each distribution list with its IE define command.
-		/// </summary>
-		private void DefineDistributionLists()
-		{
-			if (m_DistributionLists == null)
-			{
-				return;
-			}
-			foreach (object item in m_DistributionLists)
-			{
-				IEDistributionList distributionList = item as IEDistributionList;
-				if (distributionList != null)
-				{
-					string defineCommand;
-					try
-					{
-						defineCommand = distributionList.GetIEDefineCommand();
-					}
-					catch (Exception ex)
-					{
-						WriteLog("Warning: the distribution list " + distributionList.Name + " could not be built: " + ex.Message);
-						continue;
-					}
-					if (defineCommand.Length > 0)
-					{
-						SendOptionalCommand(defineCommand, "The distribution list " + distributionList.Name);
-					}
-				}
-			}
-		}
-
-		/// <summary>
 		/// Sends a command whose refusal is only logged.
 		/// </summary>
-		private void SendOptionalCommand(string command, string what)
+		protected override void SendOptionalCommand(string command, string what)
 		{
 			string replyText;
 			int code = SendCommand(command, out replyText);
@@ -795,24 +683,6 @@ namespace Melratro.Dordanor.Tm
 		}
 
 		/// <summary>
-		/// Writes a detail line of the transfer's own to the session's log.
-		/// </summary>
-		private void WriteLog(string text)
-		{
-			if (m_SessionLog != null)
-			{
-				try
-				{
-					SessionLogHelper.AddDetailLog(m_SessionLog, text);
-				}
-				catch (Exception)
-				{
-					// The log is only informative.
-				}
-			}
-		}
-
-		/// <summary>
 		/// Copies a stream as it is.
 		/// </summary>
 		private static void CopyStream(Stream source, Stream destination)
@@ -849,24 +719,6 @@ namespace Melratro.Dordanor.Tm
 					lastWasCR = (b == '\r');
 				}
 				destination.Write(converted, 0, length);
-			}
-		}
-
-		/// <summary>
-		/// Deletes a partly received file.
-		/// </summary>
-		private static void DeleteQuietly(string path)
-		{
-			try
-			{
-				if (File.Exists(path))
-				{
-					File.Delete(path);
-				}
-			}
-			catch (Exception)
-			{
-				// A partly received file left in the hold folder goes with the folder's clean-up.
 			}
 		}
 

@@ -15,23 +15,17 @@ namespace Melratro.Dordanor.Tm
 	/// Exchange commands that the FTP interface sends (SiteCommand). Information Exchange keeps no
 	/// acknowledgment box: receipts arrive as messages.
 	/// </summary>
-	public class IEPROXYWSFileTransfer : TMFileTransfer, IDistributionLists
+	public class IEPROXYWSFileTransfer : IEFileTransfer
 	{
 		#region Constants
 
 		private const int SERVICE_TIMEOUT = 600000;
-		private const string TEMP_FILE_EXTENSION = ".tmp";
 		private const string SITE_EDI_CLASS = "site ediclass ";
 
 		#endregion Constants
 
 		#region Private Data Members
 
-		private bool m_SendIEAcknowledgmentCommand = false;
-		private ArrayList m_DistributionLists = null;
-
-		private Mailbox m_Mailbox = null;
-		private StreamWriter m_SessionLog = null;
 		private InfoExchangeFileTransfer m_Service = null;
 		private string m_SessionToken = null;
 
@@ -48,42 +42,6 @@ namespace Melratro.Dordanor.Tm
 		}
 
 		#endregion Constructor(s)
-
-		#region Public Properties
-
-		/// <summary>
-		/// Information Exchange has no acknowledgment box: a partner's receipt comes back as a
-		/// message in the inbox when "site msgrcpts d" asked for it.
-		/// </summary>
-		public override bool AcksSupported
-		{
-			get { return false; }
-		}
-
-		/// <summary>
-		/// True to ask Information Exchange ("site msgrcpts d") for delivery receipts of the files
-		/// sent in this session.
-		/// </summary>
-		public bool SendIEAcknowledgmentCommand
-		{
-			set { m_SendIEAcknowledgmentCommand = value; }
-		}
-
-		#endregion Public Properties
-
-		#region IDistributionLists Members
-
-		/// <summary>
-		/// Keeps the distribution lists (IEDistributionList items); each is defined on the service
-		/// right after the login.
-		/// </summary>
-		/// <param name="DistributionLists">The IEDistributionList items.</param>
-		public void ApplyDistributionLists(ArrayList DistributionLists)
-		{
-			m_DistributionLists = DistributionLists;
-		}
-
-		#endregion IDistributionLists Members
 
 		#region Public Methods
 
@@ -120,11 +78,7 @@ namespace Melratro.Dordanor.Tm
 			CallService(delegate
 			{
 				m_SessionToken = m_Service.Login(mailbox.Account, mailbox.UserID, mailbox.Password ?? "");
-				if (m_SendIEAcknowledgmentCommand)
-				{
-					SendOptionalCommand(TMFileTransferInfoExchHelper.SITE_IEACKNOWLEDGEMENTS, "The request for delivery receipts");
-				}
-				DefineDistributionLists();
+				SendSessionCommands();
 				return true;
 			});
 		}
@@ -149,22 +103,6 @@ namespace Melratro.Dordanor.Tm
 			{
 				WriteLog("Information Exchange logout incomplete: " + ex.Message);
 			}
-		}
-
-		/// <summary>
-		/// Information Exchange keeps no acknowledgment box.
-		/// </summary>
-		protected override TransferFile[] ListInAckBox()
-		{
-			return TMFileTransferInfoExchHelper.ListInAckBox();
-		}
-
-		/// <summary>
-		/// Not supported: Information Exchange keeps no acknowledgment box (AcksSupported is false).
-		/// </summary>
-		protected override void MarkFileAsAcknowledged(TransferFile file)
-		{
-			throw new NotSupportedException("Information Exchange has no acknowledgment box.");
 		}
 
 		/// <summary>
@@ -193,28 +131,8 @@ namespace Melratro.Dordanor.Tm
 		protected override string ReceiveFile(TransferFile file, string destinationDirectory)
 		{
 			byte[] content = CallService(delegate { return m_Service.ReceiveFile(RequireToken(), file.FileID); });
-			if (!Directory.Exists(destinationDirectory))
-			{
-				Directory.CreateDirectory(destinationDirectory);
-			}
-			string localPath = Path.Combine(destinationDirectory, Guid.NewGuid().ToString() + TEMP_FILE_EXTENSION);
-			File.WriteAllBytes(localPath, content ?? new byte[0]);
-			try
-			{
-				CallService(delegate { m_Service.MarkFileAsReceived(RequireToken(), file.FileID); return true; });
-			}
-			catch
-			{
-				try
-				{
-					File.Delete(localPath);
-				}
-				catch (Exception)
-				{
-					// A file left in the hold folder goes with the folder's clean-up.
-				}
-				throw;
-			}
+			string localPath = new ReceiveFileHandler().SaveRecvStreamToTempFile(new MemoryStream(content ?? new byte[0]), destinationDirectory).GetAwaiter().GetResult();
+			CallService(delegate { m_Service.MarkFileAsReceived(RequireToken(), file.FileID); return true; });
 			return localPath;
 		}
 
@@ -225,13 +143,9 @@ namespace Melratro.Dordanor.Tm
 		/// <returns>The message ID that the service gave the file.</returns>
 		protected override string SendFile(TransferFile file, string sendingDirectory)
 		{
+			string localPath = GetSendFilePath(file, sendingDirectory);
 			bool compressedCopy = file.Compressed && file.CompressedFileName != null && file.CompressedFileName.Length > 0;
-			string localName = compressedCopy ? file.CompressedFileName : file.OriginalFileName;
-			string localPath = Path.Combine(sendingDirectory, localName);
-			if (!File.Exists(localPath))
-			{
-				throw new FileNotFoundException("The file to send does not exist.", localPath);
-			}
+			string localName = Path.GetFileName(localPath);
 			byte[] content = File.ReadAllBytes(localPath);
 
 			InfoExchangeFile record = new InfoExchangeFile();
@@ -311,41 +225,9 @@ namespace Melratro.Dordanor.Tm
 		}
 
 		/// <summary>
-		/// Defines each distribution list with its IE define command.
-		/// </summary>
-		private void DefineDistributionLists()
-		{
-			if (m_DistributionLists == null)
-			{
-				return;
-			}
-			foreach (object item in m_DistributionLists)
-			{
-				IEDistributionList distributionList = item as IEDistributionList;
-				if (distributionList != null)
-				{
-					string defineCommand;
-					try
-					{
-						defineCommand = distributionList.GetIEDefineCommand();
-					}
-					catch (Exception ex)
-					{
-						WriteLog("Warning: the distribution list " + distributionList.Name + " could not be built: " + ex.Message);
-						continue;
-					}
-					if (defineCommand.Length > 0)
-					{
-						SendOptionalCommand(defineCommand, "The distribution list " + distributionList.Name);
-					}
-				}
-			}
-		}
-
-		/// <summary>
 		/// Runs a command whose refusal (a SOAP fault) is only logged.
 		/// </summary>
-		private void SendOptionalCommand(string command, string what)
+		protected override void SendOptionalCommand(string command, string what)
 		{
 			try
 			{
@@ -379,24 +261,6 @@ namespace Melratro.Dordanor.Tm
 			file.StatusDate = listed.DateSent;
 			TMFileTransferInfoExchHelper.EnsureRecvClassCode(file);
 			return file;
-		}
-
-		/// <summary>
-		/// Writes a detail line of the transfer's own to the session's log.
-		/// </summary>
-		private void WriteLog(string text)
-		{
-			if (m_SessionLog != null)
-			{
-				try
-				{
-					SessionLogHelper.AddDetailLog(m_SessionLog, text);
-				}
-				catch (Exception)
-				{
-					// The log is only informative.
-				}
-			}
 		}
 
 		#endregion Private Methods

@@ -234,6 +234,28 @@ namespace Melratro.Dordanor.Tm
 
 		#endregion Protected Abstract Methods
 
+		#region Protected Methods
+
+		/// <summary>
+		/// Gets the path of the file to send in the folder: the compressed copy
+		/// (CompressedFileName) when the file is Compressed and has one, else OriginalFileName.
+		/// </summary>
+		/// <param name="file">The file to send.</param>
+		/// <param name="sendingDirectory">The folder that holds it.</param>
+		/// <returns>The full path; FileNotFoundException when the file is not there.</returns>
+		protected static string GetSendFilePath(TransferFile file, string sendingDirectory)
+		{
+			bool compressedCopy = file.Compressed && file.CompressedFileName != null && file.CompressedFileName.Length > 0;
+			string sendPath = Path.Combine(sendingDirectory, compressedCopy ? file.CompressedFileName : file.OriginalFileName);
+			if (!File.Exists(sendPath))
+			{
+				throw new FileNotFoundException("The file to send does not exist.", sendPath);
+			}
+			return sendPath;
+		}
+
+		#endregion Protected Methods
+
 		#region Private Methods
 
 		/// <summary>

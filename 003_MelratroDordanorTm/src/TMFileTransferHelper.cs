@@ -1,5 +1,4 @@
 using System;
-using System.Globalization;
 using System.Net;
 using System.Net.Http;
 
@@ -65,29 +64,7 @@ namespace Melratro.Dordanor.Tm
 				return null;
 			}
 
-			string address = TMUserConfigManager.GetConfigValue("ProxyAddress").Trim();
-			if (address.Length == 0)
-			{
-				throw new TransferManagerException("A proxy server is to be used, but no proxy server address is set.");
-			}
-			if (address.IndexOf("://") < 0)
-			{
-				address = "http://" + address;
-			}
-			UriBuilder proxyUri = new UriBuilder(address);
-
-			string port = TMUserConfigManager.GetConfigValue("ProxyPort").Trim();
-			if (port.Length > 0)
-			{
-				int portNumber;
-				if (!int.TryParse(port, NumberStyles.None, CultureInfo.InvariantCulture, out portNumber) || portNumber < 1 || portNumber > 65535)
-				{
-					throw new TransferManagerException("The proxy port " + port + " is not a port number.");
-				}
-				proxyUri.Port = portNumber;
-			}
-
-			WebProxy proxy = new WebProxy(proxyUri.Uri);
+			WebProxy proxy = new WebProxy(TMUserConfigManager.GetConfigValue("ProxyAddress").Trim(), Convert.ToInt32(TMUserConfigManager.GetConfigValue("ProxyPort")));
 			if (TMUserConfigManager.GetConfigValue("ProxyNTLM").Trim().ToLower() == "true")
 			{
 				proxy.UseDefaultCredentials = true;

@@ -50,19 +50,6 @@ namespace Melratro.Dordanor.Tm
 		/// <param name="cancelToken">Ends the login; it then throws OperationCanceledException.</param>
 		internal static void PrepareForFileTransfer(Mailbox mailbox, DORDANORUser user, string serverAddress, CancellationToken cancelToken)
 		{
-			if (mailbox == null)
-			{
-				throw new ArgumentNullException("mailbox", "The parameter cannot be null.");
-			}
-			if (user == null)
-			{
-				throw new ArgumentNullException("user", "The parameter cannot be null.");
-			}
-			if (mailbox.Account == null || mailbox.Account.Length == 0 || mailbox.UserID == null || mailbox.UserID.Length == 0)
-			{
-				throw new ArgumentException("The mailbox's Account and UserID cannot be null or blank.", "mailbox");
-			}
-
 			user.Account = mailbox.Account;
 			user.UserID = mailbox.UserID;
 			AuthService authService = new AuthService(TMFileTransferHelper.DORDANOR_GENERAL_TIMEOUT, serverAddress);

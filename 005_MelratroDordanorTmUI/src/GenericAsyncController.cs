@@ -31,16 +31,6 @@ namespace Melratro.Dordanor.Tm.UI
 		#region Private Data Members
 
 		/// <summary>
-		/// The lowest percentage the dialog's progress bar takes.
-		/// </summary>
-		private const int MIN_PERCENT = 0;
-
-		/// <summary>
-		/// The highest percentage the dialog's progress bar takes.
-		/// </summary>
-		private const int MAX_PERCENT = 100;
-
-		/// <summary>
 		/// The dialog the reports go to.
 		/// </summary>
 		private frmGenericAsync m_View;
@@ -51,7 +41,7 @@ namespace Melratro.Dordanor.Tm.UI
 		private volatile bool m_Canceled;
 
 		/// <summary>
-		/// Set by the worker, read by the dialog. Always within MIN_PERCENT..MAX_PERCENT.
+		/// Set by the worker, read by the dialog.
 		/// </summary>
 		private volatile int m_Perc;
 
@@ -65,14 +55,9 @@ namespace Melratro.Dordanor.Tm.UI
 		/// <param name="view">The dialog that shows the work.</param>
 		public GenericAsyncController(frmGenericAsync view)
 		{
-			if (view == null)
-			{
-				throw new ArgumentNullException("view", "The parameter cannot be null.");
-			}
-
 			m_View = view;
 			m_Canceled = false;
-			m_Perc = MIN_PERCENT;
+			m_Perc = 0;
 		}
 
 		#endregion Constructor(s)
@@ -89,21 +74,11 @@ namespace Melratro.Dordanor.Tm.UI
 		}
 
 		/// <summary>
-		/// Keeps the percentage of the work done; the dialog shows it with the next status. A
-		/// value outside 0 to 100 is brought to the nearest end, since the progress bar takes no
-		/// other.
+		/// Keeps the percentage of the work done; the dialog shows it with the next status.
 		/// </summary>
-		/// <param name="perc">The percentage.</param>
+		/// <param name="perc">The percentage, from 0 to 100.</param>
 		public void SetPerc(int perc)
 		{
-			if (perc < MIN_PERCENT)
-			{
-				perc = MIN_PERCENT;
-			}
-			else if (perc > MAX_PERCENT)
-			{
-				perc = MAX_PERCENT;
-			}
 			m_Perc = perc;
 		}
 

@@ -19,8 +19,7 @@ namespace Melratro.Dordanor.Tm.UI
 		#region Private Data Members
 
 		/// <summary>
-		/// The registered controllers (GenericAsyncController). Added to on the UI thread, read on
-		/// the worker's thread, so every use locks it.
+		/// The registered controllers (GenericAsyncController), added before the job starts.
 		/// </summary>
 		private ArrayList m_Controllers;
 
@@ -46,15 +45,7 @@ namespace Melratro.Dordanor.Tm.UI
 		/// <param name="controller">The controller of the dialog that shows the job.</param>
 		public void AddUIController(GenericAsyncController controller)
 		{
-			if (controller == null)
-			{
-				throw new ArgumentNullException("controller", "The parameter cannot be null.");
-			}
-
-			lock (m_Controllers.SyncRoot)
-			{
-				m_Controllers.Add(controller);
-			}
+			m_Controllers.Add(controller);
 		}
 
 		/// <summary>
@@ -133,22 +124,11 @@ namespace Melratro.Dordanor.Tm.UI
 		#region Private Methods
 
 		/// <summary>
-		/// Gets a copy of the registered controllers, to go through without holding the lock.
-		/// </summary>
-		private GenericAsyncController[] GetControllers()
-		{
-			lock (m_Controllers.SyncRoot)
-			{
-				return (GenericAsyncController[])m_Controllers.ToArray(typeof(GenericAsyncController));
-			}
-		}
-
-		/// <summary>
 		/// Tells whether any registered controller was canceled.
 		/// </summary>
 		private bool IsCanceled()
 		{
-			foreach (GenericAsyncController currentController in GetControllers())
+			foreach (GenericAsyncController currentController in m_Controllers)
 			{
 				if (currentController.IsCanceled())
 				{
@@ -163,7 +143,7 @@ namespace Melratro.Dordanor.Tm.UI
 		/// </summary>
 		private void ReportStatus(string statusText, int perc)
 		{
-			foreach (GenericAsyncController currentController in GetControllers())
+			foreach (GenericAsyncController currentController in m_Controllers)
 			{
 				currentController.SetPerc(perc);
 				currentController.StatusDisplay(statusText);
@@ -175,7 +155,7 @@ namespace Melratro.Dordanor.Tm.UI
 		/// </summary>
 		private void SendCompleteToControllers()
 		{
-			foreach (GenericAsyncController currentController in GetControllers())
+			foreach (GenericAsyncController currentController in m_Controllers)
 			{
 				currentController.SetComplete();
 			}

@@ -11,11 +11,9 @@
 //   GET    /api/mailboxes/{A}.{U}/acks         records of sent files that their receivers took
 //   DELETE /api/mailboxes/{A}.{U}/acks/{id}    acknowledge (204)
 // Every call but the token needs "Authorization: Bearer" with a token of that mailbox (else 401).
-// Tokens and sessions live in memory; a session lapses after --session-minutes without a call.
-// Options (command line, or environment as ASP.NET Core reads it):
-//   --urls https://127.0.0.1:8443   --data mailboxes.json   --store store
-//   --cert cert/localhost.crt --key cert/localhost.key   --token-seconds 3600   --session-minutes 5
-// Relative paths are taken from the stand-in's folder (the one that holds mailboxes.json).
+// Tokens and sessions live in memory; a session is held until its DELETE. Runs in its folder
+// (run.sh): https://127.0.0.1:8443, mailboxes.json, cert/localhost.crt and .key; files in store/
+// or --store DIR.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -27,7 +25,6 @@ using System.Threading.Tasks;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Http;
-using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Hosting;
 
 namespace DordanorService
@@ -39,9 +36,8 @@ namespace DordanorService
 	{
 		#region Private Data Members
 
-		private const string DEFAULT_URL = "https://127.0.0.1:8443";
 		private const string FILE_RECORD_HEADER = "X-File-Record";
-		private const int REFRESH_TOKEN_HOURS = 24;
+		private const int TOKEN_SECONDS = 3600;
 
 		/// <summary>A token: whose, which login (kept across refreshes) and until when.</summary>
 		private class Grant
@@ -51,20 +47,12 @@ namespace DordanorService
 			public DateTime ExpiresUtc;
 		}
 
-		/// <summary>A mailbox session: the login that holds it and its last call.</summary>
-		private class Session
-		{
-			public string LoginId;
-			public DateTime LastUtc;
-		}
-
 		private static readonly object m_Lock = new object();
 		private static readonly Dictionary<string, Grant> m_AccessTokens = new Dictionary<string, Grant>();
 		private static readonly Dictionary<string, Grant> m_RefreshTokens = new Dictionary<string, Grant>();
-		private static readonly Dictionary<string, Session> m_Sessions = new Dictionary<string, Session>(StringComparer.OrdinalIgnoreCase);
+		/// <summary>The login that holds each mailbox's session.</summary>
+		private static readonly Dictionary<string, string> m_Sessions = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 		private static Store m_Store;
-		private static int m_TokenSeconds;
-		private static TimeSpan m_SessionTimeout;
 
 		#endregion Private Data Members
 
@@ -73,30 +61,14 @@ namespace DordanorService
 		public static void Main(string[] args)
 		{
 			WebApplicationBuilder builder = WebApplication.CreateBuilder(args);
-			IConfiguration config = builder.Configuration;
-			string home = FindHome(builder.Environment.ContentRootPath);
-
-			m_Store = new Store(InHome(home, config["data"] ?? "mailboxes.json"), InHome(home, config["store"] ?? "store"));
-			m_TokenSeconds = int.Parse(config["token-seconds"] ?? "3600");
-			m_SessionTimeout = TimeSpan.FromMinutes(double.Parse(config["session-minutes"] ?? "5", System.Globalization.CultureInfo.InvariantCulture));
-			string certPath = InHome(home, config["cert"] ?? "cert/localhost.crt");
-			string keyPath = InHome(home, config["key"] ?? "cert/localhost.key");
-
-			if (string.IsNullOrEmpty(config["urls"]))
-			{
-				builder.WebHost.UseUrls(DEFAULT_URL);
-			}
+			string home = builder.Environment.ContentRootPath;
+			m_Store = new Store(Path.Combine(home, "mailboxes.json"), Path.GetFullPath(builder.Configuration["store"] ?? Path.Combine(home, "store")));
+			X509Certificate2 certificate = X509Certificate2.CreateFromPemFile(Path.Combine(home, "cert", "localhost.crt"), Path.Combine(home, "cert", "localhost.key"));
+			builder.WebHost.UseUrls("https://127.0.0.1:8443");
 			builder.WebHost.ConfigureKestrel(kestrel =>
 			{
 				kestrel.Limits.MaxRequestBodySize = null;
-				kestrel.ConfigureHttpsDefaults(https =>
-				{
-					if (!File.Exists(certPath) || !File.Exists(keyPath))
-					{
-						throw new FileNotFoundException("No certificate at " + certPath + " / " + keyPath + ": run setup.sh first.");
-					}
-					https.ServerCertificate = X509Certificate2.CreateFromPemFile(certPath, keyPath);
-				});
+				kestrel.ConfigureHttpsDefaults(https => https.ServerCertificate = certificate);
 			});
 
 			WebApplication app = builder.Build();
@@ -112,10 +84,6 @@ namespace DordanorService
 		{
 			app.MapPost("/api/token", async (HttpContext context) =>
 			{
-				if (!context.Request.HasFormContentType)
-				{
-					return Fail(StatusCodes.Status400BadRequest, "Form expected.");
-				}
 				IFormCollection form = await context.Request.ReadFormAsync();
 				string grantType = form["grant_type"];
 				if (grantType == "password")
@@ -133,7 +101,7 @@ namespace DordanorService
 					lock (m_Lock)
 					{
 						string refreshToken = form["refresh_token"];
-						if (refreshToken == null || !m_RefreshTokens.Remove(refreshToken, out grant) || grant.ExpiresUtc < DateTime.UtcNow)
+						if (refreshToken == null || !m_RefreshTokens.Remove(refreshToken, out grant))
 						{
 							grant = null;
 						}
@@ -166,12 +134,12 @@ namespace DordanorService
 				}
 				lock (m_Lock)
 				{
-					Session session;
-					if (m_Sessions.TryGetValue(box.Mailbox, out session) && session.LoginId != grant.LoginId && DateTime.UtcNow - session.LastUtc < m_SessionTimeout)
+					string holder;
+					if (m_Sessions.TryGetValue(box.Mailbox, out holder) && holder != grant.LoginId)
 					{
 						return Fail(StatusCodes.Status409Conflict, "The mailbox " + box.Mailbox + " is held by another session.");
 					}
-					m_Sessions[box.Mailbox] = new Session { LoginId = grant.LoginId, LastUtc = DateTime.UtcNow };
+					m_Sessions[box.Mailbox] = grant.LoginId;
 				}
 				return Results.NoContent();
 			});
@@ -187,8 +155,8 @@ namespace DordanorService
 				}
 				lock (m_Lock)
 				{
-					Session session;
-					if (m_Sessions.TryGetValue(box.Mailbox, out session) && session.LoginId == grant.LoginId)
+					string holder;
+					if (m_Sessions.TryGetValue(box.Mailbox, out holder) && holder == grant.LoginId)
 					{
 						m_Sessions.Remove(box.Mailbox);
 					}
@@ -313,7 +281,7 @@ namespace DordanorService
 
 		/// <summary>
 		/// Checks the bearer token against the mailbox of the path, and for file calls that no other
-		/// login holds the mailbox's session (the holder's calls keep its session alive).
+		/// login holds the mailbox's session.
 		/// </summary>
 		/// <returns>Null when the call may go on, else the answer to give.</returns>
 		private static IResult Authorize(HttpContext context, string mailbox, bool fileCall, out MailboxEntry box, out Grant grant)
@@ -330,17 +298,10 @@ namespace DordanorService
 					context.Response.Headers.WWWAuthenticate = "Bearer";
 					return Fail(StatusCodes.Status401Unauthorized, "A valid token of mailbox " + mailbox + " is needed.");
 				}
-				Session session;
-				if (m_Sessions.TryGetValue(box.Mailbox, out session) && DateTime.UtcNow - session.LastUtc < m_SessionTimeout)
+				string holder;
+				if (fileCall && m_Sessions.TryGetValue(box.Mailbox, out holder) && holder != grant.LoginId)
 				{
-					if (session.LoginId == grant.LoginId)
-					{
-						session.LastUtc = DateTime.UtcNow;
-					}
-					else if (fileCall)
-					{
-						return Fail(StatusCodes.Status409Conflict, "The mailbox " + box.Mailbox + " is held by another session.");
-					}
+					return Fail(StatusCodes.Status409Conflict, "The mailbox " + box.Mailbox + " is held by another session.");
 				}
 			}
 			return null;
@@ -355,15 +316,10 @@ namespace DordanorService
 			string refresh = NewToken();
 			lock (m_Lock)
 			{
-				DateTime now = DateTime.UtcNow;
-				foreach (string old in m_AccessTokens.Where(t => t.Value.ExpiresUtc < now).Select(t => t.Key).ToList())
-				{
-					m_AccessTokens.Remove(old);
-				}
-				m_AccessTokens[access] = new Grant { Mailbox = mailbox, LoginId = loginId, ExpiresUtc = now.AddSeconds(m_TokenSeconds) };
-				m_RefreshTokens[refresh] = new Grant { Mailbox = mailbox, LoginId = loginId, ExpiresUtc = now.AddHours(REFRESH_TOKEN_HOURS) };
+				m_AccessTokens[access] = new Grant { Mailbox = mailbox, LoginId = loginId, ExpiresUtc = DateTime.UtcNow.AddSeconds(TOKEN_SECONDS) };
+				m_RefreshTokens[refresh] = new Grant { Mailbox = mailbox, LoginId = loginId };
 			}
-			return Json(new Dictionary<string, object> { { "access_token", access }, { "refresh_token", refresh }, { "expires_in", m_TokenSeconds } });
+			return Json(new Dictionary<string, object> { { "access_token", access }, { "refresh_token", refresh }, { "expires_in", TOKEN_SECONDS } });
 		}
 
 		private static string NewToken()
@@ -379,27 +335,6 @@ namespace DordanorService
 		private static IResult Json(object value)
 		{
 			return Results.Json(value, Store.JsonOptions);
-		}
-
-		/// <summary>
-		/// The stand-in's folder: the content root, or the folder above the built program, that
-		/// holds mailboxes.json.
-		/// </summary>
-		private static string FindHome(string contentRoot)
-		{
-			for (DirectoryInfo folder = new DirectoryInfo(AppContext.BaseDirectory); folder != null; folder = folder.Parent)
-			{
-				if (File.Exists(Path.Combine(folder.FullName, "mailboxes.json")) && File.Exists(Path.Combine(folder.FullName, "DordanorService.csproj")))
-				{
-					return folder.FullName;
-				}
-			}
-			return contentRoot;
-		}
-
-		private static string InHome(string home, string path)
-		{
-			return Path.GetFullPath(Path.Combine(home, path));
 		}
 
 		#endregion Private Methods

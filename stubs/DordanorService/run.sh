@@ -1,6 +1,6 @@
 #!/usr/bin/env bash
 # Starts the DORDANOR exchange stand-in in the background and waits until it answers:
-#   stubs/DordanorService/run.sh [--urls https://127.0.0.1:8443] [other options of Program.cs]
+#   stubs/DordanorService/run.sh [--store DIR]
 #   stubs/DordanorService/run.sh stop
 # It runs setup.sh (certificate and trust) and builds first. Log: server.log, process id:
 # server.pid, both in this folder.
@@ -26,10 +26,6 @@ fi
 dotnet build -c Release -nologo -v quiet DordanorService.csproj >/dev/null
 
 url="https://127.0.0.1:8443"
-args=("$@")
-for ((i = 0; i < ${#args[@]}; i++)); do
-	[ "${args[$i]}" != "--urls" ] || url="${args[$((i + 1))]%%;*}"
-done
 nohup dotnet bin/Release/net10.0/DordanorService.dll "$@" >server.log 2>&1 &
 echo $! >server.pid
 

@@ -1,27 +1,25 @@
 // STAND-IN: the FTP interface of Information Exchange, as IEFTPFileTransfer speaks it (see the
-// head of 003_MelratroDordanorTm/src/IEFTPFileTransfer.cs). Passive data connections only;
-// explicit TLS (AUTH TLS, PBSZ 0, PROT P) when a certificate is given.
+// head of 003_MelratroDordanorTm/src/IEFTPFileTransfer.cs) and stubs/iebase. Plain text (the IE-FTP
+// site has no SSL), passive data connections only.
 //     USER ACCOUNT.USERID, PASS                 login against the data file
 //     SITE ...                                  MailboxSession.SiteCommand
 //     TYPE A|I                                  the type a STOR records (Binary); bytes are kept
 //                                               and returned as they travel, in either type
-//     LIST / NLST                               "MSGID SENDACCT SENDUSER CLASS EDI SIZE
+//     PASV                                      the next data connection
+//     LIST                                      "MSGID SENDACCT SENDUSER CLASS EDI SIZE
 //                                               YYYYMMDDHHMMSS FILENAME" (CLASS "*" for none,
-//                                               time UTC) / the message IDs
+//                                               time UTC)
 //     RETR MSGID, DELE MSGID                    get a message; DELE marks it received
 //     STOR ACCOUNT.USERID.CLASS.FILENAME        send; "(list).NAME.CLASS.FILENAME" to a list;
 //                                               in "edi" or "edi(ALIAS)" (CWD) STOR FILENAME
 //                                               sends EDI. Ends "226 ... MSGID=<id>"
-//     CWD edi | edi(ALIAS) | /, PWD, CDUP, NOOP, SYST, FEAT, OPTS, TYPE, MODE, STRU, SIZE, QUIT
+//     CWD edi | edi(ALIAS) | /, QUIT
 using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Net;
-using System.Net.Security;
 using System.Net.Sockets;
-using System.Security.Authentication;
-using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Threading.Tasks;
 
@@ -35,7 +33,6 @@ namespace InfoExchange
 		#region Private Data Members
 
 		private readonly Store m_Store;
-		private readonly X509Certificate2 m_Certificate;
 		private TcpListener m_Listener;
 
 		#endregion Private Data Members
@@ -45,12 +42,9 @@ namespace InfoExchange
 		/// <summary>
 		/// Creates the server over the store.
 		/// </summary>
-		/// <param name="store">The mailbox store.</param>
-		/// <param name="certificate">The certificate for AUTH TLS; null to refuse it.</param>
-		public FtpServer(Store store, X509Certificate2 certificate)
+		public FtpServer(Store store)
 		{
 			m_Store = store;
-			m_Certificate = certificate;
 		}
 
 		#endregion Constructor(s)
@@ -67,14 +61,6 @@ namespace InfoExchange
 			Task.Run(AcceptLoop);
 		}
 
-		/// <summary>
-		/// Stops listening.
-		/// </summary>
-		public void Stop()
-		{
-			m_Listener.Stop();
-		}
-
 		#endregion Public Methods
 
 		#region Private Methods
@@ -83,20 +69,8 @@ namespace InfoExchange
 		{
 			while (true)
 			{
-				TcpClient client;
-				try
-				{
-					client = await m_Listener.AcceptTcpClientAsync();
-				}
-				catch (ObjectDisposedException)
-				{
-					return;
-				}
-				catch (SocketException)
-				{
-					return;
-				}
-				FtpConnection connection = new FtpConnection(m_Store, m_Certificate, client);
+				TcpClient client = await m_Listener.AcceptTcpClientAsync();
+				FtpConnection connection = new FtpConnection(m_Store, client);
 				_ = Task.Run(connection.Run);
 			}
 		}
@@ -109,24 +83,14 @@ namespace InfoExchange
 	/// </summary>
 	internal class FtpConnection
 	{
-		#region Constants
-
-		private const int CONTROL_TIMEOUT = 600000;
-		private const int DATA_TIMEOUT = 60000;
-		private const int MAX_LINE = 65536;
-
-		#endregion Constants
-
 		#region Private Data Members
 
 		private readonly Store m_Store;
-		private readonly X509Certificate2 m_Certificate;
 		private readonly TcpClient m_Client;
 		private Stream m_Control;
 		private string m_User = null;
 		private MailboxSession m_Session = null;
 		private bool m_Binary = false;
-		private bool m_ProtectData = false;
 		/// <summary>null at the root; the alias ("" for none) in the EDI directory.</summary>
 		private string m_EdiAlias = null;
 		private TcpListener m_Passive = null;
@@ -135,10 +99,9 @@ namespace InfoExchange
 
 		#region Constructor(s)
 
-		public FtpConnection(Store store, X509Certificate2 certificate, TcpClient client)
+		public FtpConnection(Store store, TcpClient client)
 		{
 			m_Store = store;
-			m_Certificate = certificate;
 			m_Client = client;
 		}
 
@@ -154,7 +117,6 @@ namespace InfoExchange
 			try
 			{
 				m_Control = m_Client.GetStream();
-				m_Control.ReadTimeout = CONTROL_TIMEOUT;
 				Reply(220, "Information Exchange stand-in FTP interface ready.");
 				string line;
 				while ((line = ReadLine()) != null)
@@ -213,41 +175,9 @@ namespace InfoExchange
 						Reply(230, "User " + mailbox + " logged in.");
 					}
 					return true;
-				case "AUTH":
-					StartTls(argument);
-					return true;
-				case "PBSZ":
-					Reply(200, "PBSZ=0");
-					return true;
-				case "PROT":
-					m_ProtectData = argument.Trim().ToUpperInvariant() == "P";
-					Reply(200, "Protection level " + (m_ProtectData ? "private." : "clear."));
-					return true;
 				case "QUIT":
 					Reply(221, "Goodbye.");
 					return false;
-				case "NOOP":
-				case "OPTS":
-				case "MODE":
-				case "STRU":
-					Reply(200, verb + " ok.");
-					return true;
-				case "SYST":
-					Reply(215, "UNIX Type: L8");
-					return true;
-				case "FEAT":
-					WriteLine("211-Features:");
-					WriteLine(" PASV");
-					WriteLine(" SIZE");
-					WriteLine(" UTF8");
-					if (m_Certificate != null)
-					{
-						WriteLine(" AUTH TLS");
-						WriteLine(" PBSZ");
-						WriteLine(" PROT");
-					}
-					Reply(211, "End");
-					return true;
 			}
 
 			if (m_Session == null)
@@ -284,42 +214,17 @@ namespace InfoExchange
 					}
 					break;
 				case "TYPE":
-					string type = argument.Trim().ToUpperInvariant();
-					if (type.StartsWith("A", StringComparison.Ordinal) || type.StartsWith("I", StringComparison.Ordinal) || type.StartsWith("L", StringComparison.Ordinal))
-					{
-						m_Binary = !type.StartsWith("A", StringComparison.Ordinal);
-						Reply(200, "Type set to " + (m_Binary ? "I." : "A."));
-					}
-					else
-					{
-						Reply(504, "Type " + argument + " not supported.");
-					}
-					break;
-				case "PWD":
-				case "XPWD":
-					Reply(257, "\"" + CurrentDirectory() + "\" is the current directory.");
+					m_Binary = argument.Trim().ToUpperInvariant() != "A";
+					Reply(200, "Type set to " + (m_Binary ? "I." : "A."));
 					break;
 				case "CWD":
 					ChangeDirectory(argument.Trim());
 					break;
-				case "CDUP":
-					ChangeDirectory("/");
-					break;
 				case "PASV":
 					OpenPassive();
 					break;
-				case "EPSV":
-					ClosePassive();
-					m_Passive = new TcpListener(LocalAddress(), 0);
-					m_Passive.Start();
-					Reply(229, "Entering Extended Passive Mode (|||" + ((IPEndPoint)m_Passive.LocalEndpoint).Port + "|)");
-					break;
 				case "LIST":
-				case "NLST":
-					SendList(verb == "NLST");
-					break;
-				case "SIZE":
-					Reply(213, m_Store.Find(m_Session.Mailbox, argument.Trim()).FileSize.ToString(CultureInfo.InvariantCulture));
+					SendList();
 					break;
 				case "RETR":
 					Retrieve(argument.Trim());
@@ -338,24 +243,6 @@ namespace InfoExchange
 		}
 
 		/// <summary>
-		/// Secures the control connection (AUTH TLS).
-		/// </summary>
-		private void StartTls(string argument)
-		{
-			string mechanism = argument.Trim().ToUpperInvariant();
-			if (m_Certificate == null || (mechanism != "TLS" && mechanism != "SSL" && mechanism != "TLS-C"))
-			{
-				Reply(504, "AUTH " + argument + " not supported.");
-				return;
-			}
-			Reply(234, "AUTH TLS ok, start the handshake.");
-			SslStream secure = new SslStream(m_Control, false);
-			secure.AuthenticateAsServer(m_Certificate, false, SslProtocols.None, false);
-			secure.ReadTimeout = CONTROL_TIMEOUT;
-			m_Control = secure;
-		}
-
-		/// <summary>
 		/// The mailbox root "/" or the EDI directory.
 		/// </summary>
 		private string CurrentDirectory()
@@ -368,12 +255,12 @@ namespace InfoExchange
 		}
 
 		/// <summary>
-		/// CWD: "/" (or "..") to the root, "edi" or "edi(ALIAS)" to send EDI.
+		/// CWD: "/" to the root, "edi" or "edi(ALIAS)" to send EDI.
 		/// </summary>
 		private void ChangeDirectory(string directory)
 		{
 			string target = directory.TrimStart('/');
-			if (target.Length == 0 || target == "..")
+			if (target.Length == 0)
 			{
 				m_EdiAlias = null;
 			}
@@ -394,18 +281,13 @@ namespace InfoExchange
 		}
 
 		/// <summary>
-		/// LIST in the "filename" style, or NLST.
+		/// LIST in the "filename" style.
 		/// </summary>
-		private void SendList(bool namesOnly)
+		private void SendList()
 		{
 			StringBuilder listing = new StringBuilder();
 			foreach (MessageRecord record in m_Store.List(m_Session.Mailbox))
 			{
-				if (namesOnly)
-				{
-					listing.Append(record.MessageID).Append("\r\n");
-					continue;
-				}
 				listing.Append(record.MessageID).Append(' ')
 					.Append(Word(record.SendAccount)).Append(' ')
 					.Append(Word(record.SendUserID)).Append(' ')
@@ -487,12 +369,7 @@ namespace InfoExchange
 		private void OpenPassive()
 		{
 			ClosePassive();
-			IPAddress address = LocalAddress();
-			if (address.AddressFamily != AddressFamily.InterNetwork)
-			{
-				Reply(522, "PASV needs IPv4; use EPSV.");
-				return;
-			}
+			IPAddress address = ((IPEndPoint)m_Client.Client.LocalEndPoint).Address;
 			m_Passive = new TcpListener(address, 0);
 			m_Passive.Start();
 			int port = ((IPEndPoint)m_Passive.LocalEndpoint).Port;
@@ -517,33 +394,12 @@ namespace InfoExchange
 			Reply(150, what + ".");
 			try
 			{
-				Task<TcpClient> accepting = passive.AcceptTcpClientAsync();
-				if (!accepting.Wait(DATA_TIMEOUT))
+				using (TcpClient data = passive.AcceptTcpClient())
 				{
-					Reply(425, "No data connection.");
-					return false;
-				}
-				using (TcpClient data = accepting.Result)
-				{
-					Stream stream = data.GetStream();
-					stream.ReadTimeout = DATA_TIMEOUT;
-					stream.WriteTimeout = DATA_TIMEOUT;
-					SslStream secure = null;
-					if (m_ProtectData && m_Certificate != null)
-					{
-						secure = new SslStream(stream, false);
-						secure.AuthenticateAsServer(m_Certificate, false, SslProtocols.None, false);
-						stream = secure;
-					}
-					work(stream);
-					stream.Flush();
-					if (secure != null)
-					{
-						EndTls(secure);
-					}
+					work(data.GetStream());
 				}
 			}
-			catch (Exception ex) when (!(ex is StoreException))
+			catch (IOException ex)
 			{
 				Reply(426, "Data connection failed: " + ex.Message);
 				return false;
@@ -559,26 +415,6 @@ namespace InfoExchange
 			return true;
 		}
 
-		/// <summary>
-		/// Ends TLS on a data connection: the close notification both ways.
-		/// </summary>
-		private static void EndTls(SslStream secure)
-		{
-			try
-			{
-				secure.ShutdownAsync().Wait(DATA_TIMEOUT);
-				byte[] rest = new byte[4096];
-				secure.ReadTimeout = 5000;
-				while (secure.Read(rest, 0, rest.Length) > 0)
-				{
-				}
-			}
-			catch (Exception)
-			{
-				// The client closed first.
-			}
-		}
-
 		private void ClosePassive()
 		{
 			if (m_Passive != null)
@@ -586,11 +422,6 @@ namespace InfoExchange
 				m_Passive.Stop();
 				m_Passive = null;
 			}
-		}
-
-		private IPAddress LocalAddress()
-		{
-			return ((IPEndPoint)m_Client.Client.LocalEndPoint).Address;
 		}
 
 		#endregion Private Methods: data connections
@@ -608,16 +439,13 @@ namespace InfoExchange
 				int b = m_Control.ReadByte();
 				if (b < 0)
 				{
-					return line.Length > 0 ? Encoding.UTF8.GetString(line.ToArray()).TrimEnd('\r') : null;
+					return null;
 				}
 				if (b == '\n')
 				{
 					return Encoding.UTF8.GetString(line.ToArray()).TrimEnd('\r');
 				}
-				if (line.Length < MAX_LINE)
-				{
-					line.WriteByte((byte)b);
-				}
+				line.WriteByte((byte)b);
 			}
 		}
 

@@ -49,16 +49,6 @@ namespace InfoExchange
 			get { return m_Mailbox; }
 		}
 
-		public string Account
-		{
-			get { return m_Mailbox.Substring(0, m_Mailbox.IndexOf('.')); }
-		}
-
-		public string UserID
-		{
-			get { return m_Mailbox.Substring(m_Mailbox.IndexOf('.') + 1); }
-		}
-
 		/// <summary>True after "site msgrcpts d": the session's sends ask for delivery receipts.</summary>
 		public bool WantsReceipts
 		{
@@ -112,21 +102,17 @@ namespace InfoExchange
 			switch (verb)
 			{
 				case "msgrcpts":
-					m_WantsReceipts = argument != "n" && argument != "off";
+					m_WantsReceipts = argument == "d";
 					return m_WantsReceipts ? "Delivery receipts will be requested." : "No delivery receipts.";
 				case "ediclass":
 					m_EdiClass = text.Length > verb.Length ? text.Substring(verb.Length).Trim() : "";
 					return "EDI class " + (m_EdiClass.Length > 0 ? m_EdiClass : "(blank)") + ".";
 				case "edialiasonly":
-					m_EdiAliasOnly = OnOff(argument, verb);
+					m_EdiAliasOnly = argument == "on";
 					return "EDI alias only " + argument + ".";
 				case "edicrlf":
-					// The bytes are kept as they came, whatever this says.
-					OnOff(argument, verb);
-					return "EDI CRLF " + argument + ".";
+					// The bytes are kept as they came.
 				case "liststyle":
-				case "probe":
-				case "compress":
 					return verb + " " + argument + " accepted.";
 				default:
 					throw new StoreException("Unknown SITE command: " + text);
@@ -140,25 +126,13 @@ namespace InfoExchange
 		/// <returns>The message IDs, one per receiving mailbox.</returns>
 		public List<string> Send(MessageRecord message, byte[] content, bool aliasOnly)
 		{
-			message.SendAccount = Account;
-			message.SendUserID = UserID;
+			string[] names = m_Mailbox.Split('.');
+			message.SendAccount = names[0];
+			message.SendUserID = names[1];
 			message.ReceiptWanted = m_WantsReceipts;
 			return m_Store.Send(message, content, aliasOnly);
 		}
 
 		#endregion Public Methods
-
-		#region Private Methods
-
-		private static bool OnOff(string argument, string verb)
-		{
-			if (argument != "on" && argument != "off")
-			{
-				throw new StoreException("site " + verb + " takes on or off.");
-			}
-			return argument == "on";
-		}
-
-		#endregion Private Methods
 	}
 }

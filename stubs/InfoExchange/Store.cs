@@ -209,16 +209,6 @@ namespace InfoExchange
 
 		#endregion Constructor(s)
 
-		#region Public Properties
-
-		/// <summary>The folder of the messages.</summary>
-		public string StoreDirectory
-		{
-			get { return m_StoreDirectory; }
-		}
-
-		#endregion Public Properties
-
 		#region Public Methods: mailboxes
 
 		/// <summary>

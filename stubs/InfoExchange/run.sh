@@ -1,9 +1,10 @@
 #!/usr/bin/env bash
 # Starts the Information Exchange stand-in in the background (setup.sh, build, start) and waits
-# until its FTP port (2121) and its HTTPS port (8444) answer. "run.sh stop" ends it.
+# until its FTP port (2121) and its HTTPS port (8444) answer: run.sh [--store DIR]. "run.sh stop" ends it.
 # Log: server.log; process ID: server.pid (both beside this script).
 set -euo pipefail
 here="$(cd "$(dirname "$0")" && pwd)"
+cd "$here"
 pidfile="$here/server.pid"
 
 running() { [ -f "$pidfile" ] && kill -0 "$(cat "$pidfile")" 2>/dev/null; }
@@ -21,7 +22,7 @@ fi
 "$here/setup.sh"
 dotnet build "$here/InfoExchange.csproj" -c Release -nologo -v quiet -o "$here/bin/out" >"$here/server.log" 2>&1 \
 	|| { cat "$here/server.log"; exit 1; }
-nohup dotnet "$here/bin/out/InfoExchange.dll" --home "$here" "$@" >>"$here/server.log" 2>&1 &
+nohup dotnet "$here/bin/out/InfoExchange.dll" "$@" >>"$here/server.log" 2>&1 &
 echo $! >"$pidfile"
 
 answers() { (exec 3<>"/dev/tcp/127.0.0.1/$1") 2>/dev/null; }

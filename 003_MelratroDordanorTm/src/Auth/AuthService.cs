@@ -32,10 +32,6 @@ namespace Melratro.Dordanor.Tm.Auth
 		/// <param name="serverAddress">The DORDANOR site's ServerAddress (host, or host:port).</param>
 		public AuthService(int timeoutMs, string serverAddress)
 		{
-			if (serverAddress == null || serverAddress.Length == 0)
-			{
-				throw new ArgumentException("The DORDANOR server address cannot be null or blank.", "serverAddress");
-			}
 			m_TimeoutMs = timeoutMs;
 			m_ServerAddress = serverAddress;
 		}
@@ -78,10 +74,6 @@ namespace Melratro.Dordanor.Tm.Auth
 		/// <returns>The new token.</returns>
 		public AuthToken RefreshAccessToken(string refreshToken, CancellationToken cancelToken)
 		{
-			if (refreshToken == null || refreshToken.Length == 0)
-			{
-				throw new TransferManagerException("The DORDANOR token cannot be refreshed: the service gave no refresh token.");
-			}
 			Dictionary<string, string> form = new Dictionary<string, string>();
 			form.Add("grant_type", "refresh_token");
 			form.Add("refresh_token", refreshToken);
@@ -106,41 +98,20 @@ namespace Melratro.Dordanor.Tm.Auth
 			{
 				client.Timeout = TimeSpan.FromMilliseconds(m_TimeoutMs);
 				string json;
-				try
+				using (FormUrlEncodedContent content = new FormUrlEncodedContent(form))
+				using (HttpResponseMessage response = client.PostAsync(tokenUri, content, cancelToken).GetAwaiter().GetResult())
 				{
-					using (FormUrlEncodedContent content = new FormUrlEncodedContent(form))
-					using (HttpResponseMessage response = client.PostAsync(tokenUri, content, cancelToken).GetAwaiter().GetResult())
+					json = response.Content.ReadAsStringAsync().GetAwaiter().GetResult();
+					if (response.StatusCode == HttpStatusCode.Unauthorized)
 					{
-						json = response.Content.ReadAsStringAsync().GetAwaiter().GetResult();
-						if (response.StatusCode == HttpStatusCode.Unauthorized)
-						{
-							throw new TransferManagerException("The DORDANOR service at " + m_ServerAddress + " refused the credentials: unable to " + action + ".");
-						}
-						if (!response.IsSuccessStatusCode)
-						{
-							throw new TransferManagerException("Unable to " + action + " at the DORDANOR service " + m_ServerAddress + ": " + (int)response.StatusCode + " " + response.ReasonPhrase + ".");
-						}
+						throw new TransferManagerException("The DORDANOR service at " + m_ServerAddress + " refused the credentials: unable to " + action + ".");
+					}
+					if (!response.IsSuccessStatusCode)
+					{
+						throw new TransferManagerException("Unable to " + action + " at the DORDANOR service " + m_ServerAddress + ": " + (int)response.StatusCode + " " + response.ReasonPhrase + ".");
 					}
 				}
-				catch (OperationCanceledException ex) when (!cancelToken.IsCancellationRequested)
-				{
-					throw new TransferManagerException("Unable to " + action + ": the DORDANOR service at " + m_ServerAddress + " did not answer within " + (m_TimeoutMs / 1000) + " seconds.", ex);
-				}
-
-				AuthToken token;
-				try
-				{
-					token = new JavaScriptSerializer().Deserialize<AuthToken>(json);
-				}
-				catch (Exception ex) when (ex is ArgumentException || ex is InvalidOperationException)
-				{
-					throw new TransferManagerException("Unable to " + action + ": the DORDANOR service at " + m_ServerAddress + " answered with no token.", ex);
-				}
-				if (token == null || token.access_token == null || token.access_token.Length == 0)
-				{
-					throw new TransferManagerException("Unable to " + action + ": the DORDANOR service at " + m_ServerAddress + " answered without an access token.");
-				}
-				return token;
+				return new JavaScriptSerializer().Deserialize<AuthToken>(json);
 			}
 		}
 

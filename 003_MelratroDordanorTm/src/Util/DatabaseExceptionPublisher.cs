@@ -16,17 +16,6 @@ namespace Melratro.Dordanor.Tm.Util
 
 		#endregion Private Constants
 
-		#region Constructor(s)
-
-		/// <summary>
-		/// Creates the publisher.
-		/// </summary>
-		public DatabaseExceptionPublisher()
-		{
-		}
-
-		#endregion Constructor(s)
-
 		#region IExceptionPublisher Members
 
 		/// <summary>
@@ -35,11 +24,6 @@ namespace Melratro.Dordanor.Tm.Util
 		/// <param name="publishException">The exception to record.</param>
 		public void Publish(Exception publishException)
 		{
-			if (publishException == null)
-			{
-				return;
-			}
-
 			try
 			{
 				using (OleDbConnection connection = new OleDbConnection(TMDatabaseHelper.GetLoggingConnectionString()))
