@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 
 using Commpress;
@@ -38,7 +37,7 @@ namespace Melratro.Dordanor.Tm
 		/// </summary>
 		public string EncryptKeyIndicator
 		{
-			set { m_EncryptKeyIndicator = value == null ? "" : value; }
+			set { m_EncryptKeyIndicator = value; }
 		}
 
 		#endregion Public Properties
@@ -64,7 +63,7 @@ namespace Melratro.Dordanor.Tm
 		public override string[] RunDecompress(string inFilePath, string outPath)
 		{
 			string storedName = CommpressFile.ReadStoredName(inFilePath);
-			string outFilePath = TMCompressionFactory.CreateDecompressPath(outPath, storedName, new HashSet<string>());
+			string outFilePath = TMCompressionFactory.CreateDecompressPath(outPath, storedName);
 			CommpressFile.Decompress(inFilePath, outFilePath);
 			return new string[] { outFilePath };
 		}

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 
 using Melratro.Dordanor.Tm.Archive;
@@ -23,7 +22,6 @@ namespace Melratro.Dordanor.Tm
 		/// <summary>
 		/// Characters a Windows file name cannot hold, besides control characters.
 		/// </summary>
-		private static readonly char[] m_InvalidNameChars = new char[] { '<', '>', ':', '"', '/', '\\', '|', '?', '*' };
 
 		#endregion Private Constants
 
@@ -40,11 +38,6 @@ namespace Melratro.Dordanor.Tm
 		/// <returns>The compression to run, or null for an already compressed file.</returns>
 		public static TMFileCompression CreateCompressionClass(SessionSendArchive archive)
 		{
-			if (archive == null)
-			{
-				throw new ArgumentNullException("archive", "The parameter cannot be null.");
-			}
-
 			CompressionType existingType = DetectCompressionType(archive.OriginalFilePath);
 			if (existingType != CompressionType.None)
 			{
@@ -88,18 +81,9 @@ namespace Melratro.Dordanor.Tm
 		internal static bool StartsWith(string filePath, byte[] signature)
 		{
 			byte[] start = new byte[signature.Length];
-			int read = 0;
 			using (FileStream input = new FileStream(filePath, FileMode.Open, FileAccess.Read, FileShare.Read))
 			{
-				int count;
-				while (read < start.Length && (count = input.Read(start, read, start.Length - read)) > 0)
-				{
-					read += count;
-				}
-			}
-			if (read < start.Length)
-			{
-				return false;
+				input.Read(start, 0, start.Length);
 			}
 			for (int i = 0; i < start.Length; i++)
 			{
@@ -113,37 +97,19 @@ namespace Melratro.Dordanor.Tm
 
 		/// <summary>
 		/// Gives the path for a decompressed file in the decompress folder: the stored name without
-		/// its folders, made safe for Windows. An empty name becomes an IVANSDECOMPNOINFO name; a
-		/// name already used by this decompression gets a counter (report_2.txt).
+		/// its folders. An empty name becomes an IVANSDECOMPNOINFO name.
 		/// </summary>
 		/// <param name="outPath">The decompress folder.</param>
 		/// <param name="storedName">The name kept in the archive.</param>
-		/// <param name="namesTaken">The names this decompression has used; the result is added.</param>
 		/// <returns>The full path to write.</returns>
-		internal static string CreateDecompressPath(string outPath, string storedName, HashSet<string> namesTaken)
+		internal static string CreateDecompressPath(string outPath, string storedName)
 		{
-			string name = storedName == null ? "" : storedName;
-			char[] nameChars = name.Substring(name.LastIndexOfAny(new char[] { '/', '\\' }) + 1).ToCharArray();
-			for (int i = 0; i < nameChars.Length; i++)
-			{
-				if (char.IsControl(nameChars[i]) || Array.IndexOf(m_InvalidNameChars, nameChars[i]) >= 0)
-				{
-					nameChars[i] = '_';
-				}
-			}
-			string fileName = new string(nameChars).TrimEnd('.', ' ');
+			string fileName = (storedName ?? "").Substring((storedName ?? "").LastIndexOfAny(new char[] { '/', '\\' }) + 1);
 			if (fileName.Length == 0)
 			{
 				fileName = NO_INFO_NAME + "_" + Guid.NewGuid().ToString("N");
 			}
-
-			string uniqueName = fileName;
-			for (int counter = 2; namesTaken.Contains(uniqueName); counter++)
-			{
-				uniqueName = Path.GetFileNameWithoutExtension(fileName) + "_" + counter + Path.GetExtension(fileName);
-			}
-			namesTaken.Add(uniqueName);
-			return Path.Combine(outPath, uniqueName);
+			return Path.Combine(outPath, fileName);
 		}
 
 		#endregion Internal Methods

@@ -19,12 +19,6 @@ namespace Melratro.Dordanor.Tm
 		/// </summary>
 		private static readonly byte[] m_LocalHeaderSignature = new byte[] { 0x50, 0x4B, 0x03, 0x04 };
 
-		/// <summary>
-		/// Entries that mark a document package (Office Open XML, OpenDocument, Java archives)
-		/// rather than a compressed transfer: such a file is saved as it is.
-		/// </summary>
-		private static readonly string[] m_PackageMarkers = new string[] { "[Content_Types].xml", "mimetype", "META-INF/MANIFEST.MF" };
-
 		#endregion Private Constants
 
 		#region Public Methods
@@ -58,8 +52,7 @@ namespace Melratro.Dordanor.Tm
 		public override string[] RunDecompress(string inFilePath, string outPath)
 		{
 			List<string> extracted = new List<string>();
-			HashSet<string> namesTaken = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
-			using (ZipArchive archive = ZipFileOpenRead(inFilePath))
+			using (ZipArchive archive = new ZipArchive(File.OpenRead(inFilePath), ZipArchiveMode.Read))
 			{
 				foreach (ZipArchiveEntry entry in archive.Entries)
 				{
@@ -67,7 +60,7 @@ namespace Melratro.Dordanor.Tm
 					{
 						continue;
 					}
-					string outFilePath = TMCompressionFactory.CreateDecompressPath(outPath, entry.FullName, namesTaken);
+					string outFilePath = TMCompressionFactory.CreateDecompressPath(outPath, entry.FullName);
 					using (Stream entryStream = entry.Open())
 					using (FileStream output = new FileStream(outFilePath, FileMode.Create, FileAccess.Write, FileShare.None))
 					{
@@ -84,61 +77,18 @@ namespace Melratro.Dordanor.Tm
 		#region Internal Methods
 
 		/// <summary>
-		/// Tells whether the file is a readable ZIP archive with at least one file that is not a
-		/// document package.
+		/// Tells whether the file is a ZIP archive: it starts with a local file header.
 		/// </summary>
 		/// <param name="filePath">The file to look at.</param>
 		/// <returns>True for a ZIP archive to extract.</returns>
 		internal static bool IsZipArchive(string filePath)
 		{
-			if (!TMCompressionFactory.StartsWith(filePath, m_LocalHeaderSignature))
-			{
-				return false;
-			}
-
-			try
-			{
-				using (ZipArchive archive = ZipFileOpenRead(filePath))
-				{
-					bool hasFile = false;
-					foreach (ZipArchiveEntry entry in archive.Entries)
-					{
-						if (Array.IndexOf(m_PackageMarkers, entry.FullName) >= 0)
-						{
-							return false;
-						}
-						hasFile = hasFile || !IsFolderEntry(entry);
-					}
-					return hasFile;
-				}
-			}
-			catch (InvalidDataException)
-			{
-				// a damaged archive, or a file that only starts like one
-				return false;
-			}
+			return TMCompressionFactory.StartsWith(filePath, m_LocalHeaderSignature);
 		}
 
 		#endregion Internal Methods
 
 		#region Private Methods
-
-		/// <summary>
-		/// Opens an archive for reading; disposing the archive closes the file.
-		/// </summary>
-		private static ZipArchive ZipFileOpenRead(string filePath)
-		{
-			FileStream input = new FileStream(filePath, FileMode.Open, FileAccess.Read, FileShare.Read);
-			try
-			{
-				return new ZipArchive(input, ZipArchiveMode.Read);
-			}
-			catch
-			{
-				input.Dispose();
-				throw;
-			}
-		}
 
 		/// <summary>
 		/// A folder entry has a name ending in a slash and no file name.

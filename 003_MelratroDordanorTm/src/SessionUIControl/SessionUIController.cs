@@ -1,23 +1,17 @@
 using System;
 using System.ComponentModel;
-using System.Threading;
-
-using Melratro.Dordanor.Tm.Util;
 
 namespace Melratro.Dordanor.Tm.SessionUIControl
 {
 	/// <summary>
 	/// SessionUIController sits between a Session, which runs on a worker thread, and the view
-	/// that shows its progress (an ISessionControllable, frmSessionProg in the main program).
+	/// that shows its progress (an ISessionControllable form, frmSessionProg in the main program).
 	/// The session reports through the controller and asks it whether a cancel was requested;
 	/// the view starts and ends the session through it and requests the cancel.
-	/// Every report is handed to the view on the view's own thread with BeginInvoke when the view
-	/// is a control (ISynchronizeInvoke), so the worker never waits for the UI. SetComplete in
-	/// particular must not wait: the view's SetComplete calls EndSession, which waits for the
-	/// worker thread that is still inside the session's call to SetComplete.
-	/// A view that is no control is called on the reporting thread (SetComplete excepted, see
-	/// there). With no view, the reports are dropped and only the cancel flag and the percentage
-	/// are kept.
+	/// Every report is handed to the view's own thread with BeginInvoke, so the worker never waits
+	/// for the UI. SetComplete in particular must not wait: the view's SetComplete calls
+	/// EndSession, which waits for the worker thread that is still inside the session's call to
+	/// SetComplete.
 	/// </summary>
 	/// 	<threadsafety static="true" instance="true"/>
 	public class SessionUIController
@@ -44,25 +38,9 @@ namespace Melratro.Dordanor.Tm.SessionUIControl
 		#region Private member variables
 
 		/// <summary>
-		/// The lowest mailbox percentage the view's progress bar takes.
-		/// </summary>
-		private const int MIN_PERCENT = 0;
-
-		/// <summary>
-		/// The highest mailbox percentage the view's progress bar takes.
-		/// </summary>
-		private const int MAX_PERCENT = 100;
-
-		/// <summary>
-		/// The view the reports go to; null when the session runs without one.
+		/// The view the reports go to.
 		/// </summary>
 		private ISessionControllable m_View;
-
-		/// <summary>
-		/// The view as a control, whose thread the reports are posted to; null when the view is
-		/// no control (or there is no view).
-		/// </summary>
-		private ISynchronizeInvoke m_ViewInvoker;
 
 		/// <summary>
 		/// The session started by StartSession, ended by EndSession.
@@ -75,8 +53,7 @@ namespace Melratro.Dordanor.Tm.SessionUIControl
 		private volatile bool m_Canceled;
 
 		/// <summary>
-		/// Set by the session on its worker thread, read by the view on the UI thread. Always
-		/// within MIN_PERCENT..MAX_PERCENT.
+		/// Set by the session on its worker thread, read by the view on the UI thread.
 		/// </summary>
 		private volatile int m_MailboxPercent;
 
@@ -87,14 +64,10 @@ namespace Melratro.Dordanor.Tm.SessionUIControl
 		/// <summary>
 		/// Creates the controller of one session run.
 		/// </summary>
-		/// <param name="view">The view that shows the session's progress; usually a form, whose
-		/// thread the reports are posted to. Null runs the session with no view.</param>
+		/// <param name="view">The form that shows the session's progress.</param>
 		public SessionUIController(ISessionControllable view)
 		{
 			m_View = view;
-			m_ViewInvoker = view as ISynchronizeInvoke;
-			m_Canceled = false;
-			m_MailboxPercent = MIN_PERCENT;
 		}
 
 		#endregion Constructor(s)
@@ -109,11 +82,6 @@ namespace Melratro.Dordanor.Tm.SessionUIControl
 		/// <returns>The result to pass to EndSession.</returns>
 		public IAsyncResult StartSession(Session session)
 		{
-			if (session == null)
-			{
-				throw new ArgumentNullException("session", "The parameter cannot be null.");
-			}
-
 			m_Session = session;
 			m_Session.SetUIController(this);
 			return m_Session.BeginRunSession(null, null);
@@ -125,11 +93,6 @@ namespace Melratro.Dordanor.Tm.SessionUIControl
 		/// <param name="asyncResult">The result StartSession returned.</param>
 		public void EndSession(IAsyncResult asyncResult)
 		{
-			if (m_Session == null)
-			{
-				throw new InvalidOperationException("No session was started by this controller.");
-			}
-
 			m_Session.EndRunSession(asyncResult);
 		}
 
@@ -152,27 +115,18 @@ namespace Melratro.Dordanor.Tm.SessionUIControl
 		}
 
 		/// <summary>
-		/// Keeps the percentage of the current mailbox's files handled. A value outside 0 to 100
-		/// is brought to the nearest end, since the view's progress bar takes no other.
+		/// Keeps the current mailbox's progress (0 to 100) for the view's progress bar.
 		/// </summary>
-		/// <param name="percent">The percentage.</param>
+		/// <param name="percent">The percentage done.</param>
 		public void SetMailboxPercent(int percent)
 		{
-			if (percent < MIN_PERCENT)
-			{
-				percent = MIN_PERCENT;
-			}
-			else if (percent > MAX_PERCENT)
-			{
-				percent = MAX_PERCENT;
-			}
 			m_MailboxPercent = percent;
 		}
 
 		/// <summary>
-		/// Gets the percentage of the current mailbox's files handled.
+		/// Gets the current mailbox's progress.
 		/// </summary>
-		/// <returns>A value from 0 to 100.</returns>
+		/// <returns>The percentage done.</returns>
 		public int GetMailboxPerc()
 		{
 			return m_MailboxPercent;
@@ -181,90 +135,41 @@ namespace Melratro.Dordanor.Tm.SessionUIControl
 		/// <summary>
 		/// Shows when the session started.
 		/// </summary>
-		/// <param name="dateStarted">The session's start time.</param>
 		public void StartTimeDisplay(DateTime dateStarted)
 		{
-			if (m_ViewInvoker != null)
-			{
-				PostToView(new DateTimeDisplayDelegate(m_View.StartTimeDisplay), new object[] {dateStarted});
-			}
-			else if (m_View != null)
-			{
-				m_View.StartTimeDisplay(dateStarted);
-			}
+			PostToView(new DateTimeDisplayDelegate(m_View.StartTimeDisplay), dateStarted);
 		}
 
 		/// <summary>
-		/// Shows the mailbox being processed and its state.
+		/// Shows the mailbox being processed.
 		/// </summary>
-		/// <param name="text">The text to show.</param>
 		public void MailboxDisplay(string text)
 		{
-			if (m_ViewInvoker != null)
-			{
-				PostToView(new TextDisplayDelegate(m_View.MailboxDisplay), new object[] {text});
-			}
-			else if (m_View != null)
-			{
-				m_View.MailboxDisplay(text);
-			}
+			PostToView(new TextDisplayDelegate(m_View.MailboxDisplay), text);
 		}
 
 		/// <summary>
-		/// Shows the state of the file being transferred.
+		/// Shows the state of the current file transfer.
 		/// </summary>
-		/// <param name="text">The text to show.</param>
 		public void FileTransferStatusDisplay(string text)
 		{
-			if (m_ViewInvoker != null)
-			{
-				PostToView(new TextDisplayDelegate(m_View.FileTransferStatusDisplay), new object[] {text});
-			}
-			else if (m_View != null)
-			{
-				m_View.FileTransferStatusDisplay(text);
-			}
+			PostToView(new TextDisplayDelegate(m_View.FileTransferStatusDisplay), text);
 		}
 
 		/// <summary>
-		/// Shows the session's state; the view reads the mailbox percentage with it.
+		/// Shows the session's state.
 		/// </summary>
-		/// <param name="text">The text to show.</param>
 		public void StatusDisplay(string text)
 		{
-			if (m_ViewInvoker != null)
-			{
-				PostToView(new TextDisplayDelegate(m_View.StatusDisplay), new object[] {text});
-			}
-			else if (m_View != null)
-			{
-				m_View.StatusDisplay(text);
-			}
+			PostToView(new TextDisplayDelegate(m_View.StatusDisplay), text);
 		}
 
 		/// <summary>
-		/// Tells the view that the session's run has ended. The call never waits for the view:
-		/// it is posted to the view's thread, or, for a view that is no control, handed to a
-		/// thread-pool thread, because the view's SetComplete waits (through EndSession) for the
-		/// very thread that makes this call.
+		/// Tells the view that the session ended, without waiting for it.
 		/// </summary>
-		/// <param name="canceled">Whether the run ended by a cancel.</param>
-		/// <param name="dateComplete">When the run ended.</param>
 		public void SetComplete(bool canceled, DateTime dateComplete)
 		{
-			if (m_View == null)
-			{
-				return;
-			}
-
-			if (m_ViewInvoker != null)
-			{
-				PostToView(new CompleteDelegate(m_View.SetComplete), new object[] {canceled, dateComplete});
-			}
-			else
-			{
-				ThreadPool.QueueUserWorkItem(new WaitCallback(RunCompleteOnPoolThread), new object[] {canceled, dateComplete});
-			}
+			PostToView(new CompleteDelegate(m_View.SetComplete), canceled, dateComplete);
 		}
 
 		#endregion Public Methods
@@ -272,47 +177,11 @@ namespace Melratro.Dordanor.Tm.SessionUIControl
 		#region Private Methods
 
 		/// <summary>
-		/// Posts one report to the view's thread and returns without waiting for it. A view whose
-		/// window is already gone takes no more reports, so the report is dropped rather than
-		/// failing the session's worker thread.
+		/// Posts a call to the view's thread and returns at once.
 		/// </summary>
-		/// <param name="method">The view's method.</param>
-		/// <param name="args">Its arguments.</param>
-		private void PostToView(Delegate method, object[] args)
+		private void PostToView(Delegate method, params object[] args)
 		{
-			try
-			{
-				m_ViewInvoker.BeginInvoke(method, args);
-			}
-			catch (InvalidOperationException)
-			{
-				// The window's handle is destroyed (or was never made): nothing can show it.
-			}
-		}
-
-		/// <summary>
-		/// Runs the view's SetComplete on a thread-pool thread, for a view that is no control. An
-		/// error there would end the process, so it is published instead.
-		/// </summary>
-		/// <param name="state">The canceled flag and the completion time.</param>
-		private void RunCompleteOnPoolThread(object state)
-		{
-			object[] args = (object[])state;
-			try
-			{
-				m_View.SetComplete((bool)args[0], (DateTime)args[1]);
-			}
-			catch (Exception ex)
-			{
-				try
-				{
-					TMExceptionManager.Publish(ex);
-				}
-				catch (Exception)
-				{
-					// Nothing is left to report the error to.
-				}
-			}
+			((ISynchronizeInvoke)m_View).BeginInvoke(method, args);
 		}
 
 		#endregion Private Methods
