@@ -51,9 +51,8 @@ namespace TransferManager.Tests
 		[Fact]
 		public void TmcLoadsIntoTheDatabaseAndItsExportLoadsBackEqual()
 		{
-			string tmc = WriteFile("config.tmc", ConfigurationTmc());
-			new TMCFileParser().UpdateConfigFromDirectory(m_Folder, true);
-			Assert.False(File.Exists(tmc));
+			// As the main window's Load Configuration does; start-up's folder import is StartupTests'.
+			new TMCFileParser().UpdateConfig(new string[] { WriteFile("config.tmc", ConfigurationTmc()) });
 
 			Mailbox first = TMConfigSearcher.FindMailbox("ACCT01", "USER01", "IE-TEST");
 			Assert.Equal("Secret=1", first.Password);
@@ -129,19 +128,21 @@ namespace TransferManager.Tests
 		}
 
 		[Fact]
-		public void ExpediteProfileAddsItsMailbox()
+		public void ExpediteProfileAddsItsMailboxAndIsKept()
 		{
 			string profile = WriteFile("base_in32.pro", "# Expedite profile\nIDENTIFY IEACCOUNT(ACCT09) IEUSERID(USER09) IEPASSWORD(pass9);\n");
 
-			ExpediteSupportHelper.UpdateProfileToConfig(profile, true);
+			// As the main window's Load Expedite Profile does; start-up's import, which deletes
+			// the profile, is StartupTests'.
+			ExpediteSupportHelper.UpdateProfileToConfig(profile, false);
 
 			Mailbox mailbox = TMConfigSearcher.FindMailbox("ACCT09", "USER09", "IE-FTP");
 			Assert.Equal("pass9", mailbox.Password);
 			Assert.True(mailbox.Online);
-			Assert.False(File.Exists(profile));
+			Assert.True(File.Exists(profile));
 		}
 
-		private static DORDANORDirectory Partner(string account, bool enabled)
+		internal static DORDANORDirectory Partner(string account, bool enabled)
 		{
 			DORDANORDirectory partner = new DORDANORDirectory();
 			partner.DirectoryAccount = account;
@@ -153,7 +154,7 @@ namespace TransferManager.Tests
 			return partner;
 		}
 
-		private static OrderedHashtable Partners(params DORDANORDirectory[] partners)
+		internal static OrderedHashtable Partners(params DORDANORDirectory[] partners)
 		{
 			OrderedHashtable list = new OrderedHashtable();
 			foreach (DORDANORDirectory partner in partners)

@@ -56,23 +56,22 @@ namespace TransferManager.Tests
 		/// <summary>
 		/// Runs <paramref name="open"/>, which shows a T modally as the program does, and answers
 		/// the T from inside its message loop. Any other modal box (a message box) is closed and
-		/// fails the test, so no test waits on one.
+		/// fails the test, so no test waits on one: the timer ticks on inside the answer too.
 		/// </summary>
 		private static void Drive<T>(Action open, Action<T> answer) where T : Form
 		{
 			Exception failure = null;
 			bool answered = false;
-			using (Timer answerer = new Timer(), watchdog = new Timer())
+			using (Timer timer = new Timer())
 			{
-				answerer.Interval = watchdog.Interval = 50;
-				answerer.Tick += delegate
+				timer.Interval = 50;
+				timer.Tick += delegate
 				{
 					foreach (Form form in new ArrayList(Application.OpenForms))
 					{
 						if (form is T && form.Visible && !answered)
 						{
 							answered = true;
-							answerer.Stop();
 							bool closed = false;
 							form.FormClosed += delegate { closed = true; };
 							try
@@ -89,21 +88,14 @@ namespace TransferManager.Tests
 								form.Close();
 							}
 						}
-					}
-				};
-				watchdog.Tick += delegate
-				{
-					foreach (Form form in new ArrayList(Application.OpenForms))
-					{
-						if (form.Modal && !(form is T))
+						else if (form.Modal && !(form is T))
 						{
 							failure = failure ?? new Exception("A modal box opened: " + form.Text);
 							form.Close();
 						}
 					}
 				};
-				answerer.Start();
-				watchdog.Start();
+				timer.Start();
 				// A quit that an earlier window's Application.Exit left queued (AutoXfr's) would end
 				// the next modal loop at once; DoEvents takes it off the queue.
 				Application.DoEvents();
@@ -221,16 +213,7 @@ namespace TransferManager.Tests
 		[Fact]
 		public void ConfigOkSavesADeletedMailboxAndADisabledTradingPartner()
 		{
-			DORDANORDirectory partner = new DORDANORDirectory();
-			partner.DirectoryAccount = "P1";
-			partner.DirectoryUserID = "U";
-			partner.LocalMailboxAccount = "LOCAL";
-			partner.LocalMailboxUserID = "ME";
-			partner.SiteCode = "API-1";
-			partner.Enabled = true;
-			OrderedHashtable partners = new OrderedHashtable();
-			partners.Add(partner.GetConfigCombinationKey(), partner);
-			TMConfigManager.AddUpdateDeleteTradingPartnerLists(partners, null, null);
+			TMConfigManager.AddUpdateDeleteTradingPartnerLists(ConfigModelTests.Partners(ConfigModelTests.Partner("P1", true)), null, null);
 
 			frmConfig config = OpenConfig(ConfigType.TradingPartner);
 			Field<ListView>(config, "m_TradingPartnerListView").Items[0].Selected = true;

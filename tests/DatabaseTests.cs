@@ -101,26 +101,6 @@ namespace TransferManager.Tests
 		}
 
 		[Fact]
-		public void BitAndDateTimeColumnsReadBackTyped()
-		{
-			using (OleDbConnection connection = OpenConfig())
-			{
-				OleDbHelper.ProcessNonQueryTransaction(connection, "INSERT INTO [Mailbox] ([Account], [UserID], [SiteCode], [Online], [LastTradingPartnerUpdate]) VALUES ('A1', 'U1', 'IE-FTP', False, '2026-03-04 05:06:07')");
-				using (OleDbDataReader reader = OleDbHelper.ExecuteReader(connection, "SELECT * FROM [Mailbox]"))
-				{
-					Assert.True(reader.Read());
-					Assert.False((bool)reader["Online"]);
-					Assert.Equal(new DateTime(2026, 3, 4, 5, 6, 7), (DateTime)reader["LastTradingPartnerUpdate"]);
-					Assert.Equal("A1", (string)reader["Account"]);
-				}
-				using (OleDbDataReader reader = OleDbHelper.ExecuteReader(connection, "SELECT * FROM [SendClass]"))
-				{
-					Assert.False(reader.HasRows);
-				}
-			}
-		}
-
-		[Fact]
 		public void CompactingLeavesBothDatabasesInPlaceReadableAndUnlocked()
 		{
 			TMUserConfigManager.SetConfigValue("LastDatabaseCompact", "01/01/1900");

@@ -56,16 +56,6 @@ namespace Melratro.Dordanor.Tm.UI
 		private System.Windows.Forms.StatusBarPanel m_TotalStatusBarPanel;
 		private System.ComponentModel.Container components = null;
 
-		/// <summary>
-		/// The column last sorted, -1 before the first sort.
-		/// </summary>
-		private int m_SortColumn;
-
-		/// <summary>
-		/// The order the last sort used; a second click on the same column reverses it.
-		/// </summary>
-		private SortOrder m_SortOrder;
-
 		#endregion Private Data Members
 
 		#region Description
@@ -80,9 +70,6 @@ namespace Melratro.Dordanor.Tm.UI
 			// Required for Windows Form Designer support
 			//
 			InitializeComponent();
-
-			m_SortColumn = -1;
-			m_SortOrder = SortOrder.None;
 
 			OrderedHashtable archives;
 			using (OleDbConnection connection = new OleDbConnection(TMDatabaseHelper.GetLoggingConnectionString()))
@@ -289,7 +276,7 @@ namespace Melratro.Dordanor.Tm.UI
 		#region Description
 		/////////////////////////////////////////////////////////////////////
 		// Fills the list with one row per archive, in the order given, and
-		// shows the total in the status bar. Each row's Tag is the file ID.
+		// shows the total in the status bar.
 		/////////////////////////////////////////////////////////////////////
 		#endregion
 		private void PutArchivesToForm(OrderedHashtable archives)
@@ -301,8 +288,6 @@ namespace Melratro.Dordanor.Tm.UI
 			m_ArchiveListView.BeginUpdate();
 			try
 			{
-				m_ArchiveListView.Items.Clear();
-
 				foreach (SendFileArchive archive in archives.GetItemsInAddOrder())
 				{
 					string receiveMailbox;
@@ -339,8 +324,9 @@ namespace Melratro.Dordanor.Tm.UI
 					}
 
 					currItem = m_ArchiveListView.Items.Add(archive.ID);
-					currItem.Tag = archive.ID;
-					currItem.SubItems.Add(GetFileName(archive.OriginalFilePath));
+					// The stored path holds backslashes, which Path.GetFileName does not split on Linux.
+					string originalPath = archive.OriginalFilePath ?? string.Empty;
+					currItem.SubItems.Add(originalPath.Substring(originalPath.LastIndexOfAny(new char[] {'\\', '/'}) + 1));
 					currItem.SubItems.Add(archive.ClassCode);
 					currItem.SubItems.Add(archive.OverClassCode);
 					currItem.SubItems.Add(archive.SendAccount + "." + archive.SendUserID);
@@ -380,44 +366,12 @@ namespace Melratro.Dordanor.Tm.UI
 
 		#region Description
 		/////////////////////////////////////////////////////////////////////
-		// The file name of a stored path, which holds backslashes. A path
-		// that cannot be split is shown whole.
-		/////////////////////////////////////////////////////////////////////
-		#endregion
-		private static string GetFileName(string filePath)
-		{
-			if (filePath == null)
-			{
-				return string.Empty;
-			}
-
-			int slashPos = filePath.LastIndexOfAny(new char[] {'\\', '/'});
-			if (slashPos >= 0)
-			{
-				return filePath.Substring(slashPos + 1);
-			}
-			return filePath;
-		}
-
-		#region Description
-		/////////////////////////////////////////////////////////////////////
-		// ColumnClick event of the archive list: sorts by the column,
-		// ascending on the first click, reversed on each further click on
-		// the same column. The date columns sort as dates.
+		// ColumnClick event of the archive list: sorts ascending by the
+		// column, as the other lists do. The date columns sort as dates.
 		/////////////////////////////////////////////////////////////////////
 		#endregion
 		private void m_ArchiveListView_ColumnClick(object sender, System.Windows.Forms.ColumnClickEventArgs e)
 		{
-			if ( (e.Column == m_SortColumn) && (m_SortOrder == SortOrder.Ascending) )
-			{
-				m_SortOrder = SortOrder.Descending;
-			}
-			else
-			{
-				m_SortOrder = SortOrder.Ascending;
-			}
-			m_SortColumn = e.Column;
-
 			ListViewSortDataType sortType = ListViewSortDataType.String;
 			// e.Column is the index in Columns, which does not change when the user drags
 			// columns around.
@@ -426,7 +380,7 @@ namespace Melratro.Dordanor.Tm.UI
 				sortType = ListViewSortDataType.DateTime;
 			}
 
-			ListViewSortHelper.SortByColumn(m_ArchiveListView, e.Column, m_SortOrder, sortType);
+			ListViewSortHelper.SortByColumn(m_ArchiveListView, e.Column, SortOrder.Ascending, sortType);
 		}
 
 		#region Description
