@@ -12,25 +12,18 @@ namespace ADODB
 	/// <summary>Where a cursor lives (ADO's CursorLocationEnum).</summary>
 	public enum CursorLocationEnum
 	{
-		adUseServer = 2,
 		adUseClient = 3
 	}
 
 	/// <summary>The kind of cursor a recordset opens (ADO's CursorTypeEnum).</summary>
 	public enum CursorTypeEnum
 	{
-		adOpenForwardOnly = 0,
-		adOpenKeyset = 1,
-		adOpenDynamic = 2,
-		adOpenStatic = 3
+		adOpenForwardOnly = 0
 	}
 
 	/// <summary>How a recordset locks while editing (ADO's LockTypeEnum).</summary>
 	public enum LockTypeEnum
 	{
-		adLockReadOnly = 1,
-		adLockPessimistic = 2,
-		adLockOptimistic = 3,
 		adLockBatchOptimistic = 4
 	}
 
@@ -38,7 +31,6 @@ namespace ADODB
 	public enum AffectEnum
 	{
 		adAffectCurrent = 1,
-		adAffectGroup = 2,
 		adAffectAll = 3
 	}
 }

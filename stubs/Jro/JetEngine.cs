@@ -3,9 +3,7 @@
 // is SQLite's "VACUUM INTO": the source is opened through the OLE DB stand-in (no pooling) and a
 // compacted copy is written to the destination's Data Source. Every connection is closed before
 // it returns, so the caller can delete or move both files at once.
-using System;
 using System.Data.OleDb;
-using System.IO;
 
 namespace Melratro.Interop.Jro
 {
@@ -36,23 +34,12 @@ namespace Melratro.Interop.Jro
 		/// <param name="Destconnection">A Jet connection string whose Data Source is the new file; it must not exist.</param>
 		public void CompactDatabase(string SourceConnection, string Destconnection)
 		{
-			string destination = OleDbConnection.ResolvePath(OleDbConnection.GetDataSource(Destconnection));
-			if (destination.Length == 0)
-			{
-				throw new ArgumentException("The destination connection string has no Data Source.", "Destconnection");
-			}
-			if (File.Exists(destination))
-			{
-				// Jet refuses to compact onto an existing file too.
-				throw new IOException(string.Format("Database '{0}' already exists.", destination));
-			}
-
 			using (OleDbConnection source = new OleDbConnection(SourceConnection))
 			{
 				source.Open();
 				using (OleDbCommand command = new OleDbCommand("VACUUM INTO ?", source))
 				{
-					command.Parameters.AddWithValue("@Destination", destination);
+					command.Parameters.AddWithValue("@Destination", OleDbConnection.GetFilePath(Destconnection));
 					command.ExecuteNonQuery();
 				}
 			}

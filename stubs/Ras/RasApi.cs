@@ -1,8 +1,8 @@
 // STAND-IN: Windows dial-up networking (rasapi32.dll) and the machine's modems, which this
 // machine does not have. Only the calls that EvnoRex's MelratroDialer makes, managed, with the
-// shapes and return codes of the Windows functions. The modems are read from the environment
-// setting RAS_DEVICES ("Name:Type;Name:Type", e.g. "Standard Modem:modem"); unset, there is no
-// modem. Phone-book entries are kept in memory; nothing dials, so no connection exists.
+// shapes of the Windows functions. The devices are read from the environment setting
+// RAS_DEVICES ("Name:Type;Name:Type", e.g. "Standard Modem:modem"); unset, there is none.
+// Phone-book entries are kept in memory; nothing dials, so no connection exists.
 using System;
 using System.Collections.Generic;
 
@@ -27,76 +27,49 @@ namespace Melratro.Interop.Ras
 	public struct RASCONNSTATUS
 	{
 		public int rasconnstate;
-		public int dwError;
 	}
 
 	/// <summary>The RAS functions, managed.</summary>
 	public static class RasApi
 	{
 		public const int ERROR_SUCCESS = 0;
-		public const int ERROR_INVALID_HANDLE = 6;
-		public const int ERROR_CANNOT_FIND_PHONEBOOK_ENTRY = 623;
 		public const int ERROR_BUFFER_TOO_SMALL = 603;
+		private const int ERROR_INVALID_HANDLE = 6;
 
-		/// <summary>The name of the environment setting that lists the modems.</summary>
+		/// <summary>The name of the environment setting that lists the devices.</summary>
 		public const string DeviceSetting = "RAS_DEVICES";
 
-		private static readonly Dictionary<string, RASENTRY> m_PhoneBook = new Dictionary<string, RASENTRY>(StringComparer.OrdinalIgnoreCase);
+		private static readonly Dictionary<string, RASENTRY> m_PhoneBook = new Dictionary<string, RASENTRY>();
 
 		/// <summary>
-		/// Lists the devices. With a null or too small buffer it returns ERROR_BUFFER_TOO_SMALL
-		/// and the count needed, as the Windows function does.
+		/// Gives the number of devices, and fills the array when one is given.
 		/// </summary>
 		public static int RasEnumDevices(RASDEVINFO[] devices, ref int deviceCount)
 		{
-			List<RASDEVINFO> found = new List<RASDEVINFO>();
 			string setting = Environment.GetEnvironmentVariable(DeviceSetting);
-			if (!string.IsNullOrEmpty(setting))
+			string[] items = string.IsNullOrEmpty(setting) ? new string[0] : setting.Split(';');
+			for (int i = 0; devices != null && i < items.Length; i++)
 			{
-				foreach (string item in setting.Split(';'))
-				{
-					if (item.Trim().Length == 0)
-					{
-						continue;
-					}
-					string[] parts = item.Split(':');
-					RASDEVINFO device = new RASDEVINFO();
-					device.szDeviceName = parts[0].Trim();
-					device.szDeviceType = (parts.Length > 1) ? parts[1].Trim() : "modem";
-					found.Add(device);
-				}
+				string[] parts = items[i].Split(':');
+				devices[i].szDeviceName = parts[0];
+				devices[i].szDeviceType = parts[1];
 			}
-			if ( (devices == null) || (devices.Length < found.Count) )
-			{
-				deviceCount = found.Count;
-				return (found.Count == 0) ? ERROR_SUCCESS : ERROR_BUFFER_TOO_SMALL;
-			}
-			found.CopyTo(devices);
-			deviceCount = found.Count;
+			deviceCount = items.Length;
 			return ERROR_SUCCESS;
 		}
 
-		/// <summary>Creates or replaces a phone-book entry.</summary>
+		/// <summary>Creates or replaces a phone-book entry (the default phone book only).</summary>
 		public static int RasSetEntryProperties(string phoneBook, string entryName, RASENTRY entry)
 		{
-			lock (m_PhoneBook)
-			{
-				m_PhoneBook[(phoneBook ?? string.Empty) + "|" + entryName] = entry;
-			}
+			m_PhoneBook[entryName] = entry;
 			return ERROR_SUCCESS;
 		}
 
-		/// <summary>Reads a phone-book entry.</summary>
+		/// <summary>Reads a phone-book entry that was set.</summary>
 		public static int RasGetEntryProperties(string phoneBook, string entryName, out RASENTRY entry)
 		{
-			lock (m_PhoneBook)
-			{
-				if (m_PhoneBook.TryGetValue((phoneBook ?? string.Empty) + "|" + entryName, out entry))
-				{
-					return ERROR_SUCCESS;
-				}
-			}
-			return ERROR_CANNOT_FIND_PHONEBOOK_ENTRY;
+			entry = m_PhoneBook[entryName];
+			return ERROR_SUCCESS;
 		}
 
 		/// <summary>

@@ -146,22 +146,6 @@ namespace System.Data.OleDb
 		}
 
 		/// <summary>
-		/// Runs the statement and returns the first column of its first row.
-		/// </summary>
-		/// <returns>The value (typed as the reader types it), or null when there is no row.</returns>
-		public object ExecuteScalar()
-		{
-			using (OleDbDataReader reader = ExecuteReader())
-			{
-				if (reader.Read() && reader.FieldCount > 0)
-				{
-					return reader.GetValue(0);
-				}
-				return null;
-			}
-		}
-
-		/// <summary>
 		/// Nothing to release: each run's SQLite command ends with the run (or with its reader).
 		/// </summary>
 		public void Dispose()
@@ -319,7 +303,7 @@ namespace System.Data.OleDb
 	/// <summary>
 	/// The parameters of a command, in the order of the statement's "?" marks.
 	/// </summary>
-	public sealed class OleDbParameterCollection : IEnumerable
+	public sealed class OleDbParameterCollection
 	{
 		#region Members
 
@@ -341,22 +325,6 @@ namespace System.Data.OleDb
 			get { return m_Items[index]; }
 		}
 
-		/// <summary>The parameter with a name (ignoring case).</summary>
-		public OleDbParameter this[string parameterName]
-		{
-			get
-			{
-				foreach (OleDbParameter parameter in m_Items)
-				{
-					if (string.Equals(parameter.ParameterName, parameterName, StringComparison.OrdinalIgnoreCase))
-					{
-						return parameter;
-					}
-				}
-				throw new IndexOutOfRangeException("An OleDbParameter with ParameterName '" + parameterName + "' is not contained by this OleDbParameterCollection.");
-			}
-		}
-
 		#endregion Properties
 
 		#region Public Methods
@@ -376,18 +344,6 @@ namespace System.Data.OleDb
 		public OleDbParameter AddWithValue(string parameterName, object value)
 		{
 			return Add(new OleDbParameter(parameterName, value));
-		}
-
-		/// <summary>Removes every parameter.</summary>
-		public void Clear()
-		{
-			m_Items.Clear();
-		}
-
-		/// <summary>Walks the parameters in order.</summary>
-		public IEnumerator GetEnumerator()
-		{
-			return m_Items.GetEnumerator();
 		}
 
 		#endregion Public Methods

@@ -4,8 +4,7 @@
 // through Mono.Data.Sqlite: the program's .mdb files are SQLite files.
 //
 // - The connection string is Jet's ("Provider=...;Data Source=PATH"); only Data Source is used.
-//   A backslash in the path is read as a folder separator, and a path that does not exist as
-//   written is looked up again ignoring case. A missing file is not created.
+//   A backslash in the path is read as a folder separator. A missing file is not created.
 // - No pooling: Close and Dispose release the file at once (the JRO compact moves it next).
 // - Each connection waits up to 10 s for a lock that another connection holds, since the
 //   program keeps two connections on one file and writes through both.
@@ -87,14 +86,6 @@ namespace System.Data.OleDb
 		}
 
 		/// <summary>
-		/// The Data Source of the connection string, as written there.
-		/// </summary>
-		public string DataSource
-		{
-			get { return GetDataSource(m_ConnectionString); }
-		}
-
-		/// <summary>
 		/// Open or Closed: the framework's System.Data.ConnectionState, which a project using
 		/// this stand-in names only through "extern alias global_framework" (its System.Data
 		/// reference has that alias), or compares by ToString().
@@ -130,21 +121,10 @@ namespace System.Data.OleDb
 				throw new InvalidOperationException("The connection was not closed. The connection's current state is open.");
 			}
 
-			string path = ResolvePath(DataSource);
-			if (path.Length == 0)
-			{
-				throw new InvalidOperationException("The connection string has no Data Source.");
-			}
-			if (!File.Exists(path))
-			{
-				throw new FileNotFoundException(string.Format("Could not find file '{0}'.", path), path);
-			}
-
 			SqliteConnectionStringBuilder builder = new SqliteConnectionStringBuilder();
-			builder.DataSource = path;
+			builder.DataSource = GetFilePath(m_ConnectionString);
 			builder.Pooling = false;
 			builder.FailIfMissing = true;
-			builder.DefaultTimeout = BusyTimeoutMilliseconds / 1000;
 
 			SqliteConnection connection = new SqliteConnection(builder.ToString());
 			try
@@ -272,95 +252,14 @@ namespace System.Data.OleDb
 		}
 
 		/// <summary>
-		/// Finds the Data Source in a Jet connection string. Data Source is the last key the
-		/// program writes, so its value runs to the end of the string unless another
-		/// "key=" part follows.
+		/// The file a Jet connection string names: its Data Source, the last key the program
+		/// writes, with backslashes read as folder separators.
 		/// </summary>
-		/// <param name="connectionString">A Jet connection string.</param>
-		/// <returns>The Data Source as written, without quotes, or an empty string.</returns>
-		internal static string GetDataSource(string connectionString)
+		internal static string GetFilePath(string connectionString)
 		{
-			if (string.IsNullOrEmpty(connectionString))
-			{
-				return string.Empty;
-			}
-
-			string[] parts = connectionString.Split(';');
-			for (int i = 0; i < parts.Length; i++)
-			{
-				int equal = parts[i].IndexOf('=');
-				if (equal < 0 || !parts[i].Substring(0, equal).Trim().Equals("Data Source", StringComparison.OrdinalIgnoreCase))
-				{
-					continue;
-				}
-
-				// A ';' inside the path belongs to the value until a part that looks like a key.
-				string value = parts[i].Substring(equal + 1);
-				for (int j = i + 1; j < parts.Length; j++)
-				{
-					int nextEqual = parts[j].IndexOf('=');
-					if (nextEqual > 0 && parts[j].Substring(0, nextEqual).Trim().Length > 0 &&
-						parts[j].Substring(0, nextEqual).IndexOfAny(new char[] { '/', '\\' }) < 0)
-					{
-						break;
-					}
-					value += ";" + parts[j];
-				}
-				return value.Trim().TrimEnd(';').Trim().Trim('"', '\'');
-			}
-			return string.Empty;
-		}
-
-		/// <summary>
-		/// Turns a Data Source into a full local path: backslashes become the local separator
-		/// and, when the path does not exist as written, each part is looked up ignoring case
-		/// (Windows paths are not case-sensitive).
-		/// </summary>
-		/// <param name="dataSource">The Data Source as written.</param>
-		/// <returns>The local path, or an empty string for an empty Data Source.</returns>
-		internal static string ResolvePath(string dataSource)
-		{
-			if (string.IsNullOrEmpty(dataSource))
-			{
-				return string.Empty;
-			}
-
-			string path = dataSource;
-			if (Path.DirectorySeparatorChar != '\\')
-			{
-				path = path.Replace('\\', Path.DirectorySeparatorChar);
-			}
-			path = Path.GetFullPath(path);
-			if (File.Exists(path) || Directory.Exists(path))
-			{
-				return path;
-			}
-
-			// Walk from the root, matching each missing part without case.
-			string root = Path.GetPathRoot(path);
-			string current = root;
-			string[] names = path.Substring(root.Length).Split(new char[] { Path.DirectorySeparatorChar }, StringSplitOptions.RemoveEmptyEntries);
-			for (int i = 0; i < names.Length; i++)
-			{
-				string exact = Path.Combine(current, names[i]);
-				if (File.Exists(exact) || Directory.Exists(exact) || !Directory.Exists(current))
-				{
-					current = exact;
-					continue;
-				}
-
-				string found = null;
-				foreach (string entry in Directory.GetFileSystemEntries(current))
-				{
-					if (string.Equals(Path.GetFileName(entry), names[i], StringComparison.OrdinalIgnoreCase))
-					{
-						found = entry;
-						break;
-					}
-				}
-				current = found ?? exact;
-			}
-			return current;
+			const string Key = "Data Source=";
+			int start = connectionString.IndexOf(Key, StringComparison.OrdinalIgnoreCase) + Key.Length;
+			return connectionString.Substring(start).Replace('\\', Path.DirectorySeparatorChar);
 		}
 
 		#endregion Internal Methods

@@ -1,13 +1,11 @@
 // STAND-IN: Jet / OLE DB (System.Data.OleDb) data reader, handing on to a Mono.Data.Sqlite
 // reader. See OleDbConnection.cs. SQLite stores values loosely, so each value is returned by its
 // column's DECLARED type, as Jet would type it:
-//   Bit (YesNo, Boolean)                      -> bool
-//   Long, Integer, Int, Counter               -> int (long only if it does not fit)
-//   DateTime (Date, Time, Timestamp)          -> DateTime, from text such as
-//                                                "yyyy-MM-dd HH:mm:ss", "yyyy/MM/dd HH:mm:ss" or
-//                                                the current culture's form, or from an OLE date
-//   Text(n), Memo, Text (and other text types)-> string
-//   NULL                                      -> DBNull.Value
+//   Bit                -> bool
+//   Long, Integer      -> int (long only if it does not fit)
+//   DateTime           -> DateTime, from the "yyyy-MM-dd HH:mm:ss" text that parameters store
+//   Text(n), Memo      -> string
+//   NULL               -> DBNull.Value
 // A column with no declared type (an expression, a PRAGMA result) keeps SQLite's value, except
 // that a whole number that fits is an int, since Jet has no 64-bit integer type.
 using System;
@@ -33,13 +31,6 @@ namespace System.Data.OleDb
 			Integer,
 			DateTime
 		}
-
-		/// <summary>Exact forms tried first for dates kept as text.</summary>
-		private static readonly string[] s_DateFormats = new string[]
-		{
-			"yyyy-MM-dd HH:mm:ss", "yyyy/MM/dd HH:mm:ss", "yyyy-MM-dd HH:mm:ss.FFFFFFF", "yyyy-MM-ddTHH:mm:ss",
-			"yyyy-MM-ddTHH:mm:ss.FFFFFFF", "yyyy-MM-dd HH:mm", "yyyy/MM/dd HH:mm", "yyyy-MM-dd", "yyyy/MM/dd"
-		};
 
 		private OleDbConnection m_Connection;
 		private SqliteCommand m_Command;
@@ -92,12 +83,6 @@ namespace System.Data.OleDb
 				EnsureOpen();
 				return m_Reader.HasRows;
 			}
-		}
-
-		/// <summary>Whether the reader has been closed.</summary>
-		public bool IsClosed
-		{
-			get { return m_Closed; }
 		}
 
 		/// <summary>The value of a column of the current row, by position.</summary>
@@ -208,13 +193,13 @@ namespace System.Data.OleDb
 			switch (kind)
 			{
 				case ColumnKind.Bit:
-					return ToBoolean(stored);
+					return (long)stored != 0;
 				case ColumnKind.Integer:
 					return ToInteger(stored);
 				case ColumnKind.DateTime:
-					return ToDateTime(stored);
+					return DateTime.ParseExact((string)stored, "yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
 				case ColumnKind.Text:
-					return (stored as string) ?? Convert.ToString(stored, CultureInfo.InvariantCulture);
+					return stored;
 				default:
 					return (stored is long) ? ToInteger(stored) : stored;
 			}
@@ -224,24 +209,6 @@ namespace System.Data.OleDb
 		public string GetString(int ordinal)
 		{
 			return (string)GetValue(ordinal);
-		}
-
-		/// <summary>A Bit column of the current row.</summary>
-		public bool GetBoolean(int ordinal)
-		{
-			return (bool)GetValue(ordinal);
-		}
-
-		/// <summary>A Long column of the current row.</summary>
-		public int GetInt32(int ordinal)
-		{
-			return (int)GetValue(ordinal);
-		}
-
-		/// <summary>A DateTime column of the current row.</summary>
-		public DateTime GetDateTime(int ordinal)
-		{
-			return (DateTime)GetValue(ordinal);
 		}
 
 		#endregion Public Methods
@@ -282,31 +249,14 @@ namespace System.Data.OleDb
 			switch (name)
 			{
 				case "BIT":
-				case "YESNO":
-				case "BOOLEAN":
-				case "LOGICAL":
 					return ColumnKind.Bit;
 				case "LONG":
 				case "INTEGER":
-				case "INT":
-				case "COUNTER":
-				case "AUTOINCREMENT":
 					return ColumnKind.Integer;
 				case "DATETIME":
-				case "DATE":
-				case "TIME":
-				case "TIMESTAMP":
 					return ColumnKind.DateTime;
 				case "TEXT":
 				case "MEMO":
-				case "CHAR":
-				case "VARCHAR":
-				case "NCHAR":
-				case "NVARCHAR":
-				case "LONGTEXT":
-				case "LONGCHAR":
-				case "NOTE":
-				case "STRING":
 					return ColumnKind.Text;
 				default:
 					return ColumnKind.Other;
@@ -314,133 +264,34 @@ namespace System.Data.OleDb
 		}
 
 		/// <summary>
-		/// The value as SQLite stores it (long, double, string or byte[]). Mono.Data.Sqlite
-		/// converts by the declared type itself, and refuses some stored forms (e.g. a date
-		/// text it does not know), so the stored form is asked for directly.
+		/// The value as SQLite stores it: a whole number for Bit and Long, text for Text and
+		/// DateTime. Mono.Data.Sqlite would convert by the declared type itself and refuses the
+		/// date text, so the stored form is asked for directly.
 		/// </summary>
 		private object GetStored(int ordinal, ColumnKind kind)
 		{
-			if (kind == ColumnKind.Other)
+			switch (kind)
 			{
-				return m_Reader.GetValue(ordinal);
-			}
-			if (kind == ColumnKind.Bit || kind == ColumnKind.Integer)
-			{
-				try
-				{
+				case ColumnKind.Bit:
+				case ColumnKind.Integer:
 					return m_Reader.GetInt64(ordinal);
-				}
-				catch (InvalidCastException)
-				{
-				}
+				case ColumnKind.Text:
+				case ColumnKind.DateTime:
+					return m_Reader.GetString(ordinal);
+				default:
+					return m_Reader.GetValue(ordinal);
 			}
-			try
-			{
-				return m_Reader.GetString(ordinal);
-			}
-			catch (InvalidCastException)
-			{
-			}
-			try
-			{
-				return m_Reader.GetInt64(ordinal);
-			}
-			catch (InvalidCastException)
-			{
-			}
-			try
-			{
-				return m_Reader.GetDouble(ordinal);
-			}
-			catch (InvalidCastException)
-			{
-			}
-			return m_Reader.GetValue(ordinal);
 		}
 
-		/// <summary>A stored value as a Bit: any non-zero number is true.</summary>
-		private static object ToBoolean(object stored)
-		{
-			string text = stored as string;
-			if (text == null)
-			{
-				return Convert.ToDouble(stored, CultureInfo.InvariantCulture) != 0;
-			}
-
-			text = text.Trim();
-			double number;
-			if (double.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out number))
-			{
-				return number != 0;
-			}
-			if (text.Equals("true", StringComparison.OrdinalIgnoreCase) || text.Equals("yes", StringComparison.OrdinalIgnoreCase) ||
-				text.Equals("on", StringComparison.OrdinalIgnoreCase))
-			{
-				return true;
-			}
-			if (text.Equals("false", StringComparison.OrdinalIgnoreCase) || text.Equals("no", StringComparison.OrdinalIgnoreCase) ||
-				text.Equals("off", StringComparison.OrdinalIgnoreCase))
-			{
-				return false;
-			}
-			throw new FormatException("Not a Bit value: '" + text + "'.");
-		}
-
-		/// <summary>A stored value as a Long: an int, or a long when it does not fit.</summary>
+		/// <summary>A whole number as an int, or a long when it does not fit.</summary>
 		private static object ToInteger(object stored)
 		{
-			long number;
-			string text = stored as string;
-			if (text != null)
-			{
-				double parsed;
-				if (!long.TryParse(text.Trim(), NumberStyles.Integer, CultureInfo.InvariantCulture, out number))
-				{
-					if (!double.TryParse(text.Trim(), NumberStyles.Float, CultureInfo.InvariantCulture, out parsed))
-					{
-						throw new FormatException("Not a Long value: '" + text + "'.");
-					}
-					number = (long)Math.Round(parsed);
-				}
-			}
-			else if (stored is double)
-			{
-				number = (long)Math.Round((double)stored);
-			}
-			else
-			{
-				number = Convert.ToInt64(stored, CultureInfo.InvariantCulture);
-			}
-
+			long number = (long)stored;
 			if (number >= int.MinValue && number <= int.MaxValue)
 			{
 				return (int)number;
 			}
 			return number;
-		}
-
-		/// <summary>
-		/// A stored value as a DateTime: text in a known form (invariant first, then the current
-		/// culture's), or a number taken as an OLE Automation date (Access's own storage).
-		/// </summary>
-		private static object ToDateTime(object stored)
-		{
-			string text = stored as string;
-			if (text == null)
-			{
-				return DateTime.FromOADate(Convert.ToDouble(stored, CultureInfo.InvariantCulture));
-			}
-
-			text = text.Trim();
-			DateTime result;
-			if (DateTime.TryParseExact(text, s_DateFormats, CultureInfo.InvariantCulture, DateTimeStyles.None, out result) ||
-				DateTime.TryParseExact(text, s_DateFormats, CultureInfo.CurrentCulture, DateTimeStyles.None, out result) ||
-				DateTime.TryParse(text, CultureInfo.InvariantCulture, DateTimeStyles.None, out result) ||
-				DateTime.TryParse(text, CultureInfo.CurrentCulture, DateTimeStyles.None, out result))
-			{
-				return result;
-			}
-			throw new FormatException("Not a DateTime value: '" + text + "'.");
 		}
 
 		#endregion Private Methods

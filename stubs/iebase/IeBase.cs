@@ -5,28 +5,26 @@
 //
 // Run:      cd <folder> && mono iebase.exe        (arguments are accepted and ignored)
 // Reads:    BaseIn.msg in the working directory; iebase.pro in this program's own folder.
-//           Both names are looked up without regard to case. Syntax as ExpediteSupport.cs reads
-//           it: "#" starts a comment to the end of the line, ";" ends a command, a command is a
-//           verb followed by NAME(value) parameters, names in any case.
-// BaseIn.msg commands handled (others get RETURN(00004)):
+//           Syntax as ExpediteSupport.cs reads it: "#" starts a comment to the end of the line,
+//           ";" ends a command, a command is a verb followed by NAME(value) parameters, names in
+//           any case.
+// BaseIn.msg commands (the two that Session writes):
 //   send fileid(<path>) account(<ACCT>) userid(<USER>) [class(<CLS>)];
 //        -> FTP STOR ACCT.USER.CLS.<file name>   (class empty: ACCT.USER..<file name>)
 //   sendedi fileid(<path>) [class(<alias>)];
 //        -> FTP CWD edi(<alias>) (no class: CWD edi), then STOR <file name>
-//   <path> may use "\" and any letter case; a relative path is taken from the working directory.
-// iebase.pro (the mailbox this program logs in as; the password is plain text, ENCRYPT(Y) is
-// refused):
+//   <path> may use "\" as the folder separator.
+// iebase.pro (the mailbox this program logs in as, password in plain text):
 //   IDENTIFY IEACCOUNT(ACCT) IEUSERID(USER) IEPASSWORD(secret);
-//   SERVER HOST(127.0.0.1) PORT(2121);      # optional line; these are the defaults
-// FTP: plain FTP, one connection per command: USER ACCT.USER, PASS, TYPE I, [CWD], PASV, STOR,
-// QUIT; the server answers the upload "226 ... MSGID=<id>".
+// FTP: the stand-in's plain FTP on 127.0.0.1:2121, one connection per command: USER ACCT.USER,
+// PASS, TYPE I, [CWD], PASV, STOR, QUIT; the server answers the upload "226 ... MSGID=<id>".
 // BaseOut.msg (replaced on each run): one line per BaseIn.msg command, in order,
 //   RETURN(00000) <VERB> FILEID(..) [ACCOUNT(..) USERID(..)] CLASS(..) MSGID(<id>);
 //   RETURN(nnnnn) <VERB> FILEID(..) [ACCOUNT(..) USERID(..)] CLASS(..) ERRTEXT(<text>);
 // or, if nothing could be read (no BaseIn.msg, no usable profile), the single line
 //   RETURN(00016) ERRTEXT(<text>);
-// Codes: 00000 sent; 00004 command not supported; 00008 bad command or local file missing;
-// 00012 refused by the server or the connection failed. Exit code = the highest code.
+// Codes: 00000 sent; 00008 local file missing; 00012 refused by the server or the connection
+// failed. Exit code = the highest code.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -41,33 +39,21 @@ namespace IeBase
     {
         static int Main(string[] args)
         {
-            string workDir = Directory.GetCurrentDirectory();
-            string baseOut = FindFile(workDir, "BaseOut.msg") ?? Path.Combine(workDir, "BaseOut.msg");
             var lines = new List<string>();
             int worst = 0;
             try
             {
-                string baseIn = FindFile(workDir, "BaseIn.msg") ?? throw new Exception("BaseIn.msg not found in " + workDir);
-                string proPath = FindFile(AppDomain.CurrentDomain.BaseDirectory, "iebase.pro")
-                    ?? throw new Exception("iebase.pro not found in " + AppDomain.CurrentDomain.BaseDirectory);
-                string account = null, user = null, password = "", host = "127.0.0.1";
-                int port = 2121;
-                foreach (var c in ParseCommands(File.ReadAllText(proPath)))
+                string account = null, user = null, password = "";
+                foreach (var c in ParseCommands(File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "iebase.pro"))))
                 {
                     if (c[""] == "IDENTIFY")
                     {
-                        if (Get(c, "ENCRYPT").ToUpperInvariant() == "Y") throw new Exception("iebase.pro: encrypted passwords are not supported, use ENCRYPT(N)");
                         account = Get(c, "IEACCOUNT"); user = Get(c, "IEUSERID"); password = Get(c, "IEPASSWORD");
-                    }
-                    else if (c[""] == "SERVER")
-                    {
-                        if (Get(c, "HOST") != "") host = Get(c, "HOST");
-                        if (Get(c, "PORT") != "") port = int.Parse(Get(c, "PORT"));
                     }
                 }
                 if (string.IsNullOrEmpty(account) || string.IsNullOrEmpty(user)) throw new Exception("iebase.pro: IDENTIFY IEACCOUNT(..) IEUSERID(..) missing");
 
-                foreach (var c in ParseCommands(File.ReadAllText(baseIn)))
+                foreach (var c in ParseCommands(File.ReadAllText("BaseIn.msg")))
                 {
                     int code; string result;
                     string echo = c[""] + " FILEID(" + Get(c, "FILEID") + ")"
@@ -75,12 +61,11 @@ namespace IeBase
                         + " CLASS(" + Get(c, "CLASS") + ")";
                     try
                     {
-                        result = "MSGID(" + Send(c, host, port, account + "." + user, password) + ")";
+                        result = "MSGID(" + Send(c, account + "." + user, password) + ")";
                         code = 0;
                     }
                     catch (CodedException ex) { code = ex.Code; result = "ERRTEXT(" + Clean(ex.Message) + ")"; }
                     catch (Exception ex) { code = 12; result = "ERRTEXT(" + Clean(ex.Message) + ")"; }
-                    if (c[""] != "SEND" && c[""] != "SENDEDI") echo = c[""];
                     lines.Add("RETURN(" + code.ToString("00000") + ") " + echo + " " + result + ";");
                     worst = Math.Max(worst, code);
                 }
@@ -91,27 +76,24 @@ namespace IeBase
                 lines.Add("RETURN(00016) ERRTEXT(" + Clean(ex.Message) + ");");
                 worst = 16;
             }
-            File.WriteAllLines(baseOut, lines);
+            File.WriteAllLines("BaseOut.msg", lines);
             foreach (string l in lines) Console.WriteLine(l);
             return worst;
         }
 
-        /// <summary>Sends one BaseIn.msg command; returns the server's message ID.</summary>
-        static string Send(Dictionary<string, string> c, string host, int port, string login, string password)
+        /// <summary>Sends one BaseIn.msg command (send or sendedi); returns the server's message ID.</summary>
+        static string Send(Dictionary<string, string> c, string login, string password)
         {
-            string verb = c[""];
-            if (verb != "SEND" && verb != "SENDEDI") throw new CodedException(4, "command " + verb + " is not supported by this stand-in");
             string fileId = Get(c, "FILEID");
-            if (fileId == "") throw new CodedException(8, "FILEID missing");
-            string local = ResolvePath(fileId) ?? throw new CodedException(8, "file not found: " + fileId);
-            string name = fileId.Substring(fileId.LastIndexOfAny(new[] { '\\', '/' }) + 1);
+            string local = fileId.Replace('\\', Path.DirectorySeparatorChar);
+            if (!File.Exists(local)) throw new CodedException(8, "file not found: " + fileId);
+            string name = Path.GetFileName(local);
             string cls = Get(c, "CLASS");
-            using (var ftp = new Ftp(host, port, login, password))
+            using (var ftp = new Ftp("127.0.0.1", 2121, login, password))
             {
                 string remote;
-                if (verb == "SEND")
+                if (c[""] == "SEND")
                 {
-                    if (Get(c, "ACCOUNT") == "" || Get(c, "USERID") == "") throw new CodedException(8, "ACCOUNT or USERID missing");
                     remote = Get(c, "ACCOUNT") + "." + Get(c, "USERID") + "." + cls + "." + name;
                 }
                 else
@@ -120,8 +102,7 @@ namespace IeBase
                     remote = name;
                 }
                 string reply = ftp.Store(remote, local);
-                Match m = Regex.Match(reply, @"MSGID=(\S+)");
-                return m.Success ? m.Groups[1].Value : "";
+                return Regex.Match(reply, @"MSGID=(\S+)").Groups[1].Value;
             }
         }
 
@@ -167,30 +148,6 @@ namespace IeBase
         static string Get(Dictionary<string, string> c, string name) => c.TryGetValue(name, out string v) ? v : "";
 
         static string Clean(string s) => s.Replace('(', '[').Replace(')', ']').Replace(';', ',').Replace('\r', ' ').Replace('\n', ' ');
-
-        /// <summary>Finds a file in a folder by name without regard to case.</summary>
-        static string FindFile(string dir, string name)
-        {
-            if (!Directory.Exists(dir)) return null;
-            return Directory.GetFiles(dir).FirstOrDefault(f => string.Equals(Path.GetFileName(f), name, StringComparison.OrdinalIgnoreCase));
-        }
-
-        /// <summary>Resolves a path written with "\" and in any letter case to an existing file.</summary>
-        static string ResolvePath(string path)
-        {
-            string p = path.Replace('\\', Path.DirectorySeparatorChar);
-            if (!Path.IsPathRooted(p)) p = Path.Combine(Directory.GetCurrentDirectory(), p);
-            if (File.Exists(p)) return p;
-            string current = Path.GetPathRoot(p);
-            foreach (string part in p.Substring(current.Length).Split(new[] { Path.DirectorySeparatorChar }, StringSplitOptions.RemoveEmptyEntries))
-            {
-                if (!Directory.Exists(current)) return null;
-                string next = Directory.GetFileSystemEntries(current).FirstOrDefault(e => string.Equals(Path.GetFileName(e), part, StringComparison.OrdinalIgnoreCase));
-                if (next == null) return null;
-                current = next;
-            }
-            return File.Exists(current) ? current : null;
-        }
     }
 
     class CodedException : Exception
@@ -199,7 +156,8 @@ namespace IeBase
         public CodedException(int code, string message) : base(message) { Code = code; }
     }
 
-    /// <summary>A minimal passive-mode FTP client: login, TYPE I, commands, STOR.</summary>
+    /// <summary>A minimal passive-mode FTP client for the stand-in's server (single-line replies):
+    /// login, TYPE I, commands, STOR.</summary>
     sealed class Ftp : IDisposable
     {
         readonly TcpClient control;
@@ -214,12 +172,13 @@ namespace IeBase
             reader = new StreamReader(control.GetStream(), enc);
             writer = new StreamWriter(control.GetStream(), enc) { NewLine = "\r\n", AutoFlush = true };
             Check(ReadReply(), '2');
-            if (Command("USER " + user, '2', '3').StartsWith("3")) Command("PASS " + password, '2');
+            Command("USER " + user, '3');
+            Command("PASS " + password, '2');
             Command("TYPE I", '2');
         }
 
-        /// <summary>Sends a command and returns the reply, which must start with one of the digits.</summary>
-        public string Command(string line, params char[] ok)
+        /// <summary>Sends a command and returns the reply, which must start with the digit.</summary>
+        public string Command(string line, char ok)
         {
             writer.WriteLine(line);
             return Check(ReadReply(), ok);
@@ -229,7 +188,6 @@ namespace IeBase
         public string Store(string remoteName, string localPath)
         {
             Match m = Regex.Match(Command("PASV", '2'), @"(\d+),(\d+),(\d+),(\d+),(\d+),(\d+)");
-            if (!m.Success) throw new CodedException(12, "no address in the PASV reply");
             string host = string.Join(".", Enumerable.Range(1, 4).Select(k => m.Groups[k].Value));
             int port = int.Parse(m.Groups[5].Value) * 256 + int.Parse(m.Groups[6].Value);
             using (var data = new TcpClient(host, port))
@@ -242,25 +200,11 @@ namespace IeBase
             return Check(ReadReply(), '2');
         }
 
-        string ReadReply()
-        {
-            string line = reader.ReadLine() ?? throw new CodedException(12, "the server closed the connection");
-            string all = line;
-            if (line.Length > 3 && line[3] == '-')
-            {
-                string end = line.Substring(0, 3) + " ";
-                do
-                {
-                    line = reader.ReadLine() ?? throw new CodedException(12, "the server closed the connection");
-                    all += " " + line;
-                } while (!line.StartsWith(end));
-            }
-            return all;
-        }
+        string ReadReply() => reader.ReadLine() ?? throw new CodedException(12, "the server closed the connection");
 
-        static string Check(string reply, params char[] ok)
+        static string Check(string reply, char ok)
         {
-            if (reply.Length == 0 || Array.IndexOf(ok, reply[0]) < 0) throw new CodedException(12, "server: " + reply);
+            if (reply.Length == 0 || reply[0] != ok) throw new CodedException(12, "server: " + reply);
             return reply;
         }
 

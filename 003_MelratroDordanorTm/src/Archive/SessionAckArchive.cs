@@ -267,7 +267,7 @@ namespace Melratro.Dordanor.Tm.Archive
 		/// <summary>
 		/// Creates a SessionAckArchive from a row of SELECT_SESSION_ARCHIVES.
 		/// </summary>
-		internal override SessionFileArchive PopulateArchive(OleDbDataReader reader)
+		internal override ISessionArchive PopulateArchive(OleDbDataReader reader)
 		{
 			SessionAckArchive archive = new SessionAckArchive();
 			archive.ID = TMSessionArchiveManager.ReadText(reader["ID"]);

@@ -1,8 +1,6 @@
 using System;
 using System.Data.OleDb;
 
-using Melratro.Dordanor.Tm.Util;
-
 namespace Melratro.Dordanor.Tm.Archive
 {
 	/// <summary>
@@ -11,7 +9,7 @@ namespace Melratro.Dordanor.Tm.Archive
 	/// the IE mailbox of the same name that its registration queues are two rows. Saving the same
 	/// mailbox again keeps one row.
 	/// </summary>
-	public class SessionMailboxArchive : ISessionArchive, ISessionArchiveParameters
+	public class SessionMailboxArchive : SessionArchive
 	{
 		#region Private Constants
 
@@ -39,11 +37,6 @@ namespace Melratro.Dordanor.Tm.Archive
 		#region Private member variables
 
 		/// <summary>
-		/// Represents the SessionMailboxArchive.SessionID property and column.
-		/// </summary>
-		private DateTime m_SessionID;
-
-		/// <summary>
 		/// Represents the SessionMailboxArchive.Account property and column.
 		/// </summary>
 		private string m_Account;
@@ -67,8 +60,8 @@ namespace Melratro.Dordanor.Tm.Archive
 		/// session.
 		/// </summary>
 		public SessionMailboxArchive()
+			: base(SELECT_SESSION_ARCHIVES, SELECT_ARCHIVE_KEY, INSERT_ARCHIVE, UPDATE_ARCHIVE)
 		{
-			m_SessionID = DateTime.MinValue;
 			m_Account = string.Empty;
 			m_UserID = string.Empty;
 			m_DORDANOR = false;
@@ -77,21 +70,6 @@ namespace Melratro.Dordanor.Tm.Archive
 		#endregion Constructor(s)
 
 		#region Public Properties
-
-		/// <summary>
-		/// The start time of the session that used the mailbox, stored to the whole second.
-		/// </summary>
-		public DateTime SessionID
-		{
-			get
-			{
-				return m_SessionID;
-			}
-			set
-			{
-				m_SessionID = value;
-			}
-		}
 
 		/// <summary>
 		/// The account of the mailbox.
@@ -140,113 +118,39 @@ namespace Melratro.Dordanor.Tm.Archive
 
 		#endregion Public Properties
 
-		#region ISessionArchive Members
+		#region Internal Methods
 
 		/// <summary>
-		/// Gets the statement that adds the row; TMSessionArchiveManager binds its values.
+		/// Account.UserID and the side (DORDANOR or IE), since a session queues both sides of a
+		/// mirrored mailbox and the table keeps no site.
 		/// </summary>
-		public string GetAddSessionArchiveCommand()
+		internal override string ArchiveKey
 		{
-			return INSERT_ARCHIVE;
+			get { return m_Account + "." + m_UserID + "." + (m_DORDANOR ? "DORDANOR" : "IE"); }
 		}
 
-		/// <summary>
-		/// Gets the statement that reads every mailbox of a session. The text is the same for any
-		/// start time: its two marks take the bounds of the start time's second, which
-		/// GetFullSessionArchiveList binds.
-		/// </summary>
-		/// <param name="startDateTime">The start time of the session.</param>
-		public string GetSessionSearchCommand(DateTime startDateTime)
+		internal override void AddInsertValueParameters(OleDbCommand command)
 		{
-			return SELECT_SESSION_ARCHIVES;
-		}
-
-		/// <summary>
-		/// Gets the statement that finds the row of this archive (by session, Account, UserID and
-		/// DORDANOR); TMSessionArchiveManager binds its values.
-		/// </summary>
-		public string GetSessionArchiveSearchCommand()
-		{
-			return SELECT_ARCHIVE_KEY;
-		}
-
-		/// <summary>
-		/// Gets the statement that updates the row of this archive; TMSessionArchiveManager binds
-		/// its values.
-		/// </summary>
-		public string GetUpdateSessionArchiveCommand()
-		{
-			return UPDATE_ARCHIVE;
-		}
-
-		/// <summary>
-		/// Gets the key of the archive: TMSessionArchiveManager.CreateUniqueSessionArchiveID of
-		/// "Account.UserID.DORDANOR" or "Account.UserID.IE" and the SessionID.
-		/// </summary>
-		public string GetSessionArchiveCombinationKey()
-		{
-			string mailboxKey = m_Account + "." + m_UserID + "." + (m_DORDANOR ? "DORDANOR" : "IE");
-			return TMSessionArchiveManager.CreateUniqueSessionArchiveID(mailboxKey, m_SessionID);
-		}
-
-		/// <summary>
-		/// Reads every mailbox of a session.
-		/// </summary>
-		/// <param name="startDateTime">The start time of the session, matched to the whole
-		/// second.</param>
-		/// <param name="connection">An open logging database connection.</param>
-		/// <returns>The mailboxes (SessionMailboxArchive) keyed by
-		/// GetSessionArchiveCombinationKey, in the order they were stored.</returns>
-		public OrderedHashtable GetFullSessionArchiveList(DateTime startDateTime, OleDbConnection connection)
-		{
-			return TMSessionArchiveManager.ReadSessionArchives(GetSessionSearchCommand(startDateTime), startDateTime,
-				connection, PopulateSessionMailboxArchive);
-		}
-
-		#endregion ISessionArchive Members
-
-		#region ISessionArchiveParameters Members
-
-		void ISessionArchiveParameters.AddInsertParameters(OleDbCommand command)
-		{
-			command.Parameters.AddWithValue("@SessionID", TMSessionArchiveManager.ToSessionSecond(m_SessionID));
+			command.Parameters.AddWithValue("@SessionID", TMSessionArchiveManager.ToSessionSecond(SessionID));
 			command.Parameters.AddWithValue("@Account", TMSessionArchiveManager.ToDbText(m_Account));
 			command.Parameters.AddWithValue("@UserID", TMSessionArchiveManager.ToDbText(m_UserID));
 			command.Parameters.AddWithValue("@DORDANOR", m_DORDANOR);
 		}
 
-		void ISessionArchiveParameters.AddUpdateParameters(OleDbCommand command)
+		internal override void AddUpdateValueParameters(OleDbCommand command)
 		{
 			command.Parameters.AddWithValue("@Account", TMSessionArchiveManager.ToDbText(m_Account));
 			command.Parameters.AddWithValue("@UserID", TMSessionArchiveManager.ToDbText(m_UserID));
-			AddKeyParameters(command);
 		}
 
-		void ISessionArchiveParameters.AddSearchParameters(OleDbCommand command)
+		internal override void AddArchiveKeyParameters(OleDbCommand command)
 		{
-			AddKeyParameters(command);
-		}
-
-		#endregion ISessionArchiveParameters Members
-
-		#region Private Methods
-
-		/// <summary>
-		/// Adds the parameters of the key: the session's bounds, then Account, UserID and
-		/// DORDANOR.
-		/// </summary>
-		private void AddKeyParameters(OleDbCommand command)
-		{
-			TMSessionArchiveManager.AddSessionBoundParameters(command, m_SessionID);
 			command.Parameters.AddWithValue("@Account", TMSessionArchiveManager.ToDbText(m_Account));
 			command.Parameters.AddWithValue("@UserID", TMSessionArchiveManager.ToDbText(m_UserID));
 			command.Parameters.AddWithValue("@DORDANOR", m_DORDANOR);
 		}
 
-		/// <summary>
-		/// Creates a SessionMailboxArchive from a row of SELECT_SESSION_ARCHIVES.
-		/// </summary>
-		private static SessionMailboxArchive PopulateSessionMailboxArchive(OleDbDataReader reader)
+		internal override ISessionArchive PopulateArchive(OleDbDataReader reader)
 		{
 			SessionMailboxArchive archive = new SessionMailboxArchive();
 			archive.SessionID = TMSessionArchiveManager.ReadDate(reader["SessionID"]);
@@ -256,6 +160,6 @@ namespace Melratro.Dordanor.Tm.Archive
 			return archive;
 		}
 
-		#endregion Private Methods
+		#endregion Internal Methods
 	}
 }

@@ -334,7 +334,7 @@ namespace Melratro.Dordanor.Tm.Archive
 		/// <summary>
 		/// Creates a SessionReceiveArchive from a row of SELECT_SESSION_ARCHIVES.
 		/// </summary>
-		internal override SessionFileArchive PopulateArchive(OleDbDataReader reader)
+		internal override ISessionArchive PopulateArchive(OleDbDataReader reader)
 		{
 			SessionReceiveArchive archive = new SessionReceiveArchive();
 			archive.ID = TMSessionArchiveManager.ReadText(reader["ID"]);

@@ -611,7 +611,7 @@ namespace Melratro.Dordanor.Tm.Archive
 		/// <summary>
 		/// Creates a SessionSendArchive from a row of SELECT_SESSION_ARCHIVES.
 		/// </summary>
-		internal override SessionFileArchive PopulateArchive(OleDbDataReader reader)
+		internal override ISessionArchive PopulateArchive(OleDbDataReader reader)
 		{
 			SessionSendArchive archive = new SessionSendArchive();
 			archive.ID = TMSessionArchiveManager.ReadText(reader["ID"]);
