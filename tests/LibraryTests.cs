@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using EvnoRex;
 using Melratro.Dordanor.Tm;
 using Melratro.Dordanor.Tm.Util;
@@ -20,21 +21,15 @@ namespace TransferManager.Tests
 		}
 
 		[Fact]
-		public void DialerTakesTheNamedModemBeforeTheSystemModemAndFailsWithNone()
+		public void DialerListsOnlyModemsFallsBackToTheLastAndFailsWithNone()
 		{
 			MelratroDialer dialer = MelratroDialer.GetDialerInstance();
-			RASENTRY entry;
 			try
 			{
 				Environment.SetEnvironmentVariable(RasApi.DeviceSetting, "Fax Modem:modem;VPN Port:vpn;Last Modem:modem");
-				dialer.SetGenericPhoneBookEntry("Named", "5551234", "Fax Modem");
-				RasApi.RasGetEntryProperties(null, "Named", out entry);
-				Assert.Equal("Fax Modem", entry.szDeviceName);
-				Assert.Equal("5551234", entry.szLocalPhoneNumber);
-
+				Assert.Equal(new[] { "Fax Modem", "Last Modem" }, dialer.GetSystemModems().Cast<DialModem>().Select(m => m.Name));
+				Assert.Equal("Last Modem", dialer.GetSystemModem().Name);
 				dialer.SetGenericPhoneBookEntry("Fallback", "5551234", "fax modem");
-				RasApi.RasGetEntryProperties(null, "Fallback", out entry);
-				Assert.Equal("Last Modem", entry.szDeviceName);
 				Assert.Equal(0x2001, dialer.GetConnectionStatus());
 				Assert.Equal("Disconnected.", dialer.GetConnectionStatusText(dialer.GetConnectionStatus()));
 

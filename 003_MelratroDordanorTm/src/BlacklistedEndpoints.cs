@@ -5,10 +5,11 @@ namespace Melratro.Dordanor.Tm
 	using System.Configuration;
 
 	/// <summary>
-	/// The list of retired server addresses. A site whose ServerAddress is on the list is no longer
-	/// used: sessions skip it and the site settings refuse it. The list is the appSettings key
-	/// "BlacklistedEndpoints", its addresses separated by ';' or ','. A missing key means an empty
-	/// list.
+	/// The list of retired server addresses. TMSite marks a site whose ServerAddress is on the list
+	/// (TMSite.Blacklisted): a session does not connect to it and logs that the site is no longer
+	/// supported, and the site settings and the mailbox screen refuse it. The list is the
+	/// appSettings key "BlacklistedEndpoints", its addresses separated by ';' or ','. A missing key
+	/// means an empty list.
 	/// </summary>
 	///     <threadsafety static="true" instance="false"/>
 	public class BlacklistedEndpoints

@@ -292,10 +292,7 @@ namespace Melratro.Dordanor.Tm
 		/// <returns>A Hashtable contianing all Objects in the database.</returns>
 		public OrderedHashtable GetConfigFullItemList(OleDbConnection connection)
 		{
-			// The table has no unique key, and the plain join can make two different rows give one
-			// key ("AB"+"C" and "A"+"BC"), so the first row read wins rather than Add throwing and
-			// losing the whole list.
-			return ConfigItemReader.ReadFullItemList(this, connection, PopulateDORDANORDirectory, true);
+			return ConfigItemReader.ReadFullItemList(this, connection, PopulateDORDANORDirectory);
 		}
 
 		/// <summary>

@@ -371,7 +371,7 @@ namespace Melratro.Dordanor.Tm
 		{
 			// Account and UserID are the table's primary key, compared without case, so keys do not
 			// collide in the case-insensitive OrderedHashtable.
-			return ConfigItemReader.ReadFullItemList(this, connection, PopulateDialProfile, false);
+			return ConfigItemReader.ReadFullItemList(this, connection, PopulateDialProfile);
 		}
 
 		/// <summary>

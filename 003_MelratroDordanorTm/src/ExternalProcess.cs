@@ -309,7 +309,7 @@ namespace Melratro.Dordanor.Tm
 		/// <returns>A Hashtable contianing all Objects in the database.</returns>
 		public OrderedHashtable GetConfigFullItemList(OleDbConnection connection)
 		{
-			return ConfigItemReader.ReadFullItemList(this, connection, PopulateProcess, false);
+			return ConfigItemReader.ReadFullItemList(this, connection, PopulateProcess);
 		}
 
 		/// <summary>

@@ -74,6 +74,7 @@ namespace Melratro.Dordanor.Tm
 			{
 				m_Service = new InfoExchangeFileTransfer();
 				m_Service.Timeout = SERVICE_TIMEOUT;
+				m_Service.Proxy = TMFileTransferHelper.GetConfiguredProxy();
 			}
 			CallService(delegate
 			{

@@ -484,10 +484,7 @@ namespace Melratro.Dordanor.Tm
 		/// <returns>A Hashtable contianing all Objects in the database.</returns>
 		public OrderedHashtable GetConfigFullItemList(OleDbConnection connection)
 		{
-			// The table does not enforce the key, and moving mailboxes between sites can leave two
-			// rows with the same key; the first one read is kept, and a delete through it removes
-			// both.
-			return ConfigItemReader.ReadFullItemList(this, connection, PopulateMailbox, true);
+			return ConfigItemReader.ReadFullItemList(this, connection, PopulateMailbox);
 		}
 
 		/// <summary>

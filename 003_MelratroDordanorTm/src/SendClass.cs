@@ -502,7 +502,7 @@ namespace Melratro.Dordanor.Tm
 		/// <returns>A Hashtable contianing all Objects in the database.</returns>
 		public OrderedHashtable GetConfigFullItemList(OleDbConnection connection)
 		{
-			return ConfigItemReader.ReadFullItemList(this, connection, PopulateSendClass, false);
+			return ConfigItemReader.ReadFullItemList(this, connection, PopulateSendClass);
 		}
 
 		/// <summary>

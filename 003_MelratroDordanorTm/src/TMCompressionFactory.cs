@@ -19,10 +19,6 @@ namespace Melratro.Dordanor.Tm
 		/// </summary>
 		private const string NO_INFO_NAME = "IVANSDECOMPNOINFO";
 
-		/// <summary>
-		/// Characters a Windows file name cannot hold, besides control characters.
-		/// </summary>
-
 		#endregion Private Constants
 
 		#region Public Methods

@@ -6,7 +6,8 @@ namespace Melratro.Dordanor.Tm
 {
 	/// <summary>
 	/// Makes the HTTP clients of the DORDANOR calls: the user's proxy settings (saved by the
-	/// Proxy Settings screen in the user configuration) and the general timeout.
+	/// Proxy Settings screen in the user configuration) and the general timeout. The Information
+	/// Exchange web service takes the same proxy.
 	/// </summary>
 	public sealed class TMFileTransferHelper
 	{
@@ -51,13 +52,13 @@ namespace Melratro.Dordanor.Tm
 
 		#endregion Public Methods
 
-		#region Private Methods
+		#region Internal Methods
 
 		/// <summary>
 		/// Builds the proxy of the user configuration.
 		/// </summary>
 		/// <returns>The proxy, or null when no proxy is to be used.</returns>
-		private static IWebProxy GetConfiguredProxy()
+		internal static IWebProxy GetConfiguredProxy()
 		{
 			if (TMUserConfigManager.GetConfigValue("UseProxyServer").Trim().ToLower() != "true")
 			{
@@ -80,6 +81,6 @@ namespace Melratro.Dordanor.Tm
 			return proxy;
 		}
 
-		#endregion Private Methods
+		#endregion Internal Methods
 	}
 }

@@ -328,7 +328,7 @@ namespace Melratro.Dordanor.Tm
 		{
 			// SiteCode is the table's key, compared without case, so keys do not collide in the
 			// case-insensitive OrderedHashtable.
-			return ConfigItemReader.ReadFullItemList(this, connection, PopulateSite, false);
+			return ConfigItemReader.ReadFullItemList(this, connection, PopulateSite);
 		}
 
 		/// <summary>

@@ -572,8 +572,8 @@ namespace Melratro.Dordanor.Tm.UI
 
 		/// <summary>
 		/// Splits a path around "IEBASE.EXE", found in any case. For example, "C:\X\IEBASE.EXE -q"
-		/// gives path "C:\X\" as written and args " -Q" upper-cased; the 10 is the length of
-		/// "IEBASE.EXE".
+		/// gives path "C:\X\" as written, with the platform's folder separators, and args " -Q"
+		/// upper-cased; the 10 is the length of "IEBASE.EXE".
 		/// </summary>
 		static void SetExpediteBaseValues(string ParamValue)
 		{
@@ -591,7 +591,7 @@ namespace Melratro.Dordanor.Tm.UI
 			}
 			else
 			{
-				m_ExpediteBasePath = ParamValue.Substring(0, extensionPos);
+				m_ExpediteBasePath = ParamValue.Substring(0, extensionPos).Replace('\\', Path.DirectorySeparatorChar);
 				m_ExpediteBaseArgs = ParamValue.Substring(extensionPos + 10).ToUpper();
 			}
 			

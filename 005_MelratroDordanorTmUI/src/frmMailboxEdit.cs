@@ -320,8 +320,9 @@ namespace Melratro.Dordanor.Tm.UI
 
 		/// <summary>
 		/// The dialog closes with DialogResult.OK only once every check passes; each failure
-		/// leaves DialogResult at None to keep the dialog open. All blank and password checks run together so every bad field is
-		/// marked at once. Site and duplicate checks run only after those pass.
+		/// leaves DialogResult at None to keep the dialog open. All blank and password checks run
+		/// together so every bad field is marked at once. Site and duplicate checks run only after
+		/// those pass.
 		/// </summary>
 		private void ValidateAndSaveBoxEntry()
 		{

@@ -1,6 +1,5 @@
 // STAND-IN: the mailbox store of Information Exchange, shared by this stand-in's FTP interface
-// and its InfoExchangeFileTransfer web service. It compiles on net10.0 and on net48 (no package,
-// nothing newer than the .NET Framework's own API), so another program may compile it in.
+// and its InfoExchangeFileTransfer web service.
 //
 // Data file (mailboxes.txt), one entry a line, "#" starts a comment:
 //     mailbox ACCOUNT.USERID PASSWORD      a mailbox and its password (the rest of the line)

@@ -65,13 +65,6 @@ namespace Melratro.Interop.Ras
 			return ERROR_SUCCESS;
 		}
 
-		/// <summary>Reads a phone-book entry that was set.</summary>
-		public static int RasGetEntryProperties(string phoneBook, string entryName, out RASENTRY entry)
-		{
-			entry = m_PhoneBook[entryName];
-			return ERROR_SUCCESS;
-		}
-
 		/// <summary>
 		/// Gets the state of a connection. Nothing dials here, so every handle is unknown.
 		/// </summary>

@@ -22,12 +22,9 @@ namespace Melratro.Dordanor.Tm.Util
 		/// <param name="connection">An OleDbConnection to the configuration database.
 		/// This connection must be open.</param>
 		/// <param name="populate">Makes an object of the current row of the reader.</param>
-		/// <param name="keepFirstOfEqualKeys">False: a row whose key an earlier row already has
-		/// makes OrderedHashtable.Add throw, and the whole list is lost. True: the first row read
-		/// with a key is kept and the later ones are left out.</param>
 		/// <returns>A Hashtable containing all Objects in the database, in the order read.</returns>
 		internal static OrderedHashtable ReadFullItemList(IConfigurable item, OleDbConnection connection,
-			Func<OleDbDataReader, IConfigurable> populate, bool keepFirstOfEqualKeys)
+			Func<OleDbDataReader, IConfigurable> populate)
 		{
 			if (connection == null)
 			{
@@ -43,11 +40,7 @@ namespace Melratro.Dordanor.Tm.Util
 					while (reader.Read())
 					{
 						IConfigurable rowItem = populate(reader);
-						string key = rowItem.GetConfigCombinationKey();
-						if (!keepFirstOfEqualKeys || !codeList.ContainsKey(key))
-						{
-							codeList.Add(key, rowItem);
-						}
+						codeList.Add(rowItem.GetConfigCombinationKey(), rowItem);
 					}
 				}
 			}
