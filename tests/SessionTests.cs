@@ -91,9 +91,9 @@ namespace TransferManager.Tests
 	}
 
 	/// <summary>
-	/// Sessions (jobs 22-28) through the engine's Session as MainEntry.RunSession joins it for
+	/// Sessions (jobs 20-28) through the engine's Session as MainEntry.RunSession joins it for
 	/// "/UI- /S:.. /R:..": the configuration of a .tmc that start-up imports, the classes queued,
-	/// the online mailboxes, RunSession with no window.
+	/// the online mailboxes, RunSession with no window; the other switches through the program.
 	/// </summary>
 	[Collection("Sessions")]
 	public class SessionTests
@@ -194,6 +194,7 @@ namespace TransferManager.Tests
 		{
 			Thread.Sleep(1000);
 			string folder = SystemEnvironmentExtension.GetTMEngineAssemblyPath();
+			File.Delete(Path.Combine(folder, "SUPPORT", "Session.log"));
 			ProcessStartInfo info = new ProcessStartInfo("mono", "Melratro.Dordanor.Tm.UI.exe /UI- " + switches);
 			info.WorkingDirectory = folder;
 			info.UseShellExecute = false;
@@ -204,7 +205,8 @@ namespace TransferManager.Tests
 					program.Kill();
 				}
 			}
-			return File.ReadAllText(Path.Combine(folder, "SUPPORT", "Session.log"));
+			string log = Path.Combine(folder, "SUPPORT", "Session.log");
+			return File.Exists(log) ? File.ReadAllText(log) : "";
 		}
 
 		private static SendFileArchive SentArchive()
@@ -265,19 +267,6 @@ namespace TransferManager.Tests
 		}
 
 		[Fact]
-		public void FtpSendWithAClassIsReceivedEqual()
-		{
-			Start(IEConfiguration(null));
-			byte[] data = Data();
-
-			string log = SendAndReceive("ACCT2.USER2/IERCV@IE-FTP", data);
-
-			SendFileArchive sent = SentArchive();
-			Assert.Equal("ACCT1.USER1 IE-FTP", sent.SendAccount + "." + sent.SendUserID + " " + sent.SiteCode);
-			Assert.True(Holds(Path.Combine(m_Folder, "recv-IERCV"), data), log);
-		}
-
-		[Fact]
 		public void WebServiceSiteSendsAndReceives()
 		{
 			Start(IEConfiguration(null));
@@ -308,19 +297,13 @@ namespace TransferManager.Tests
 			Directory.CreateDirectory(expedite);
 			File.Copy(Path.Combine(SystemEnvironmentExtension.GetTMEngineAssemblyPath(), "iebase.exe"), Path.Combine(expedite, "iebase.exe"));
 			File.WriteAllText(Path.Combine(expedite, "iebase.pro"), "IDENTIFY IEACCOUNT(ACCT1) IEUSERID(USER1) IEPASSWORD(pass1);\n");
-			// "/IE-:<folder>/IEBASE.EXE" as MainEntry's own parse splits it.
-			BindingFlags hidden = BindingFlags.Static | BindingFlags.NonPublic;
-			typeof(MainEntry).GetMethod("SetExpediteBaseValues", hidden).Invoke(null, new object[] { expedite + "/IEBASE.EXE" });
 
-			string log = RunSession(new string[] { "IEOUT" }, new string[0], delegate(Session session)
-			{
-				session.RunExpediteBase = true;
-				session.ExpediteBasePath = (string)typeof(MainEntry).GetField("m_ExpediteBasePath", hidden).GetValue(null);
-				session.ExpediteBaseArgs = (string)typeof(MainEntry).GetField("m_ExpediteBaseArgs", hidden).GetValue(null);
-			});
+			string log = RunProgram("\"/IE-:" + expedite + "\\IEBASE.EXE -x\" /S:IEOUT");
 
 			// The session starts iebase and does not wait for it.
-			Assert.True(SpinWait.SpinUntil(() => Holds(Path.Combine(m_StandIns.IEStore, "ACCT2.USER2"), data), 30000), log);
+			string baseOut = Path.Combine(expedite, "BaseOut.msg");
+			Assert.True(SpinWait.SpinUntil(() => File.Exists(baseOut) && File.ReadAllText(baseOut).StartsWith("RETURN(00000)"), 30000), log);
+			Assert.True(Holds(Path.Combine(m_StandIns.IEStore, "ACCT2.USER2"), data), log);
 		}
 
 		[Fact]
@@ -332,8 +315,68 @@ namespace TransferManager.Tests
 
 			string log = SendAndReceive("ACCT2.USER2/IERCV@IE-FTP", data);
 
+			SendFileArchive sent = SentArchive();
+			Assert.Equal("ACCT1.USER1 IE-FTP", sent.SendAccount + "." + sent.SendUserID + " " + sent.SiteCode);
 			Assert.True(Holds(Path.Combine(m_Folder, "recv-IERCV"), data), log);
 			Assert.Equal("received", File.Exists(Path.Combine(m_Folder, "post.marker")) ? File.ReadAllText(Path.Combine(m_Folder, "post.marker")).Trim() : log);
+		}
+
+		/// <summary>The message records in a mailbox of the IE stand-in.</summary>
+		private string[] Records(string mailbox)
+		{
+			string folder = Path.Combine(m_StandIns.IEStore, mailbox);
+			return Directory.Exists(folder) ? Directory.GetFiles(folder, "*.rec").Select(File.ReadAllText).ToArray() : new string[0];
+		}
+
+		[Fact]
+		public void GroupSwitchQueuesItsClassesForTheOneMailboxOfXAndIAsksForReceipts()
+		{
+			Start(IEConfiguration(null).Replace("ClassCode=IEOUT\r\n", "ClassCode=IEOUT\r\nGroup=G1\r\n") + "[GROUP]\r\nGroup=G1\r\nName=Group one\r\n\r\n");
+			byte[] data = Data();
+			Trigger("IEOUT", "g1.dat", "ACCT2.USER2/IERCV@IE-FTP", data);
+
+			string log = RunProgram("/G:G1 /X:ACCT1.USER1 /I");
+
+			Assert.True(Holds(Path.Combine(m_StandIns.IEStore, "ACCT2.USER2"), data), log);
+			Assert.Contains("account:ACCT1 userID:USER1", log);
+			Assert.DoesNotContain("account:ACCT2", log);
+			Assert.Contains(Records("ACCT2.USER2"), record => record.Contains("ReceiptWanted=Y"));
+		}
+
+		[Fact]
+		public void BaseInSwitchQueuesTheSendsOfItsFile()
+		{
+			Start(IEConfiguration(null));
+			byte[] data = Data();
+			string dataPath = Path.Combine(m_Folder, "basein.dat");
+			File.WriteAllBytes(dataPath, data);
+			File.WriteAllText(Path.Combine(TMUserConfigManager.GetTMSupportPath(), "NIGHTLY.MSG"), "send fileid(" + dataPath + ") account(ACCT2) userid(USER2) class(IEOUT);\n");
+
+			string log = RunProgram("/E:NIGHTLY.MSG");
+
+			Assert.True(Holds(Path.Combine(m_StandIns.IEStore, "ACCT2.USER2"), data), log);
+		}
+
+		[Fact]
+		public void ArchiveCleanSwitchRemovesOnlyExpiredSendArchives()
+		{
+			using (OleDbConnection logging = new OleDbConnection(TMDatabaseHelper.GetLoggingConnectionString()))
+			{
+				logging.Open();
+				foreach (string id in new string[] { "EXPIRED", "KEPT" })
+				{
+					SendFileArchive archive = new SendFileArchive();
+					archive.ID = id;
+					archive.ClassCode = "IEOUT";
+					archive.ArchiveDays = id == "KEPT" ? 5 : 2;
+					archive.DateTimeSent = DateTime.Now.AddDays(-3);
+					TMSendFileArchiveManager.AddSendFileArchive(archive, logging);
+				}
+			}
+
+			RunProgram("/C*");
+
+			Assert.Equal("KEPT", SentArchive().ID);
 		}
 	}
 }
