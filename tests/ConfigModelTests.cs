@@ -3,8 +3,10 @@ using System.Collections;
 using System.Data.OleDb;
 using System.IO;
 using System.Text;
+using System.Windows.Forms;
 using Melratro.Dordanor.Tm;
 using Melratro.Dordanor.Tm.Archive;
+using Melratro.Dordanor.Tm.UI;
 using Melratro.Dordanor.Tm.Util;
 using Xunit;
 
@@ -29,11 +31,6 @@ namespace TransferManager.Tests
 			string path = Path.Combine(m_Folder, name);
 			File.WriteAllText(path, text);
 			return path;
-		}
-
-		private static ArrayList Items(IConfigurable prototype)
-		{
-			return TMConfigManager.GetFullConfigList(prototype).GetItemsInAddOrder();
 		}
 
 		private string ConfigurationTmc()
@@ -69,41 +66,41 @@ namespace TransferManager.Tests
 			Assert.Equal("/bin", receive.GetModeSPostProcess().ProcessPath);
 			Assert.Equal("Group one", TMConfigSearcher.FindGroup("G1").Name);
 
-			// The export, as the main window writes Backup.tmc, and its load on a new database.
-			StringBuilder export = new StringBuilder();
-			IConfigurable[] prototypes = { new Mailbox(), new SendClass(), new ReceiveClass(), new Group(), new TMSite(), new DialProfile(), new PostProcess(), new PreProcess() };
-			ArrayList before = new ArrayList();
-			foreach (IConfigurable prototype in prototypes)
-			{
-				foreach (IConfigurable item in Items(prototype))
-				{
-					export.Append(item.GetConfigTMC());
-					before.Add(Describe(item));
-				}
-			}
+			// The main window's export writes Backup.tmc beside the program; it loads on a new database.
+			object[] before = Configuration();
+			frmMain main = new frmMain();
+			main.Show();
+			Assert.Equal("Successful Configuration Export", ConfigScreenTests.MessageBoxCaption(() => ConfigScreenTests.Field<MenuItem>(main, "m_ExportConfigFileMenuItem").PerformClick()));
+			main.Close();
+			string backup = Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), "Backup.tmc");
 			TestDatabases.ResetUpgraded();
-			new TMCFileParser().UpdateConfig(new string[] { WriteFile("Backup.tmc", export.ToString()) });
+			new TMCFileParser().UpdateConfig(new string[] { backup });
+			File.Delete(backup);
 
-			ArrayList after = new ArrayList();
-			foreach (IConfigurable prototype in prototypes)
-			{
-				foreach (IConfigurable item in Items(prototype))
-				{
-					after.Add(Describe(item));
-				}
-			}
-			Assert.Equal(before.ToArray(), after.ToArray());
+			Assert.Equal(before, Configuration());
 		}
 
-		/// <summary>Every public property of an item, as text.</summary>
-		private static string Describe(object item)
+		/// <summary>
+		/// Every item of the kinds that the export writes, each with all its public properties as
+		/// text, sorted: the export writes each kind's items in hashtable order.
+		/// </summary>
+		private static object[] Configuration()
 		{
-			StringBuilder text = new StringBuilder(item.GetType().Name);
-			foreach (System.Reflection.PropertyInfo property in item.GetType().GetProperties())
+			ArrayList items = new ArrayList();
+			foreach (IConfigurable prototype in new IConfigurable[] { new Mailbox(), new SendClass(), new ReceiveClass(), new Group(), new TMSite(), new DialProfile(), new PostProcess(), new PreProcess() })
 			{
-				text.Append(" " + property.Name + "=" + property.GetValue(item, null));
+				foreach (IConfigurable item in TMConfigManager.GetFullConfigList(prototype).Values)
+				{
+					StringBuilder text = new StringBuilder(item.GetType().Name);
+					foreach (System.Reflection.PropertyInfo property in item.GetType().GetProperties())
+					{
+						text.Append(" " + property.Name + "=" + property.GetValue(item, null));
+					}
+					items.Add(text.ToString());
+				}
 			}
-			return text.ToString();
+			items.Sort();
+			return items.ToArray();
 		}
 
 		[Fact]

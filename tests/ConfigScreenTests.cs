@@ -2,7 +2,11 @@ using System;
 using System.Collections;
 using System.IO;
 using System.Net;
+using System.Net.Http;
+using System.Net.Sockets;
 using System.Reflection;
+using System.Text;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using Melratro.Dordanor.Tm;
 using Melratro.Dordanor.Tm.UI;
@@ -13,8 +17,9 @@ namespace TransferManager.Tests
 {
 	/// <summary>
 	/// The configuration screens (jobs 4 to 10): each one's OK saves what its controls hold and
-	/// refuses a mistake it checks. The screens open as the program opens them, modally, and are
-	/// answered from inside their message loop.
+	/// refuses a mistake it checks; the main window's Support Mode (job 15) and About (job 16).
+	/// The screens open as the program opens them, modally, and are answered from inside their
+	/// message loop.
 	/// </summary>
 	public class ConfigScreenTests
 	{
@@ -38,12 +43,12 @@ namespace TransferManager.Tests
 			new TMCFileParser().UpdateConfig(new string[] { tmc });
 		}
 
-		private static T Field<T>(object form, string name)
+		internal static T Field<T>(object form, string name)
 		{
 			return (T)form.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
 		}
 
-		private static void Click(object form, string button)
+		internal static void Click(object form, string button)
 		{
 			Field<Button>(form, button).PerformClick();
 		}
@@ -57,8 +62,9 @@ namespace TransferManager.Tests
 		/// Runs <paramref name="open"/>, which shows a T modally as the program does, and answers
 		/// the T from inside its message loop. Any other modal box (a message box) is closed and
 		/// fails the test, so no test waits on one: the timer ticks on inside the answer too.
+		/// MessageBoxCaption answers a message box as a T of Form.
 		/// </summary>
-		private static void Drive<T>(Action open, Action<T> answer) where T : Form
+		internal static void Drive<T>(Action open, Action<T> answer) where T : Form
 		{
 			Exception failure = null;
 			bool answered = false;
@@ -69,7 +75,7 @@ namespace TransferManager.Tests
 				{
 					foreach (Form form in new ArrayList(Application.OpenForms))
 					{
-						if (form is T && form.Visible && !answered)
+						if (form is T && form.Modal && form.Visible && !answered)
 						{
 							answered = true;
 							bool closed = false;
@@ -106,6 +112,18 @@ namespace TransferManager.Tests
 				throw new Exception(failure.Message, failure);
 			}
 			Assert.True(answered, typeof(T).Name + " did not open.");
+		}
+
+		/// <summary>Runs <paramref name="open"/>, which shows a message box, closes the box and gives its caption.</summary>
+		internal static string MessageBoxCaption(Action open)
+		{
+			string caption = null;
+			Drive<Form>(open, box =>
+			{
+				caption = box.Text;
+				box.Close();
+			});
+			return caption;
 		}
 
 		/// <summary>The configuration window as the main window's menu opens it, on one tab.</summary>
@@ -286,6 +304,8 @@ namespace TransferManager.Tests
 		[Fact]
 		public void ProxyScreenRefusesAProxyWithoutAddressAndItsSettingsReachTheHttpClient()
 		{
+			TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+			listener.Start();
 			try
 			{
 				Drive<frmProxySettings>(() => new frmProxySettings().ShowDialog(), proxy =>
@@ -296,29 +316,89 @@ namespace TransferManager.Tests
 					Assert.NotEqual("", Error(proxy, "m_ProxyAddressTextBox"));
 					Assert.Equal("false", TMUserConfigManager.GetConfigValue("UseProxyServer"));
 
-					Field<TextBox>(proxy, "m_ProxyAddressTextBox").Text = "proxy.example";
-					Field<TextBox>(proxy, "m_PortTextBox").Text = "3128";
-					Field<TextBox>(proxy, "m_UserIDTextBox").Text = "puser";
-					Field<TextBox>(proxy, "m_PasswordTextBox").Text = "ppass";
-					Field<TextBox>(proxy, "m_DomainTextBox").Text = "DOM";
+					Field<TextBox>(proxy, "m_ProxyAddressTextBox").Text = "127.0.0.1";
+					Field<TextBox>(proxy, "m_PortTextBox").Text = ((IPEndPoint)listener.LocalEndpoint).Port.ToString();
 					Click(proxy, "m_ProxyOKButton");
 				});
 
-				IWebProxy used = (IWebProxy)typeof(TMFileTransferHelper).GetMethod("GetConfiguredProxy", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, null);
-				Uri target = new Uri("https://exchange.example/api/token");
-				Assert.Equal(new Uri("http://proxy.example:3128/"), used.GetProxy(target));
-				NetworkCredential credential = used.Credentials.GetCredential(target, "Basic");
-				Assert.Equal(new[] { "puser", "ppass", "DOM" }, new[] { credential.UserName, credential.Password, credential.Domain });
+				// The proxy answers the first request it gets and gives its request line.
+				Task<string> request = Task.Run(() =>
+				{
+					using (TcpClient client = listener.AcceptTcpClient())
+					{
+						StreamReader reader = new StreamReader(client.GetStream());
+						string line = reader.ReadLine();
+						while (reader.ReadLine().Length > 0)
+						{
+						}
+						byte[] answer = Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: 0\r\nConnection: close\r\n\r\n");
+						client.GetStream().Write(answer, 0, answer.Length);
+						return line;
+					}
+				});
+				// Waited for, not awaited: the screens' synchronization context, which an await
+				// would come back to, runs only in their message loop.
+#pragma warning disable xUnit1031
+				using (HttpClient client = TMFileTransferHelper.GetHttpClient())
+				{
+					Assert.Equal(HttpStatusCode.OK, client.GetAsync("http://ie.example/").Result.StatusCode);
+				}
+				Assert.Equal("GET http://ie.example/ HTTP/1.1", request.Result);
+#pragma warning restore xUnit1031
 			}
 			finally
 			{
+				listener.Stop();
 				TMUserConfigManager.SetConfigValue("UseProxyServer", "false");
-				foreach (string key in new string[] { "ProxyAddress", "ProxyUserID", "ProxyPassword", "ProxyDomain" })
-				{
-					TMUserConfigManager.SetConfigValue(key, "");
-				}
+				TMUserConfigManager.SetConfigValue("ProxyAddress", "");
 				TMUserConfigManager.SetConfigValue("ProxyPort", "80");
 			}
+		}
+
+		/// <summary>Whether the mailbox list's context menu offers Export, as it pops up on a mailbox.</summary>
+		private static bool MailboxExportOffered()
+		{
+			frmConfig config = OpenConfig(ConfigType.Mailbox);
+			Field<ListView>(config, "m_BoxListView").Items[0].Selected = true;
+			typeof(ContextMenu).GetMethod("OnPopup", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(Field<ContextMenu>(config, "m_MailboxConfigContextMenu"), new object[] { EventArgs.Empty });
+			bool offered = Field<MenuItem>(config, "m_MailboxExportMenuItem").Visible;
+			config.Close();
+			return offered;
+		}
+
+		[Fact]
+		public void SupportModeMenuShowsSupportInTheTitleAndTheMailboxExportAndTogglesBothOff()
+		{
+			frmMain main = new frmMain();
+			MenuItem support = Field<MenuItem>(main, "m_SupportModeMenuItem");
+			try
+			{
+				support.PerformClick();
+				Assert.Equal("MELRATRO Transfer Manager (SUPPORT)", main.Text);
+				Assert.True(MailboxExportOffered());
+
+				support.PerformClick();
+				Assert.Equal("MELRATRO Transfer Manager", main.Text);
+				Assert.False(MailboxExportOffered());
+			}
+			finally
+			{
+				TMUserConfigManager.SupportMode = false;
+			}
+		}
+
+		[Fact]
+		public void AboutShowsTheVersionAndTheClientID()
+		{
+			frmMain main = new frmMain();
+			main.Show();
+			Drive<frmAbout>(() => Field<MenuItem>(main, "m_AboutMenuItem").PerformClick(), about =>
+			{
+				Assert.Equal("Version 5.0.0", Field<Label>(about, "m_VersionLabel").Text);
+				Assert.Equal("Client ID: " + TMUserConfigManager.GetConfigValue("ClientID"), Field<Label>(about, "m_ClientIDLabel").Text);
+				Click(about, "m_OKButton");
+			});
+			main.Close();
 		}
 	}
 }

@@ -1,6 +1,7 @@
-using System.Data.OleDb;
 using System.Diagnostics;
 using System.IO;
+using System.Reflection;
+using Melratro.Dordanor.Tm.UI;
 using Melratro.Dordanor.Tm.Util;
 using Xunit;
 
@@ -21,24 +22,13 @@ namespace TransferManager.Tests
 		}
 
 		/// <summary>
-		/// Makes the databases anew and applies the schema upgrade that start-up's DatabaseCheck
-		/// makes, for the engine tests that run without the main program.
+		/// Makes the databases anew and upgrades them with start-up's own DatabaseCheck, for the
+		/// engine tests that run without the rest of start-up.
 		/// </summary>
 		public static void ResetUpgraded()
 		{
 			Reset();
-			using (OleDbConnection connection = new OleDbConnection(TMDatabaseHelper.GetConfigConnectionString()))
-			{
-				connection.Open();
-				foreach (string upgrade in new string[] {
-					"ALTER TABLE [Mailbox] ADD COLUMN [AuthKey1] Text(255)", "ALTER TABLE [Mailbox] ADD COLUMN [AuthKey2] Text(255)",
-					"ALTER TABLE [Mailbox] ADD COLUMN [EncryptedPassword] Text(255)", "ALTER TABLE [DialProfile] ADD COLUMN [EncryptedPassword] Text(255)",
-					"CREATE TABLE [AgencyManagementSystem] ([Company] Text(30), [Product] Text(50), [Version] Text(50), [Active] Bit, [UpdateTimestamp] DateTime, [CustomerData] Text(255))",
-					"ALTER TABLE [Mailbox] ADD COLUMN [CustomerData] Text(255)" })
-				{
-					OleDbHelper.ProcessNonQueryTransaction(connection, upgrade);
-				}
-			}
+			typeof(MainEntry).GetMethod("DatabaseCheck", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, null);
 		}
 
 		private static void Create(string database, string script)

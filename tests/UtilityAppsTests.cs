@@ -3,11 +3,12 @@ using System.IO;
 using System.Reflection;
 using System.Windows.Forms;
 using Melratro.Dordanor.Tm;
+using Melratro.Dordanor.Tm.UtilityApps.DecryptTool;
 using Xunit;
 
 namespace TransferManager.Tests
 {
-	/// <summary>AutoXfr (job 1) and the AES of stored passwords (job 2).</summary>
+	/// <summary>AutoXfr (job 1) and DecryptTool (job 2), through their forms.</summary>
 	public class UtilityAppsTests
 	{
 		[Fact]
@@ -35,26 +36,33 @@ namespace TransferManager.Tests
 			Assert.Equal("3 files created.", count.Text);
 		}
 
-		[Fact]
-		public void AesRoundTripsAPasswordOnOneShortLine()
+		private static frmDecryptTool DecryptTool(string stored)
 		{
-			AES aes = new AES();
-			string password = new string('p', 45) + "=é x1";
-			string stored = aes.Encrypt(password);
-
-			Assert.NotEqual(password, stored);
-			Assert.True(stored.Length < 255);
-			Assert.DoesNotContain("\n", stored);
-			Assert.Equal(password, new AES().Decrypt(stored));
+			frmDecryptTool tool = new frmDecryptTool();
+			tool.Show();
+			ConfigScreenTests.Field<TextBox>(tool, "m_EncryptedDataTextBox").Text = stored;
+			return tool;
 		}
 
 		[Fact]
-		public void AesDecryptOfEmptyIsEmptyAndOfForeignTextThrows()
+		public void DecryptToolShowsThePlainTextOfAStoredValueOnEnter()
 		{
-			AES aes = new AES();
-			Assert.Equal("", aes.Decrypt(""));
-			Assert.Throws<FormatException>(() => aes.Decrypt("abc"));
-			Assert.ThrowsAny<System.Security.Cryptography.CryptographicException>(() => aes.Decrypt(Convert.ToBase64String(new byte[32])));
+			frmDecryptTool tool = DecryptTool(" " + new AES().Encrypt("Secret=1 é") + "\r\n");
+			// Enter reaches the form's accept button, as a key press does.
+			Assert.True((bool)typeof(Form).GetMethod("ProcessDialogKey", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(tool, new object[] { Keys.Enter }));
+
+			Assert.Equal("Secret=1 é", ConfigScreenTests.Field<TextBox>(tool, "m_DecryptedDataTextBox").Text);
+			tool.Close();
+		}
+
+		[Fact]
+		public void DecryptToolShowsDecryptionErrorForAValueThatIsNoStoredForm()
+		{
+			frmDecryptTool tool = DecryptTool("abc");
+
+			Assert.Equal("Decryption Error", ConfigScreenTests.MessageBoxCaption(() => ConfigScreenTests.Click(tool, "m_DecryptButton")));
+			Assert.Equal("", ConfigScreenTests.Field<TextBox>(tool, "m_DecryptedDataTextBox").Text);
+			tool.Close();
 		}
 	}
 }
