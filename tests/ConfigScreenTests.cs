@@ -43,6 +43,8 @@ namespace TransferManager.Tests
 			new TMCFileParser().UpdateConfig(new string[] { tmc });
 		}
 
+		private static int s_DriveDepth = 0;
+
 		internal static T Field<T>(object form, string name)
 		{
 			return (T)form.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
@@ -62,12 +64,15 @@ namespace TransferManager.Tests
 		/// Runs <paramref name="open"/>, which shows a T modally as the program does, and answers
 		/// the T from inside its message loop. Any other modal box (a message box) is closed and
 		/// fails the test, so no test waits on one: the timer ticks on inside the answer too.
-		/// MessageBoxCaption answers a message box as a T of Form.
+		/// MessageBoxCaption answers a message box as a T of Form. A Drive inside an answer takes
+		/// over until it ends, and leaves the forms open before it alone.
 		/// </summary>
 		internal static void Drive<T>(Action open, Action<T> answer) where T : Form
 		{
 			Exception failure = null;
 			bool answered = false;
+			ArrayList earlier = new ArrayList(Application.OpenForms);
+			int depth = ++s_DriveDepth;
 			using (Timer timer = new Timer())
 			{
 				timer.Interval = 50;
@@ -75,7 +80,10 @@ namespace TransferManager.Tests
 				{
 					foreach (Form form in new ArrayList(Application.OpenForms))
 					{
-						if (form is T && form.Modal && form.Visible && !answered)
+						if (depth != s_DriveDepth || earlier.Contains(form))
+						{
+						}
+						else if (form is T && form.Modal && form.Visible && !answered)
 						{
 							answered = true;
 							bool closed = false;
@@ -105,7 +113,14 @@ namespace TransferManager.Tests
 				// A quit that an earlier window's Application.Exit left queued (AutoXfr's) would end
 				// the next modal loop at once; DoEvents takes it off the queue.
 				Application.DoEvents();
-				open();
+				try
+				{
+					open();
+				}
+				finally
+				{
+					s_DriveDepth--;
+				}
 			}
 			if (failure != null)
 			{

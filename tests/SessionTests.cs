@@ -7,6 +7,7 @@ using System.Linq;
 using System.Reflection;
 using System.Text;
 using System.Threading;
+using System.Windows.Forms;
 using Melratro.Dordanor.Tm;
 using Melratro.Dordanor.Tm.Archive;
 using Melratro.Dordanor.Tm.UI;
@@ -377,6 +378,56 @@ namespace TransferManager.Tests
 			RunProgram("/C*");
 
 			Assert.Equal("KEPT", SentArchive().ID);
+		}
+
+		[Fact]
+		public void NewSessionWindowRunsTheSessionAndCompletedAndSendArchivesShowIt()
+		{
+			// Session > New queues the always-batch classes (here the send class) and the online mailboxes.
+			Start(IEConfiguration(null).Replace("BatchMode=S\r\nArchiveDays", "BatchMode=A\r\nArchiveDays"));
+			byte[] data = Data();
+			Trigger("IEOUT", "ui1.dat", "ACCT2.USER2/IERCV@IE-FTP", data);
+			Thread.Sleep(1000);
+			frmMain main = new frmMain();
+			main.Show();
+			Func<Form, string> sendRow = form =>
+			{
+				ListViewItem row = Assert.Single(ConfigScreenTests.Field<ListView>(form, "m_SendListView").Items.Cast<ListViewItem>());
+				return row.Text + " " + row.SubItems[2].Text + " " + row.SubItems[6].Text;
+			};
+			ConfigScreenTests.Drive<frmSession>(() => ConfigScreenTests.Field<MenuItem>(main, "m_SetupNewMenuItem").PerformClick(), session =>
+			{
+				// The progress window closes itself when the session ends.
+				ConfigScreenTests.Drive<frmSessionProg>(() => ConfigScreenTests.Click(session, "m_RunSessionButton"), progress =>
+				{
+					while (progress.Visible)
+					{
+						Application.DoEvents();
+						Thread.Sleep(20);
+					}
+				});
+				Assert.Equal("Complete ui1.dat ACCT2.USER2", sendRow(session));
+				ConfigScreenTests.Click(session, "m_OKButton");
+			});
+			Assert.True(Holds(Path.Combine(m_StandIns.IEStore, "ACCT2.USER2"), data));
+
+			ConfigScreenTests.Drive<frmSavedSessionSelect>(() => ConfigScreenTests.Field<MenuItem>(main, "m_ViewCompleteMenuItem").PerformClick(), select =>
+			{
+				ConfigScreenTests.Field<ListBox>(select, "m_SavedSessionListBox").SelectedIndex = 0;
+				ConfigScreenTests.Drive<frmSession>(() => ConfigScreenTests.Click(select, "m_OKButton"), saved =>
+				{
+					Assert.Equal("Complete ui1.dat ACCT2.USER2", sendRow(saved));
+					ConfigScreenTests.Click(saved, "m_OKButton");
+				});
+				ConfigScreenTests.Click(select, "m_CancelButton");
+			});
+
+			ConfigScreenTests.Drive<frmArchive>(() => ConfigScreenTests.Field<MenuItem>(main, "m_ViewOutgoingLogsMenuItem").PerformClick(), archives =>
+			{
+				Assert.Equal("ui1.dat", Assert.Single(ConfigScreenTests.Field<ListView>(archives, "m_ArchiveListView").Items.Cast<ListViewItem>()).SubItems[1].Text);
+				ConfigScreenTests.Click(archives, "m_CloseButton");
+			});
+			main.Close();
 		}
 	}
 }
