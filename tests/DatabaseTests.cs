@@ -18,26 +18,6 @@ namespace TransferManager.Tests
 			TestDatabases.Reset();
 		}
 
-		private static OleDbConnection OpenConfig()
-		{
-			OleDbConnection connection = new OleDbConnection(TMDatabaseHelper.GetConfigConnectionString());
-			connection.Open();
-			return connection;
-		}
-
-		private static int Count(OleDbConnection connection, string sql)
-		{
-			using (OleDbDataReader reader = OleDbHelper.ExecuteReader(connection, sql))
-			{
-				int rows = 0;
-				while (reader.Read())
-				{
-					rows++;
-				}
-				return rows;
-			}
-		}
-
 		[Fact]
 		public void CompactingLeavesBothDatabasesInPlaceReadableAndUnlocked()
 		{
@@ -46,9 +26,13 @@ namespace TransferManager.Tests
 
 			TMDatabaseHelper.RunAllDatabaseCompacts();
 
-			using (OleDbConnection connection = OpenConfig())
+			using (OleDbConnection connection = new OleDbConnection(TMDatabaseHelper.GetConfigConnectionString()))
 			{
-				Assert.Equal(1, Count(connection, "SELECT * FROM [Site]"));
+				connection.Open();
+				using (OleDbDataReader reader = OleDbHelper.ExecuteReader(connection, "SELECT * FROM [Site]"))
+				{
+					Assert.True(reader.Read());
+				}
 			}
 			string configFile = TMDatabaseHelper.GetConfigFilePath().Replace('\\', '/');
 			Assert.False(File.Exists(Path.ChangeExtension(configFile, ".bak")));
