@@ -267,6 +267,38 @@ namespace TransferManager.Tests
 			return RunSession(new string[] { "IEOUT" }, new string[0]) + RunSession(new string[0], new string[] { "IERCV" });
 		}
 
+		/// <summary>
+		/// Save behaviour I, as a receive hands its file on: with in.001 to in.999 taken in the
+		/// receive folder and in its OverFlow1, the file goes to OverFlow2 beside OverFlow1, and
+		/// the path given back is where it is.
+		/// </summary>
+		[Fact]
+		public void IteratedReceiveOverflowsIntoTheNextFolderBesideTheLast()
+		{
+			string folder = Path.Combine(m_Folder, "recv");
+			foreach (string taken in new string[] { folder, Path.Combine(folder, "OverFlow1") })
+			{
+				Directory.CreateDirectory(taken);
+				for (int iteration = 1; iteration <= 999; iteration++)
+				{
+					File.WriteAllText(Path.Combine(taken, "in." + iteration.ToString("000")), "");
+				}
+			}
+			string received = Path.Combine(m_Folder, "received.tmp");
+			File.WriteAllText(received, "data");
+			TransferFile file = new TransferFile();
+			file.OriginalFileName = "in.dat";
+			ReceiveClass receiveClass = new ReceiveClass();
+			receiveClass.ClassCode = "IERCV";
+			receiveClass.LocalPath = folder;
+			receiveClass.SaveBehavior = "I";
+
+			string saved = new ReceiveFileHandler().ProcessAndSaveRecvFile(file, received, receiveClass, "IE-FTP").Replace('\\', '/');
+
+			Assert.Equal(Path.Combine(folder, "OverFlow2", "in.001"), saved);
+			Assert.Equal("data", File.ReadAllText(saved));
+		}
+
 		[Fact]
 		public void WebServiceSiteSendsAndReceives()
 		{
@@ -344,18 +376,37 @@ namespace TransferManager.Tests
 			Assert.Contains(Records("ACCT2.USER2"), record => record.Contains("ReceiptWanted=Y"));
 		}
 
+		/// <summary>
+		/// The file's sends, in order: a class that is not configured (it takes the default class
+		/// DEF), a class whose folder is gone (not queued), and IEOUT, whose file name holds a
+		/// space. The last keeps its own class and is queued without a failure.
+		/// </summary>
 		[Fact]
 		public void BaseInSwitchQueuesTheSendsOfItsFile()
 		{
-			Start(IEConfiguration(null));
+			Start(IEConfiguration(null) + SendClass("DEF", "ACCT1.USER1", false).Replace("DefaultClass=False", "DefaultClass=True") + SendClass("GONE", "ACCT1.USER1", false));
+			Directory.Delete(Path.Combine(m_Folder, "send-GONE"), true);
 			byte[] data = Data();
-			string dataPath = Path.Combine(m_Folder, "basein.dat");
-			File.WriteAllBytes(dataPath, data);
-			File.WriteAllText(Path.Combine(TMUserConfigManager.GetTMSupportPath(), "NIGHTLY.MSG"), "send fileid(" + dataPath + ") account(ACCT2) userid(USER2) class(IEOUT);\n");
+			string dataPath = Path.Combine(m_Folder, "base in.dat");
+			string sends = "";
+			foreach (string sendClass in new string[] { "NOTDEF", "GONE", "IEOUT" })
+			{
+				string path = sendClass == "IEOUT" ? dataPath : Path.Combine(m_Folder, sendClass + ".dat");
+				File.WriteAllBytes(path, sendClass == "IEOUT" ? data : Data());
+				sends += "send fileid(" + path + ") account(ACCT2) userid(USER2) class(" + sendClass + ");\n";
+			}
+			File.WriteAllText(Path.Combine(TMUserConfigManager.GetTMSupportPath(), "NIGHTLY.MSG"), sends);
 
 			string log = RunProgram("/E:NIGHTLY.MSG");
 
 			Assert.True(Holds(Path.Combine(m_StandIns.IEStore, "ACCT2.USER2"), data), log);
+			Assert.DoesNotContain("base in.dat for BASEIN was not added", log);
+			using (OleDbConnection logging = new OleDbConnection(TMDatabaseHelper.GetLoggingConnectionString()))
+			{
+				logging.Open();
+				SendFileArchive sent = TMSendFileArchiveManager.GetSendFileArchives(logging).Values.Cast<SendFileArchive>().Single(archive => archive.OriginalFilePath.Replace('\\', '/') == dataPath);
+				Assert.Equal("IEOUT", sent.ClassCode + sent.OverClassCode);
+			}
 		}
 
 		[Fact]

@@ -204,9 +204,8 @@ namespace Melratro.Dordanor.Tm
             string version = TMDatabaseHelper.TerminateLiteralItems(m_Version);
 
             // The timestamp is written as text with a fixed pattern, e.g. 2:05:09 PM on 3 March
-            // 2021 becomes "2021/03/03 14:05:09". The "/" in the pattern is replaced by the
-            // current culture's date separator.
-            string updateTimestamp = m_UpdateTimestamp.ToString("yyyy/MM/dd HH:mm:ss");
+            // 2021 becomes "2021/03/03 14:05:09", whatever the current culture's separators.
+            string updateTimestamp = m_UpdateTimestamp.ToString("yyyy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
             string customerData = TMDatabaseHelper.TerminateLiteralItems(m_CustomerData);
 
             // Active is placed unquoted as True or False, and every other value is quoted text.
@@ -226,7 +225,7 @@ namespace Melratro.Dordanor.Tm
             string product = TMDatabaseHelper.TerminateLiteralItems(m_Product);
             string version = TMDatabaseHelper.TerminateLiteralItems(m_Version);
 
-            string updateTimestamp = m_UpdateTimestamp.ToString("yyyy/MM/dd HH:mm:ss");
+            string updateTimestamp = m_UpdateTimestamp.ToString("yyyy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
             string customerData = TMDatabaseHelper.TerminateLiteralItems(m_CustomerData);
 
             // Company is the key and appears only in the WHERE clause, so it cannot be changed by

@@ -273,12 +273,11 @@ namespace Melratro.Dordanor.Tm
 		/// <returns>A string containing the key value.</returns>
 		public string GetConfigCombinationKey()
 		{
-			// The plain join of the five key values, with no separator or prefix, in this order:
-			// TMConfigManager.GetDORDANORDirRSMatchInHash and
+			// The five key values joined with dots, in this order, so that no two partners share
+			// a key: TMConfigManager.GetDORDANORDirRSMatchInHash and
 			// DORDANORServiceManager.UpdateLocalPartnerConfiguration build the same key by hand
-			// and look it up. A null part adds nothing, and "" comes back when every part is
-			// empty.
-			string key = m_DirectoryAccount + m_DirectoryUserID + m_LocalMailboxAccount + m_LocalMailboxUserID + m_SiteCode;
+			// and look it up. A null part adds nothing.
+			string key = m_DirectoryAccount + "." + m_DirectoryUserID + "." + m_LocalMailboxAccount + "." + m_LocalMailboxUserID + "." + m_SiteCode;
 			return key;
 		}
 

@@ -65,6 +65,11 @@ namespace Melratro.Dordanor.Tm
             {
                 m_ConfirmRegistrationDel = new ConfirmDORDANORRegistrationDelegate(this.ConfirmDORDANORRegistration);
             }
+            // A call after an abort gets a fresh cancellation source.
+            if (m_CancelTokenSource.IsCancellationRequested)
+            {
+                m_CancelTokenSource = new CancellationTokenSource();
+            }
 
             return m_ConfirmRegistrationDel.BeginInvoke(dordanorMailbox, callback, State);
         }
@@ -113,6 +118,11 @@ namespace Melratro.Dordanor.Tm
             if (m_UpdateTradingPartnerDel == null)
             {
                 m_UpdateTradingPartnerDel = new UpdateDORDANORTradingPartnersDelegate(this.UpdateDORDANORTradingPartners);
+            }
+            // A call after an abort gets a fresh cancellation source.
+            if (m_CancelTokenSource.IsCancellationRequested)
+            {
+                m_CancelTokenSource = new CancellationTokenSource();
             }
 
             return m_UpdateTradingPartnerDel.BeginInvoke(dordanorMailbox, callback, State);
@@ -310,7 +320,7 @@ namespace Melratro.Dordanor.Tm
                 {
                 	//We do not need to prepend "[dordaNorIt]" to the mailbox.account and mailbox.userid portion of the compoundKey
                 	//because that is prepended inside the GetConfigCombinationKey() method . 
-                    compoundKey = mailbox.Account + mailbox.UserId + dordanorMailbox.Account + dordanorMailbox.UserID + dordanorMailbox.SiteCode; 
+                    compoundKey = mailbox.Account + "." + mailbox.UserId + "." + dordanorMailbox.Account + "." + dordanorMailbox.UserID + "." + dordanorMailbox.SiteCode; 
                     dordanorTradingPartner = (DORDANORDirectory)currentTradingPartners[compoundKey];
 
                     if (dordanorTradingPartner != null)

@@ -89,7 +89,7 @@ namespace Melratro.Dordanor.Tm
 
             int length = lastBrace - firstBrace;
 
-            if (lastBrace > 0 && length > 1)
+            if (lastBrace > 0 && length > 0)
             {
                 //the string that will be evaluated is found between the { }
                 //Note: the middle is the important part!

@@ -338,12 +338,8 @@ namespace Melratro.Dordanor.Tm
 
                     for (; i < totalParams && numCloses < numOpens; i++)
                     {
-                        appendString = parameters[i];
-
-                        if (appendString.Length == 0)
-                        {
-                            appendString = " ";
-                        }
+                        //the split removed the space before each part, so it goes back in
+                        appendString = " " + parameters[i];
 
                         currentParam.Append(appendString);
 

@@ -173,6 +173,7 @@ namespace Melratro.Dordanor.Tm {
 			}
 			
 			// initialize variables
+			string baseDestinationPath = destinationPath;
 			string newFileName = "";
 			string tempFileName = Path.GetFileNameWithoutExtension(fileName);
 			int extensionCounter = 0;
@@ -189,8 +190,8 @@ namespace Melratro.Dordanor.Tm {
 					extensionCounter = 1;
 					overFlowCounter++;
 					
-					// create an overflow folder and change the destination path
-					destinationPath = destinationPath + "OverFlow" + overFlowCounter.ToString() + "\\";
+					// create the next overflow folder beside the last and change the destination path
+					destinationPath = baseDestinationPath + "OverFlow" + overFlowCounter.ToString() + "\\";
 					
 					if (!Directory.Exists(destinationPath)) {
 						Directory.CreateDirectory(destinationPath);
@@ -257,7 +258,16 @@ namespace Melratro.Dordanor.Tm {
 		private string ConvertLocalPath( TransferFile currentFile, ReceiveClass currentRecvClass, String siteCode ) {
 			// OK, replace the macros on the local path and return
 			string returnString = currentRecvClass.LocalPath;
-			return RunReceiveMacros(returnString, currentFile, currentRecvClass, siteCode);
+			string resolvedPath = RunReceiveMacros(returnString, currentFile, currentRecvClass, siteCode);
+			
+			// What the macros put in stays inside the folder that the path names before them
+			int firstMacro = returnString.IndexOf('%');
+			if (firstMacro > -1) {
+				string fixedFolder = returnString.Substring(0, returnString.LastIndexOfAny(new char[] { '\\', '/' }, firstMacro) + 1);
+				CombineInsideFolder(fixedFolder.Length > 0 ? fixedFolder : ".", resolvedPath.Substring(fixedFolder.Length));
+			}
+			
+			return resolvedPath;
 		}
 		
 		private string RunReceiveMacros( string stringWithMacros, TransferFile currentFile, ReceiveClass currentRecvClass, String siteCode ) {
@@ -429,8 +439,8 @@ namespace Melratro.Dordanor.Tm {
 					File.Copy( currentFile, finalFullFileName, true );
 				}
 				
-				// Set the return value for the final file name
-				returnFiles[fileCounter] = Path.GetFileName( finalFullFileName );
+				// Set the return value for the final file name, with its overflow folder if any
+				returnFiles[fileCounter] = finalFullFileName.Substring( recvClassLocalDir.Length + 1 );
 				
 				// increment the counter to go to the next item
 				fileCounter++;
@@ -439,12 +449,13 @@ namespace Melratro.Dordanor.Tm {
 		}
 		
 		/// <summary>
-		/// Joins a file name to a folder and makes sure the result stays inside that folder
+		/// Joins a file name to a folder and makes sure the result stays inside that folder (or is
+		/// that folder)
 		/// </summary>
 		private static string CombineInsideFolder(string folder, string fileName) {
 			string combined = folder + "\\" + fileName;
 			string fullFolder = Path.GetFullPath(folder).TrimEnd('\\', Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
-			string fullPath = Path.GetFullPath(combined);
+			string fullPath = Path.GetFullPath(combined) + Path.DirectorySeparatorChar;
 			
 			if (!fullPath.StartsWith(fullFolder, StringComparison.OrdinalIgnoreCase)) {
 				throw new IOException("The file name resolves to a location outside the receive folder.");

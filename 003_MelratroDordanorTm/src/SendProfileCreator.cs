@@ -113,7 +113,7 @@ namespace Melratro.Dordanor.Tm
 						int indexOpenBracket = moreSendTo.IndexOf("[");
 						if (indexOpenBracket > -1)
 						{
-							int indexClosedBracket = moreSendTo.IndexOf("]");
+							int indexClosedBracket = moreSendTo.IndexOf("]", indexOpenBracket);
 							if (indexClosedBracket > -1)
 							{
 								id = moreSendTo.Substring(indexOpenBracket+1, indexClosedBracket - indexOpenBracket - 1);

@@ -1934,14 +1934,14 @@ namespace Melratro.Dordanor.Tm {
 			foreach(SendProfile currentSendProfile in sendProfiles)
 			{
 				this.LogTMSupportDetailLevel("Attempting to queue send file " + currentSendProfile.DataFilePath + "...");
+				sendFileQueued = true;
+				sendClassComboQueued = false;
 				
 				//set the class code to the one required by the parsed profile. if none exist use the default class
 				sendClassCode = currentSendProfile.ClassCode;
 				currentSendClass = (SendClass)configSendClasses[sendClassCode];
 				if(sendClassCode == "USETHEDEFAULT" || currentSendClass == null)
 				{
-					// This flag is never reset inside the loop. Once one profile needs the default
-					// class, every later profile also takes the default class path.
 					sendClassComboQueued = true;
 				}
 				else
@@ -1968,7 +1968,7 @@ namespace Melratro.Dordanor.Tm {
 						sendClassCode = currentSendProfile.ClassCode;
 
 						//queue the default class
-						if(!m_SendClasses.ContainsKey(sendClassCode))
+						if(m_SendClasses == null || !m_SendClasses.ContainsKey(sendClassCode))
 						{
 							this.QueueSendClass(defaultClass);
 						}
@@ -3102,10 +3102,8 @@ namespace Melratro.Dordanor.Tm {
 						try
 						{
                             string path = m_CurrentFileTransfer.EndReceiveFile(recvFileAsyncResult);
-							// A null or empty path from the transfer means no file to process. A
-							// RecvFail vendor line is written, but the archive status is not
-							// changed and stays Pending. CompleteVendorLog will therefore also
-							// write a not-attempted line for it.
+							// A null or empty path from the transfer means no file to process: the
+							// archive is marked in error and a RecvFail vendor line is written.
 							if( path != null && path.Length > 0 )
 							{
 								actionString = "File " + path + " was downloaded and will now be processed.";
@@ -3125,6 +3123,8 @@ namespace Melratro.Dordanor.Tm {
 							{
                                 this.AddVendorRecv(VendorReceiveResult.RecvFail, currentArchive);
                                 actionString = "Unable to determine the download path for the receive file. File not received.";
+								currentArchive.ErrorText = actionString;
+								currentArchive.Status = ArchiveStatus.Error;
 								this.LogSummaryAndSendToController(actionString);
 							}
 						}

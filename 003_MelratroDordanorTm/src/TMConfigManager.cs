@@ -657,10 +657,9 @@ namespace Melratro.Dordanor.Tm
             string account4 = (string)recordSet.Fields["LocalMailboxUserID"].Value;
             string account5 = (string)recordSet.Fields["SiteCode"].Value;
 
-            // The key is the plain join of the five column values with no separator, matching
-            // DORDANORDirectory.GetConfigCombinationKey. Different splits can therefore give the same
-            // key: "AB"+"C" and "A"+"BC" both give "ABC".
-            string key = account1 + account2 + account3 + account4 + account5;
+            // The key joins the five column values with dots, matching
+            // DORDANORDirectory.GetConfigCombinationKey.
+            string key = account1 + "." + account2 + "." + account3 + "." + account4 + "." + account5;
 
             // Returns null when no partner in the hash has this key, which callers treat as "row
             // not part of this batch".
@@ -833,31 +832,40 @@ namespace Melratro.Dordanor.Tm
         /// Performs the update to the class folders for the specified list of IConfigurable items.
         /// </summary>
         /// <param name="configItems">The list of IConfigurable items to perform the update on.</param>
-        /// <returns>The list of folders that were created in case they need to be cleaned.</returns>
+        /// <returns>The list of folders that were created in case they need to be cleaned. If
+        /// creating a folder fails, the folders created before it are cleaned here.</returns>
         private static ArrayList PerformClassFolderUpdates(IList configItems)
         {
             ArrayList retArray = new ArrayList();
             string localPath = "";
 
-            // Check for send class updates
-            foreach (IConfigurable item in configItems)
+            try
             {
-                if (item is SendClass)
+                // Check for send class updates
+                foreach (IConfigurable item in configItems)
                 {
-                    SendClass currentSendClass = (SendClass)item;
-                    if (CreateClassConfigurationFolder(currentSendClass))
+                    if (item is SendClass)
                     {
-                        localPath = currentSendClass.LocalPath;
+                        SendClass currentSendClass = (SendClass)item;
+                        if (CreateClassConfigurationFolder(currentSendClass))
+                        {
+                            localPath = currentSendClass.LocalPath;
+                        }
+                    }
+
+                    // localPath is not reset per item, so once one send class has created a folder,
+                    // that path is added again for each later item; the clean step then finds the
+                    // folder already gone and skips it.
+                    if (localPath.Length > 0)
+                    {
+                        retArray.Add(localPath);
                     }
                 }
-
-                // localPath is not reset per item, so once one send class has created a folder,
-                // that path is added again for each later item; the clean step then finds the
-                // folder already gone and skips it.
-                if (localPath.Length > 0)
-                {
-                    retArray.Add(localPath);
-                }
+            }
+            catch (Exception)
+            {
+                PerformConfigFolderClean(retArray);
+                throw;
             }
 
             return retArray;

@@ -67,23 +67,24 @@ namespace Melratro.Dordanor.Tm
 		}
 
 		/// <summary>
-		/// Returns null when the mailbox is already on DORDANOR, so callers cannot treat null as "not
-		/// found" alone.
+		/// Returns null when the mailbox is already on DORDANOR, or when no site is both DORDANOR and
+		/// Active, so callers cannot treat null as "not found" alone.
 		/// </summary>
 		public static Mailbox FindDORDANORMirrorMailbox(Mailbox currentMailbox)
 		{
 			Mailbox tmConfigValue = null;		
 			if (!currentMailbox.IsOnDORDANOR())
 			{
-				// If no site is both DORDANOR and Active this is null and reading SiteCode below throws
-				// NullReferenceException.
 				TMSite activeDORDANORSite = FindActiveDORDANORSite();
 				string account = currentMailbox.Account;
 				string userID = currentMailbox.UserID;
 				// The mirror keeps the same account and user ID and only swaps the site code for
 				// the active DORDANOR site's code.
-				string siteCode = activeDORDANORSite.SiteCode;
-				tmConfigValue = FindMailbox(account, userID, siteCode);
+				if (activeDORDANORSite != null)
+				{
+					string siteCode = activeDORDANORSite.SiteCode;
+					tmConfigValue = FindMailbox(account, userID, siteCode);
+				}
 			}
 			return tmConfigValue;
 		}

@@ -141,10 +141,13 @@ namespace Melratro.Dordanor.Tm
                 // There is already an element in the user file with this particular
                 // key, so just change this one
                 keyAttribute = keyElement.GetAttributeNode("key");
-                // If the matched element has no value attribute, this is null and the assignment
-                // below throws. Only elements created by this class are certain to have both
-                // attributes.
+                // A matched element without a value attribute gets one.
                 valueAttribute = keyElement.GetAttributeNode("value");
+                if (valueAttribute == null)
+                {
+                    valueAttribute = m_UserXMLDoc.CreateAttribute("value");
+                    keyElement.SetAttributeNode(valueAttribute);
+                }
 
                 // The key is rewritten with the same text it was matched on, so the element's
                 // identity does not change.

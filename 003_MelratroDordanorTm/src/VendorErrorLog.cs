@@ -34,10 +34,12 @@ namespace Melratro.Dordanor.Tm
 		 */
 		public VendorErrorLog(int customErrorCode, string message)
 		{
-			// This constructor keeps the message as given, with no newline or tab replacement, and
-			// a code over five digits makes GetLogItemText throw.
+			// Newlines and tabs become spaces here too; a code over five digits makes
+			// GetLogItemText throw.
 			m_ErrorCode = customErrorCode.ToString();
-			m_ErrorMessage = message;
+			m_ErrorMessage = message.Replace("\n", " ");
+			m_ErrorMessage = m_ErrorMessage.Replace("\t", " ");
+			m_ErrorMessage = m_ErrorMessage.Replace("\r", " ");
 		}
 		/*
 		 * Implements the IVendorLoggable interface.

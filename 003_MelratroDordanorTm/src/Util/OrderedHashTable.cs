@@ -11,7 +11,8 @@ namespace Melratro.Dordanor.Tm.Util
 		#region Private Data Members
 
 		/// <summary>
-		/// Holds the lowercased keys in add order. Only Add, Remove and Clear maintain it.
+		/// Holds the lowercased keys in add order. Add, the indexer's setter, Remove and Clear
+		/// maintain it.
 		/// </summary>
 		private ArrayList m_InternalList;
 
@@ -38,7 +39,13 @@ namespace Melratro.Dordanor.Tm.Util
     
 			set
 			{ 
-				this.Dictionary[key.ToLower()] = value;    
+				string sKey = key.ToLower();
+				bool newKey = !this.Dictionary.Contains(sKey);
+				this.Dictionary[sKey] = value;    
+				if (newKey)
+				{
+					m_InternalList.Add(sKey);
+				}
 			}
 		}  
 
@@ -115,7 +122,7 @@ namespace Melratro.Dordanor.Tm.Util
 		  
 		public void CopyTo(string[] array, int startIndex)
 		{
-			((ICollection)this).CopyTo(array, startIndex);
+			Dictionary.Keys.CopyTo(array, startIndex);
 		}
 
 		public ArrayList GetItemsInAddOrder()

@@ -55,9 +55,9 @@ namespace Melratro.Dordanor.Tm.Util
 		/// <returns></returns>
 		public static DateTime ConvertAccessMinDateToSystemMinDate(DateTime dateToConvert)
 		{
-			// Every date whose year is 1900 maps back to DateTime.MinValue, so a 1900 date never
-			// comes back from here.
-			if (dateToConvert.Year == 1900)
+			// Only the stored stand-in for "no date", 1 January 1900, maps back to
+			// DateTime.MinValue.
+			if (dateToConvert == new DateTime(1900,1,1))
 			{
 				return DateTime.MinValue;
 			}
