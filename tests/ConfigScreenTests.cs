@@ -291,8 +291,11 @@ namespace TransferManager.Tests
 		{
 			try
 			{
+				// A count kept outside the box's 10 to 100 shows as the nearest it allows.
+				TMUserConfigManager.SetConfigValue("MaxSessionLogs", "5");
 				Drive<frmSystemConfig>(() => new frmSystemConfig().ShowDialog(), system =>
 				{
+					Assert.Equal(10, Field<NumericUpDown>(system, "m_SaveSessionNumericUpDown").Value);
 					Field<TextBox>(system, "m_ArchiveDataPathTextBox").Text = Path.Combine(m_Folder, "missing");
 					Click(system, "m_OKButton");
 					Assert.NotEqual("", Error(system, "m_ArchiveDataPathTextBox"));

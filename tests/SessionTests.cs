@@ -429,6 +429,33 @@ namespace TransferManager.Tests
 			RunProgram("/C*");
 
 			Assert.Equal("KEPT", SentArchive().ID);
+
+			// Archive > Clean Send Archives: Cancel asks the cleaning to stop, and its window
+			// stays until the cleaning has ended. Enough archives keep the cleaning running
+			// until the window is answered.
+			using (OleDbConnection logging = new OleDbConnection(TMDatabaseHelper.GetLoggingConnectionString()))
+			{
+				logging.Open();
+				for (int number = 0; number < 300; number++)
+				{
+					SendFileArchive archive = new SendFileArchive();
+					archive.ID = "OLD" + number;
+					archive.ArchiveDays = 2;
+					archive.DateTimeSent = DateTime.Now.AddDays(-3);
+					TMSendFileArchiveManager.AddSendFileArchive(archive, logging);
+				}
+			}
+			frmMain main = new frmMain();
+			ConfigScreenTests.Drive<frmGenericAsync>(() => ConfigScreenTests.Field<MenuItem>(main, "m_CleanLogMenuItem").PerformClick(), cleaning =>
+			{
+				ConfigScreenTests.Click(cleaning, "m_CancelButton");
+				Assert.Equal(DialogResult.None, cleaning.DialogResult);
+				while (cleaning.Visible)
+				{
+					Application.DoEvents();
+				}
+			});
+			main.Close();
 		}
 
 		[Fact]

@@ -80,7 +80,6 @@ namespace Melratro.Dordanor.Tm.UI
 			// 
 			// m_CancelButton
 			// 
-			this.m_CancelButton.DialogResult = System.Windows.Forms.DialogResult.Cancel;
 			this.m_CancelButton.Location = new System.Drawing.Point(326, 83);
 			this.m_CancelButton.Name = "m_CancelButton";
 			this.m_CancelButton.Size = new System.Drawing.Size(96, 28);
@@ -108,6 +107,8 @@ namespace Melratro.Dordanor.Tm.UI
 			// 
 			this.AutoScaleBaseSize = new System.Drawing.Size(6, 15);
 			this.CancelButton = this.m_CancelButton;
+			// Cancel, and Escape, only ask the worker to stop: the form closes when it completes.
+			this.m_CancelButton.DialogResult = System.Windows.Forms.DialogResult.None;
 			this.ClientSize = new System.Drawing.Size(434, 114);
 			this.ControlBox = false;
 			this.Controls.Add(this.m_PercentLabel);

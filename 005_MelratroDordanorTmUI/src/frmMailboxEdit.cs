@@ -328,14 +328,14 @@ namespace Melratro.Dordanor.Tm.UI
 		{
 			bool continueValidation = true;
             ClearErrorProviders();
-			if (m_AccountTextBox.Text.Length == 0)
+			if (m_AccountTextBox.Text.Trim().Length == 0)
 			{
 				m_ErrorProvider.SetError(m_AccountTextBox, "Account cannot be blank.");
 				DialogResult = System.Windows.Forms.DialogResult.None;
 				continueValidation = false;
 			}
 
-			if (m_UserIDTextBox.Text.Length == 0)
+			if (m_UserIDTextBox.Text.Trim().Length == 0)
 			{
 				m_ErrorProvider.SetError(m_UserIDTextBox, "User ID cannot be blank.");
 				DialogResult = System.Windows.Forms.DialogResult.None;
@@ -374,7 +374,7 @@ namespace Melratro.Dordanor.Tm.UI
 				}
 
 				// Non-DORDANOR sites need the user's confirmation; answering No keeps the dialog open.
-				if (!selectedTMSite.DORDANOR)
+				if (continueValidation && !selectedTMSite.DORDANOR)
 				{
 					DialogResult dlgRes = MessageBox.Show(this, "New DORDANOR mailboxes are not automatically created with a corresponding Information Exchange mailbox. Are you sure this IE mailbox exists?",
 						"Mailbox Confirmation", MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation);

@@ -387,6 +387,7 @@ namespace Melratro.Dordanor.Tm.UI
 			{
 				frmArchive dlg = new frmArchive();
 				dlg.ShowDialog(this);
+				dlg.Dispose();
 			}
 			catch( Exception e )
 			{
@@ -677,6 +678,7 @@ namespace Melratro.Dordanor.Tm.UI
 
 				frmGenericAsync dlg = new frmGenericAsync( del, worker );
 				dlg.ShowDialog( this );
+				dlg.Dispose();
 			}
 			catch( Exception e )
 			{
@@ -703,6 +705,7 @@ namespace Melratro.Dordanor.Tm.UI
 				{
 					frmSavedSessionSelect dlg = new frmSavedSessionSelect( savedSessions );
 					dlg.ShowDialog( this );
+					dlg.Dispose();
 				}
 				else
 				{
@@ -733,6 +736,7 @@ namespace Melratro.Dordanor.Tm.UI
 	
 				frmSiteSettings dlg	= new frmSiteSettings();
 				dlg.ShowDialog( this );
+				dlg.Dispose();
 			}
 			catch( Exception e )
 			{
@@ -806,6 +810,7 @@ namespace Melratro.Dordanor.Tm.UI
 				// so it is given a minimise button.
 				dlg.MinimizeBox = true;
 				dlg.ShowDialog( this );
+				dlg.Dispose();
 			}
 			catch( Exception ex )
 			{
@@ -849,6 +854,7 @@ namespace Melratro.Dordanor.Tm.UI
 			{
 				frmAbout dlg = new frmAbout();
 				dlg.ShowDialog( this );
+				dlg.Dispose();
 			}
 			catch( Exception ex )
 			{
@@ -869,6 +875,7 @@ namespace Melratro.Dordanor.Tm.UI
 				// partners; the ConfigType argument selects which list it edits.
 				frmConfig dlg = new frmConfig( ConfigType.Mailbox );
 				dlg.ShowDialog( this );
+				dlg.Dispose();
 			}
 			catch( Exception ex )
 			{
@@ -887,6 +894,7 @@ namespace Melratro.Dordanor.Tm.UI
 			{
 				frmConfig dlg = new frmConfig( ConfigType.SendClass );
 				dlg.ShowDialog( this );
+				dlg.Dispose();
 			}
 			catch( Exception ex )
 			{
@@ -905,6 +913,7 @@ namespace Melratro.Dordanor.Tm.UI
 			{
 				frmConfig dlg = new frmConfig( ConfigType.ReceiveClass );
 				dlg.ShowDialog( this );
+				dlg.Dispose();
 			}
 			catch( Exception ex )
 			{
@@ -923,6 +932,7 @@ namespace Melratro.Dordanor.Tm.UI
 			{
 				frmConfig dlg = new frmConfig( ConfigType.TradingPartner );
 				dlg.ShowDialog( this );
+				dlg.Dispose();
 			}
 			catch( Exception ex )
 			{
@@ -941,6 +951,7 @@ namespace Melratro.Dordanor.Tm.UI
 			{
 				frmConfig dlg = new frmConfig( ConfigType.DialProfile );
 				dlg.ShowDialog( this );
+				dlg.Dispose();
 			}
 			catch( Exception ex )
 			{
@@ -1004,6 +1015,7 @@ namespace Melratro.Dordanor.Tm.UI
 			{
 				frmSystemConfig dlg = new frmSystemConfig();
 				dlg.ShowDialog( this );
+				dlg.Dispose();
 			}
 			catch( Exception ex )
 			{
@@ -1058,6 +1070,7 @@ namespace Melratro.Dordanor.Tm.UI
 			{
 				frmProxySettings dlg = new frmProxySettings();
 				dlg.ShowDialog( this );
+				dlg.Dispose();
 			}
 			catch( Exception ex )
 			{

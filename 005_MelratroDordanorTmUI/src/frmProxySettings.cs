@@ -114,7 +114,7 @@ namespace Melratro.Dordanor.Tm.UI
 			// m_PortTextBox
 			// 
 			this.m_PortTextBox.Location = new System.Drawing.Point(408, 80);
-			this.m_PortTextBox.MaxLength = 4;
+			this.m_PortTextBox.MaxLength = 5;
 			this.m_PortTextBox.Name = "m_PortTextBox";
 			this.m_PortTextBox.Size = new System.Drawing.Size(72, 22);
 			this.m_PortTextBox.TabIndex = 2;

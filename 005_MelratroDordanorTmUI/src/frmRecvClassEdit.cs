@@ -407,7 +407,7 @@ namespace Melratro.Dordanor.Tm.UI
 				// result at None keeps the dialog open so the errors stay visible.
 				DialogResult = DialogResult.None;
 			}
-			if (m_FilePathTextBox.Text == "")
+			if (m_FilePathTextBox.Text.Trim() == "")
 			{
 				m_ErrorProvider.SetError(m_FilePathTextBox, "File path cannot be blank.");
 				bValue = false;

@@ -181,6 +181,7 @@ namespace Melratro.Dordanor.Tm.UI
 
 					// Show the session form.
 					session.ShowDialog(this);
+					session.Dispose();
 				} 
 				catch (Exception ex)
 				{

@@ -474,7 +474,7 @@ namespace Melratro.Dordanor.Tm.UI
 				valid = false;
 			}
 
-			if (m_FilePathTextBox.Text.Length == 0)
+			if (m_FilePathTextBox.Text.Trim().Length == 0)
 			{
 				m_ErrorProvider.SetError(m_FilePathTextBox, "File path cannot be blank.");
 				DialogResult = DialogResult.None;

@@ -1463,9 +1463,9 @@ namespace Melratro.Dordanor.Tm.UI
 				sender = sendItem.SendAccount + "." + sendItem.SendUserID;
 				float origSize = sendItem.OriginalFileSize;
 				float compSize = sendItem.CompressedFileSize;
-				// Equal sizes skip the division and show 0. An item that was not compressed
-				// normally lands here.
-				if (origSize != compSize)
+				// Equal sizes, or no original size, skip the division and show 0. An item that was
+				// not compressed normally lands here.
+				if (origSize != compSize && origSize != 0)
 				{
 					try
 					{

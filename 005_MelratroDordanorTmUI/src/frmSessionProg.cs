@@ -155,6 +155,8 @@ namespace Melratro.Dordanor.Tm.UI
 			catch(Exception ex)
 			{
 				TMExceptionManager.Publish(ex);
+				// No session runs, so the Closing handler lets the form go.
+				m_SessionComplete = true;
 				Close();
 			}
 		}

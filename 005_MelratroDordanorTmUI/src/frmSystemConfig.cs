@@ -280,10 +280,10 @@ namespace Melratro.Dordanor.Tm.UI
 				m_ArchiveDataPathTextBox.Text = archiveDataPath;
 
 				string maxSessionLogsNo = TMUserConfigManager.GetConfigValue("MaxSessionLogs");
-				// The stored value must convert to a number from 10 to 100, the control's minimum
-				// and default maximum. Otherwise the setter throws, and since there is no catch
-				// here the constructor fails; a missing value converts to 0 and also throws.
-				m_SaveSessionNumericUpDown.Value = Convert.ToDecimal(maxSessionLogsNo);
+				// A stored number outside the control's 10 to 100 shows as the nearest it allows.
+				decimal maxSessionLogs = Convert.ToDecimal(maxSessionLogsNo);
+				maxSessionLogs = Math.Max(m_SaveSessionNumericUpDown.Minimum, Math.Min(m_SaveSessionNumericUpDown.Maximum, maxSessionLogs));
+				m_SaveSessionNumericUpDown.Value = maxSessionLogs;
 			}
 			finally
 			{
@@ -354,6 +354,10 @@ namespace Melratro.Dordanor.Tm.UI
 			// whitespace-only path passes the blank check but fails Directory.Exists on the empty
 			// trimmed string.
 			bool validated = true;
+
+			// Errors of an earlier OK go first
+			m_ErrorProvider.SetError(m_ConfigPathTextBox, string.Empty);
+			m_ErrorProvider.SetError(m_ArchiveDataPathTextBox, string.Empty);
 
 			// check for config path
 
