@@ -37,7 +37,7 @@ namespace TransferManager.Tests
 				+ "[MAILBOX]\r\nAccount=IEBOX\r\nUserID=ME\r\nSiteCode=IE-FTP\r\nOnline=True\r\n\r\n"
 				+ "[GROUP]\r\nGroup=G1\r\nName=Group one\r\n\r\n"
 				+ "[SENDCLASS]\r\nClassCode=INVOICE\r\nName=Invoices\r\nLocalPath=" + Path.Combine(m_Folder, "invoice") + "\r\nSendFrom=LOCAL.ME\r\nBatchMode=S\r\nArchiveDays=7\r\nDefaultClass=True\r\n\r\n"
-				+ "[SENDCLASS]\r\nClassCode=ORDERS\r\nName=Orders\r\nLocalPath=" + Path.Combine(m_Folder, "orders") + "\r\nSendFrom=LOCAL.ME\r\nBatchMode=S\r\nArchiveDays=7\r\nDefaultClass=False\r\n\r\n"
+				+ "[SENDCLASS]\r\nClassCode=ORDERS\r\nName=Orders\r\nLocalPath=" + Path.Combine(m_Folder, "orders") + "\r\nSendFrom=LOCAL.ME\r\nBatchMode=S\r\nArchiveDays=400\r\nDefaultClass=False\r\n\r\n"
 				+ "[RECVCLASS]\r\nClassCode=INVRCV\r\nName=Inbound\r\nLocalPath=" + Path.Combine(m_Folder, "recv") + "\r\nLocalFileName=IN.DAT\r\nBatchMode=S\r\nSaveBehavior=A\r\nDefaultIEClass=True\r\n\r\n"
 				+ "[RECVCLASS]\r\nClassCode=ORDRCV\r\nName=Orders in\r\nLocalPath=" + Path.Combine(m_Folder, "ordrcv") + "\r\nLocalFileName=ORD.DAT\r\nBatchMode=S\r\nSaveBehavior=A\r\nDefaultIEClass=False\r\n");
 			new TMCFileParser().UpdateConfig(new string[] { tmc });
@@ -188,6 +188,8 @@ namespace TransferManager.Tests
 				Click(config, "m_EditSendClassButton");
 			}, edit =>
 			{
+				// The class came in with 400 archive days, over the box's 365.
+				Assert.Equal(365, Field<NumericUpDown>(edit, "m_ArchiveDaysNumericUpDown").Value);
 				Field<TextBox>(edit, "m_FilePathTextBox").Text = "";
 				Click(edit, "m_OKButton");
 				Assert.Equal(DialogResult.None, edit.DialogResult);

@@ -614,9 +614,9 @@ namespace Melratro.Dordanor.Tm.UI
 			// Check the archive days.
 			if (archiveDays > -1)
 			{
-				// NumericUpDown throws if the value is outside 0..365, so a stored ArchiveDays
-				// must be -1 or within that range.
-				m_ArchiveDaysNumericUpDown.Value = archiveDays;
+				// A stored ArchiveDays over the box's 365 shows as 365, as NumericUpDown throws
+				// on a value outside its range.
+				m_ArchiveDaysNumericUpDown.Value = Math.Min(m_ArchiveDaysNumericUpDown.Maximum, archiveDays);
 			}
 			else
 			{
