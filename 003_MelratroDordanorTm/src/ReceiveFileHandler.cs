@@ -262,9 +262,9 @@ namespace Melratro.Dordanor.Tm {
 			
 			// What the macros put in stays inside the folder that the path names before them
 			int firstMacro = returnString.IndexOf('%');
-			if (firstMacro > -1) {
-				string fixedFolder = returnString.Substring(0, returnString.LastIndexOfAny(new char[] { '\\', '/' }, firstMacro) + 1);
-				CombineInsideFolder(fixedFolder.Length > 0 ? fixedFolder : ".", resolvedPath.Substring(fixedFolder.Length));
+			int folderLength = firstMacro > 0 ? returnString.LastIndexOfAny(new char[] { '\\', '/' }, firstMacro) + 1 : 0;
+			if (folderLength > 0) {
+				CombineInsideFolder(returnString.Substring(0, folderLength), resolvedPath.Substring(folderLength));
 			}
 			
 			return resolvedPath;
