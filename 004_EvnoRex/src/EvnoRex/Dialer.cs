@@ -92,15 +92,12 @@ namespace EvnoRex
 		/// </summary>
 		public DialModem GetSystemModem()
 		{
-			ArrayList Modems = null;
-			Modems = GetSystemModems();
+			ArrayList Modems = GetSystemModems();
 			DialModem systemModem;
 
 			if (Modems.Count > 0)
 			{
-				int rowId = Modems.Count - 1;
-
-				systemModem = Modems[rowId] as DialModem;				
+				systemModem = Modems[Modems.Count - 1] as DialModem;				
 			}
 			else
 			{							
@@ -131,7 +128,6 @@ namespace EvnoRex
 			}
 
 			bool foundModem=true;
-			localModem=null;
 			localModem=FindModem(modemName);
 
 			if (localModem == null)
@@ -162,17 +158,14 @@ namespace EvnoRex
 		{
 			int counter = 0;
 			DialModem localModem;
-			DialModem moderResult = null;
+			DialModem matchingModem = null;
 			ArrayList systemModems = null;
 
 			localModem = null;
-			moderResult = null;
 			
 			if (modemName != string.Empty && modemName != null)
 			{	
 				systemModems = GetSystemModems();
-				localModem=null;
-				counter = 0 ;
 				while ( counter < systemModems.Count)
 				{
 					localModem=(systemModems[counter] as DialModem);
@@ -180,13 +173,13 @@ namespace EvnoRex
 					// Exact, case-sensitive match on Name; the first matching modem wins.
 					if (localModem.Name.Equals(modemName))
 					{
-						moderResult = localModem;
+						matchingModem = localModem;
 						break;
 					}
 					counter++;
 				}
 			}
-			return moderResult;
+			return matchingModem;
 		}
 		#endregion
 		
@@ -232,8 +225,7 @@ namespace EvnoRex
 			const int RASCS_Authenticated = 0xE;
 
 			
-			string resultMessage = null;
-			resultMessage = string.Empty;
+			string resultMessage = string.Empty;
 
 			// States without a case, such as 4, 7 or 0xC, return an empty string, never null.
 			switch (connectedState)
