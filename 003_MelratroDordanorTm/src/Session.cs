@@ -1916,7 +1916,7 @@ namespace Melratro.Dordanor.Tm {
 		{
 			string sendClassCode = "";
 			bool sendFileQueued = true;
-			bool sendClassComboQueued = false;
+			bool useDefaultClass = false;
 			
 			//get the default class first
 			OrderedHashtable configSendClasses = TMConfigManager.GetFullConfigList(new SendClass());
@@ -1935,14 +1935,14 @@ namespace Melratro.Dordanor.Tm {
 			{
 				this.LogTMSupportDetailLevel("Attempting to queue send file " + currentSendProfile.DataFilePath + "...");
 				sendFileQueued = true;
-				sendClassComboQueued = false;
+				useDefaultClass = false;
 				
 				//set the class code to the one required by the parsed profile. if none exist use the default class
 				sendClassCode = currentSendProfile.ClassCode;
 				currentSendClass = (SendClass)configSendClasses[sendClassCode];
 				if(sendClassCode == "USETHEDEFAULT" || currentSendClass == null)
 				{
-					sendClassComboQueued = true;
+					useDefaultClass = true;
 				}
 				else
 				{
@@ -1950,7 +1950,7 @@ namespace Melratro.Dordanor.Tm {
 				}
 
 				//if use default is required
-				if(sendClassComboQueued)
+				if(useDefaultClass)
 				{
 					this.LogTMSupportDetailLevel("The send file will require the default send class.");
 					if(defaultClass != null)
@@ -2001,7 +2001,7 @@ namespace Melratro.Dordanor.Tm {
 				//log if failed
 				if(!sendFileQueued)
 				{
-					if(sendClassComboQueued)
+					if(useDefaultClass)
 					{
 						sendClassCode = "Default";
 					}
@@ -2549,10 +2549,10 @@ namespace Melratro.Dordanor.Tm {
 						else
 						{
 							//process current file
-							int cfinc = (int)currentCount;
-							cfinc = cfinc + 1;
-							int tfilec = (int)fileCount;
-							string fileText = "Processing acknowledgment " + cfinc.ToString() + " of " + tfilec.ToString() + "...";
+							int fileNumber = (int)currentCount;
+							fileNumber = fileNumber + 1;
+							int totalFiles = (int)fileCount;
+							string fileText = "Processing acknowledgment " + fileNumber.ToString() + " of " + totalFiles.ToString() + "...";
 							SendFileTransferStatusToController(fileText);
 							if(this.AttemptProcessAck(currentMailbox, currentFile))
 							{
@@ -2893,10 +2893,10 @@ namespace Melratro.Dordanor.Tm {
 						else
 						{
 							//download current file
-							int cfinc = (int)currentCount;
-							cfinc = cfinc + 1;
-							int tfilec = (int)fileCount;
-							string fileText = "Receiving file " + cfinc.ToString() + " of " + tfilec.ToString() + "...";
+							int fileNumber = (int)currentCount;
+							fileNumber = fileNumber + 1;
+							int totalFiles = (int)fileCount;
+							string fileText = "Receiving file " + fileNumber.ToString() + " of " + totalFiles.ToString() + "...";
 							SendFileTransferStatusToController(fileText);
 							if(this.AttemptReceiveFile(currentMailbox, currentFile))
 							{
@@ -3341,8 +3341,7 @@ namespace Melratro.Dordanor.Tm {
 						// file from the previous mailbox.
 						using(StreamWriter baseInWriter = new StreamWriter(m_ExpediteBasePath + "BaseIn.msg"))
 						{
-							int sendCountDecrements = sendArchiveList.Count - 1;
-							for(int i = sendCountDecrements; i >= 0; i--)
+							for(int i = sendArchiveList.Count - 1; i >= 0; i--)
 							{
 								string sendArchiveIDKey = (string)sendArchiveList[i];
 								SessionSendArchive currentSendArchive = (SessionSendArchive)m_SendArchives[sendArchiveIDKey];
@@ -3569,8 +3568,7 @@ namespace Melratro.Dordanor.Tm {
 						//store the file id of each file processed so we can track the files we want to delete
 						sendArchiveList.Reverse();
 
-						int sendCountDecrements = sendArchiveList.Count - 1;
-						for(int i = sendCountDecrements; i >= 0; i--)
+						for(int i = sendArchiveList.Count - 1; i >= 0; i--)
 						{
 							//if cancel or error encountered
 							if(IsCancelRequested() || m_CancelCurrentMailbox)
@@ -3580,10 +3578,10 @@ namespace Melratro.Dordanor.Tm {
 							else
 							{
 								//process current file
-								int cfinc = (int)currentCount;
-								cfinc = cfinc + 1;
-								int tfilec = (int)fileCount;
-								string fileText = "Sending file " + cfinc.ToString() + " of " + tfilec.ToString() + "...";
+								int fileNumber = (int)currentCount;
+								fileNumber = fileNumber + 1;
+								int totalFiles = (int)fileCount;
+								string fileText = "Sending file " + fileNumber.ToString() + " of " + totalFiles.ToString() + "...";
 								SendFileTransferStatusToController(fileText);
 								string sendArchiveIDKey = (string)sendArchiveList[i];
 								SessionSendArchive currentSendArchive = (SessionSendArchive)this.m_SendArchives[sendArchiveIDKey];
@@ -4706,8 +4704,7 @@ namespace Melratro.Dordanor.Tm {
 							throw new TransferManagerException(string.Format("The site is no longer supported: {0}", site.ServerAddress));
 						}
 
-						bool isDORDANOR = site.DORDANOR;
-						if(!isDORDANOR)
+						if(!site.DORDANOR)
 						{
 							this.LogTMSupportDetailLevel("Send file can only be sent to IE due to the oversite of " + overSiteCode + ".");
 							ieOnly = true;
@@ -4840,7 +4837,7 @@ namespace Melratro.Dordanor.Tm {
 		{
 			//process the send files for the queued send class
 			string triggerDir = currentSendClass.LocalPath;
-			string currentDataFilePath = "";
+			string currentTriggerFilePath = "";
 
 			SessionLogHelper.AddDetailLog(m_SessionLog, "Beginning to queue all send files for send class " + currentSendClass.ClassCode + " in directory " + currentSendClass.LocalPath + ".");
 			
@@ -4863,20 +4860,20 @@ namespace Melratro.Dordanor.Tm {
 						try
 						{
 							//set the status
-							currentDataFilePath = currentTransferFilePath;
-							LogDetailAndSendToController("Processing transfer file " + currentDataFilePath +  "...");
+							currentTriggerFilePath = currentTransferFilePath;
+							LogDetailAndSendToController("Processing transfer file " + currentTriggerFilePath +  "...");
 						
 							//create a send profile
 							SendProfileCreator tempSendProfileCreator = new SendProfileCreator();
-							SendProfile tempSendProfile = tempSendProfileCreator.CreateSendProfileFromXFR(currentSendClassCode, currentDataFilePath);
+							SendProfile tempSendProfile = tempSendProfileCreator.CreateSendProfileFromXFR(currentSendClassCode, currentTriggerFilePath);
 							QueueSendProfile(tempSendProfile);
 
 							//set the status
-							LogDetailAndSendToController("Completed processing trigger file " + currentDataFilePath + ".");
+							LogDetailAndSendToController("Completed processing trigger file " + currentTriggerFilePath + ".");
 						}
 						catch(Exception ex)
 						{
-							LogSessionExceptionDetail(ex, "Unable to process trigger file  " + currentDataFilePath + ".Error:" + ex.Message, true);
+							LogSessionExceptionDetail(ex, "Unable to process trigger file  " + currentTriggerFilePath + ".Error:" + ex.Message, true);
 						}
 					}
 				}
@@ -4967,8 +4964,7 @@ namespace Melratro.Dordanor.Tm {
 				if(sendOverClassCode != "Z*BLK*Z")
 				{
 					this.LogTMSupportDetailLevel("Send item " + currentSendProfile.TriggerFilePath + " has an over class code of " + sendOverClassCode + ".");
-					string tempCode = activeSendClass.ClassCode;
-					if(tempCode.ToUpper() != sendOverClassCode.ToUpper())
+					if(activeSendClass.ClassCode.ToUpper() != sendOverClassCode.ToUpper())
 					{
 						//turn off the use if an DORDANOR destination
 						if(dordanorDestination)
@@ -5013,8 +5009,7 @@ namespace Melratro.Dordanor.Tm {
 			//handle the compress
 			if(sendFromMailbox != null)
 			{
-				string tempMsg = sendArchive.OriginalFilePath;
-				this.LogTMSupportDetailLevel("Preparing send file " + tempMsg + ".");
+				this.LogTMSupportDetailLevel("Preparing send file " + sendArchive.OriginalFilePath + ".");
 				sendArchive = ApplySendArchiveCompress(sendArchive, activeSendClass);
 			}
 
@@ -5029,7 +5024,7 @@ namespace Melratro.Dordanor.Tm {
 		private void QueueSendArchive(SessionSendArchive currentSendArchive, Mailbox sendFromMailbox)
 		{
 			//get the correct send mailbox hash to queue the send archive to
-			ArrayList mailboxSendHash = null;
+			ArrayList mailboxSendList = null;
 
 			//create the send archive hash if it hasn't been created yet.
 			if(m_SendArchives == null)
@@ -5052,7 +5047,7 @@ namespace Melratro.Dordanor.Tm {
 				{
 					m_MailboxSendHash.Add(boxKey, new ArrayList());
 				}
-				mailboxSendHash = (ArrayList)m_MailboxSendHash[boxKey];
+				mailboxSendList = (ArrayList)m_MailboxSendHash[boxKey];
 			}
 
 			//see if the send archive exists, if not add it to the appropriate mailbox hash - may not add if no mailbox could be found
@@ -5066,8 +5061,7 @@ namespace Melratro.Dordanor.Tm {
 				if(sendFromMailbox != null)
 				{
 					//add to the actual queue
-					string currentArchiveID = currentSendArchive.ID;
-					mailboxSendHash.Add(currentArchiveID);
+					mailboxSendList.Add(currentSendArchive.ID);
 
 					//notify of the queuing
 					this.LogTMSupportDetailLevel("File " + currentSendArchive.OriginalFilePath + " from " + currentSendArchive.TriggerFilePath + " has been added to the send queue.");					
@@ -5103,10 +5097,10 @@ namespace Melratro.Dordanor.Tm {
 			string fileToProcess = returnSessionSendArchive.OriginalFilePath;
 
 			//do not compress if the file is already compressed
-			TMFileCompression classInst = TMCompressionFactory.CreateCompressionClass(returnSessionSendArchive);
+			TMFileCompression fileCompression = TMCompressionFactory.CreateCompressionClass(returnSessionSendArchive);
 			// A null factory result is treated as "already compressed in a known format". The
 			// Compressed flag is expected to already be set then, so the block below is skipped.
-			if(classInst == null)
+			if(fileCompression == null)
 			{
 				this.LogTMSupportDetailLevel("The file is already compressed with a recognized format.");
 			}
@@ -5125,23 +5119,23 @@ namespace Melratro.Dordanor.Tm {
 					this.LogTMSupportDetailLevel("Compressed file path will be " + compressPath + ".");
 
 					//determine the compression type
-					if(classInst is COMMPRESSCompression)
+					if(fileCompression is COMMPRESSCompression)
 					{
 						returnSessionSendArchive.CompressedType = CompressionType.COMMPRESS;
 						if(activeSendClass.CompressCRLF)
 						{
-							COMMPRESSCompression currentCompress = (COMMPRESSCompression)classInst;
+							COMMPRESSCompression currentCompress = (COMMPRESSCompression)fileCompression;
 							currentCompress.CRLFFlag = true;
 						}
 					}
-					else if(classInst is ZIPCompression)
+					else if(fileCompression is ZIPCompression)
 					{
 						returnSessionSendArchive.CompressedType = CompressionType.ZIP;
 					}
 
 					//run the compress
 					this.LogTMSupportDetailLevel("Compressing file " + fileToProcess + " to " + compressPath + "...");
-					classInst.RunCompress(fileToProcess, compressPath);
+					fileCompression.RunCompress(fileToProcess, compressPath);
 					this.LogTMSupportDetailLevel("File compressed successfully.");
 
 					//get the file size of the compressed file
