@@ -124,7 +124,7 @@ namespace Melratro.Dordanor.Tm.UI
 			InitializeComponent();
 			InitConfigItems();
 			// initial tab is 3, trading partner
-			if (initialTab == 3) 
+			if (initialTab == ConfigType.TradingPartner) 
 			{
 				InitConfigTPMailboxes();
 			}
@@ -831,7 +831,6 @@ namespace Melratro.Dordanor.Tm.UI
 			{
 				System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.WaitCursor;
 				m_TotalCurrentPartners = 0;
-				m_TotalCurrentPartners = 0;
 				m_ECSTPMailboxes = new ArrayList();
 				m_DeletedMailboxes = new OrderedHashtable();
 				m_TotalTradingPartners = new OrderedHashtable();
@@ -1086,7 +1085,7 @@ namespace Melratro.Dordanor.Tm.UI
 		private void InitSelectedTabControls()
 		{
 			// if Trading Partner Tab
-			if (m_ConfigTabs.SelectedIndex == 3)
+			if (m_ConfigTabs.SelectedIndex == ConfigType.TradingPartner)
 			{
 				InitConfigTPMailboxes();
 			}
@@ -1098,7 +1097,7 @@ namespace Melratro.Dordanor.Tm.UI
 		/// </summary>
 		private void SetFocusToSelectedListView()
 		{
-			if (m_ConfigTabs.SelectedIndex == 0)
+			if (m_ConfigTabs.SelectedIndex == ConfigType.Mailbox)
 			{
 				if (m_BoxListView.Items.Count > 0 && 
 					m_BoxListView.SelectedItems.Count == 0)
@@ -1107,7 +1106,7 @@ namespace Melratro.Dordanor.Tm.UI
 				}
 				m_BoxListView.Focus();
 			}
-			else if (m_ConfigTabs.SelectedIndex == 1)
+			else if (m_ConfigTabs.SelectedIndex == ConfigType.SendClass)
 			{
 				if (m_SendClassListView.Items.Count > 0 && 
 					m_SendClassListView.SelectedItems.Count == 0)
@@ -1116,7 +1115,7 @@ namespace Melratro.Dordanor.Tm.UI
 				}
 				m_SendClassListView.Focus();
 			}
-			else if (m_ConfigTabs.SelectedIndex == 2)
+			else if (m_ConfigTabs.SelectedIndex == ConfigType.ReceiveClass)
 			{
 				if (m_ReceiveClassListView.Items.Count > 0 && 
 					m_ReceiveClassListView.SelectedItems.Count == 0)
@@ -1865,13 +1864,13 @@ namespace Melratro.Dordanor.Tm.UI
 						{
 							// Site says whether It's public or private mailbox. We don't need to show
 							// menu otherwise.
-							TMSite tmite = (TMSite)m_Sites[currentBox.SiteCode];
-							if (tmite != null)
+							TMSite currentSite = (TMSite)m_Sites[currentBox.SiteCode];
+							if (currentSite != null)
 							{
-								if (tmite.Private)
+								if (currentSite.Private)
 								{
 									item.Visible = true;
-									if (tmite.DialRequired)
+									if (currentSite.DialRequired)
 									{                       
 										item.Checked = true;
 									}
@@ -2273,7 +2272,7 @@ namespace Melratro.Dordanor.Tm.UI
 			{
 				Mailbox currentBox = GetSelectedMailbox();
 				System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.WaitCursor;
-				string text = currentBox.GetConfigTMC();
+				string configText = currentBox.GetConfigTMC();
 
 				// get current exec directory
 				string currentDir = Path.GetDirectoryName
@@ -2288,7 +2287,7 @@ namespace Melratro.Dordanor.Tm.UI
 				{
 					using (StreamWriter writer = new StreamWriter(stream))
 					{
-						writer.Write(text);
+						writer.Write(configText);
 					}
 				}		
 				MessageBox.Show(

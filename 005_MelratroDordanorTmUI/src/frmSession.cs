@@ -1531,7 +1531,7 @@ namespace Melratro.Dordanor.Tm.UI
 			string status = "";
 			string msgClass = "";
 			string origName = "";
-			string fileName = "";
+			string fileSize = "";
 			string sentFrom = "";
 			string server = "";
 			string savedPath = "";
@@ -1563,8 +1563,7 @@ namespace Melratro.Dordanor.Tm.UI
 				{
 					origName = recvItem.OriginalName;
 				}
-				// Despite the variable name, this value fills the "File Size (bytes)" column.
-				fileName = recvItem.FileSize.ToString();
+				fileSize = recvItem.FileSize.ToString();
 				sentFrom = recvItem.SendAccount + "." + recvItem.SendUserID;
 				server = recvItem.SiteCode;
 				savedPath = recvItem.SavedPath;
@@ -1572,7 +1571,7 @@ namespace Melratro.Dordanor.Tm.UI
 				currItem.Tag = combinationKey;
 				currItem.SubItems.Add(msgClass);
 				currItem.SubItems.Add(origName);
-				currItem.SubItems.Add(fileName);
+				currItem.SubItems.Add(fileSize);
 				currItem.SubItems.Add(sentFrom);
 				currItem.SubItems.Add(server);
 				currItem.SubItems.Add(savedPath);
