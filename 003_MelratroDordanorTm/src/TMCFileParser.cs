@@ -144,14 +144,13 @@ namespace Melratro.Dordanor.Tm
 			m_TMCFilePaths = TMCFilePaths;
 
 			// get the list of commands found in the .tmc file(s) //
-			ArrayList configNameList = CreateFileContentList();
+			ArrayList configList = CreateFileContentList();
 			// Files holding only comments or blank lines produce no commands and change nothing in
 			// the database.
-			if (configNameList.Count > 0)
+			if (configList.Count > 0)
 			{
 				// create the TMCCommand XML document //
-				System.Xml.XmlDocument doc = CreateConfigXML(configNameList);
-				m_TMCXmlDoc = doc;
+				m_TMCXmlDoc = CreateConfigXML(configList);
 
 				// determine what items to add, update, and delete //
 				ProcessConfigXML();
@@ -168,8 +167,7 @@ namespace Melratro.Dordanor.Tm
 		private XPathNodeIterator GetTMCXMLIterator(string XPath)
 		{
 			XPathNavigator nav = m_TMCXmlDoc.CreateNavigator();
-			XPathNodeIterator iter = nav.Select( XPath);
-			return iter;
+			return nav.Select( XPath);
 		}
 		/// <summary>
 		/// Gets the value stored within the "Value" attribute. 
@@ -1251,10 +1249,9 @@ namespace Melratro.Dordanor.Tm
 		private void GetPostProcesses(string itemType, ref System.Collections.ArrayList List)
 		{
 			// find all the processes //
-			string TMCCommand = GetTMCCommandXPath("[POSTPROC]", itemType);
 			// The ".//" path searches the whole document, so matches from all files come back in
 			// document order.
-			XPathNodeIterator iter = GetTMCXMLIterator(TMCCommand);
+			XPathNodeIterator iter = GetTMCXMLIterator(GetTMCCommandXPath("[POSTPROC]", itemType));
 
 			// loop through and collect the processes //
 			while (iter.MoveNext()) {
@@ -1274,8 +1271,7 @@ namespace Melratro.Dordanor.Tm
 		private void GetPreProcesses(string itemType, ref System.Collections.ArrayList List)
 		{
 			// find all the processes //
-			string TMCCommand = GetTMCCommandXPath("[PREPROC]", itemType);
-			XPathNodeIterator iter = GetTMCXMLIterator(TMCCommand);
+			XPathNodeIterator iter = GetTMCXMLIterator(GetTMCCommandXPath("[PREPROC]", itemType));
 
 			// loop through and collect the processes //
 			while (iter.MoveNext()) {
@@ -1295,8 +1291,7 @@ namespace Melratro.Dordanor.Tm
 		private void GetSites(string itemType, ref System.Collections.ArrayList List)
 		{
 			// find all the sites //
-			string TMCCommand = GetTMCCommandXPath("[SITE]", itemType);
-			XPathNodeIterator iter = GetTMCXMLIterator(TMCCommand);
+			XPathNodeIterator iter = GetTMCXMLIterator(GetTMCCommandXPath("[SITE]", itemType));
 
 			// loop through and collect the sites //
 			while (iter.MoveNext()) {
@@ -1316,8 +1311,7 @@ namespace Melratro.Dordanor.Tm
 		private void GetSendClasses(string itemType, ref System.Collections.ArrayList List)
 		{
 			// find all the send classes //
-			string TMCCommand = GetTMCCommandXPath("[SENDCLASS]", itemType);
-			XPathNodeIterator iter = GetTMCXMLIterator(TMCCommand);
+			XPathNodeIterator iter = GetTMCXMLIterator(GetTMCCommandXPath("[SENDCLASS]", itemType));
 
 			// loop through and collect the send classes //
 			while (iter.MoveNext()) {
@@ -1337,8 +1331,7 @@ namespace Melratro.Dordanor.Tm
 		private void GetReceiveClasses(string itemType, ref System.Collections.ArrayList List)
 		{
 			// find all the receive classes //
-			string TMCCommand = GetTMCCommandXPath("[RECVCLASS]", itemType);
-			XPathNodeIterator iter = GetTMCXMLIterator(TMCCommand);
+			XPathNodeIterator iter = GetTMCXMLIterator(GetTMCCommandXPath("[RECVCLASS]", itemType));
 
 			// loop through and collect the receive classes //
 			while (iter.MoveNext()) {
@@ -1358,8 +1351,7 @@ namespace Melratro.Dordanor.Tm
 		private void GetGroups(string itemType, ref System.Collections.ArrayList List)
 		{
 			// find all the groups //
-			string TMCCommand = GetTMCCommandXPath("[GROUP]", itemType);
-			XPathNodeIterator iter = GetTMCXMLIterator(TMCCommand);
+			XPathNodeIterator iter = GetTMCXMLIterator(GetTMCCommandXPath("[GROUP]", itemType));
 
 			// loop through and collect the groups //
 			while (iter.MoveNext()) {
@@ -1379,8 +1371,7 @@ namespace Melratro.Dordanor.Tm
 		private void GetMailboxes(string itemType, ref System.Collections.ArrayList List)
 		{
 			// find all the mailboxes //
-			string tmcCommandType = GetTMCCommandXPath("[MAILBOX]", itemType);
-			XPathNodeIterator iter = GetTMCXMLIterator(tmcCommandType);
+			XPathNodeIterator iter = GetTMCXMLIterator(GetTMCCommandXPath("[MAILBOX]", itemType));
 
 			// loop through and create a new mailbox based on the properties //
 			// add the mailbox to the list //
@@ -1400,8 +1391,7 @@ namespace Melratro.Dordanor.Tm
 		private void GetDialProfiles(string itemType, ref System.Collections.ArrayList List)
 		{
 			// find all the dial profiles //
-			string TMCCommand = GetTMCCommandXPath("[PROFILE]", itemType);
-			XPathNodeIterator iter = GetTMCXMLIterator(TMCCommand);
+			XPathNodeIterator iter = GetTMCXMLIterator(GetTMCCommandXPath("[PROFILE]", itemType));
 			while (iter.MoveNext()) {
 				DialProfile newdial = CopyXMLContentsToProfile(iter, iter.Current);
 				// determine if the profile is valid //
@@ -1419,8 +1409,7 @@ namespace Melratro.Dordanor.Tm
 		private void GetAmses(string itemType, ref System.Collections.ArrayList List)
 		{
 			// find all the AMSes //
-			string TMCCommand = GetTMCCommandXPath("[MANAGEMENT]", itemType);
-			XPathNodeIterator iter = GetTMCXMLIterator(TMCCommand);
+			XPathNodeIterator iter = GetTMCXMLIterator(GetTMCCommandXPath("[MANAGEMENT]", itemType));
 			
 			// loop through and create a new AMS based on the properties //
 			// add the AMS to the list //
@@ -1468,8 +1457,7 @@ namespace Melratro.Dordanor.Tm
 		/// <returns>A dial profile object</returns>
 		private DialProfile CopyXMLContentsToProfile(System.Xml.XPath.XPathNodeIterator Iter, System.Xml.XPath.XPathNavigator Nav) {
 			// Process Property Nodes //
-			DialProfile profile = ProcessProfileItem(Iter, Nav);
-			return profile;
+			return ProcessProfileItem(Iter, Nav);
 		}
 
 		/// <summary>
@@ -1481,10 +1469,10 @@ namespace Melratro.Dordanor.Tm
 		private DialProfile ProcessProfileItem(System.Xml.XPath.XPathNodeIterator Iter, System.Xml.XPath.XPathNavigator Nav) 
 		{
 			// dial profile attribute initializations //
-			string keyCode = "";
+			string accountCode = "";
 			// The empty defaults are kept when neither Key nor Account is present, and the profile
 			// then fails IsProfileValid.
-			string keyCode2 = "";
+			string userIDCode = "";
 			string password = "";
 			string primaryPhoneNumber = "";
 			string secondaryPhoneNumber = "";
@@ -1504,19 +1492,18 @@ namespace Melratro.Dordanor.Tm
 					int period = tempValue.LastIndexOf(".");
 					if ( period > 0 )
 					{
-						keyCode = tempValue.Substring(0, period);
-						keyCode2 = tempValue.Substring(period+1, tempValue.Length-1-period);
+						accountCode = tempValue.Substring(0, period);
+						userIDCode = tempValue.Substring(period+1, tempValue.Length-1-period);
 					} //end if
 				} //end if
 			} 
 			else if (DoesPropertyExist(ref Iter, Nav, "Account")) 
 			{
-				string accountValue = GetCurrentPropertyValue(Iter);
-				keyCode = accountValue;
-				keyCode2 = "";
+				accountCode = GetCurrentPropertyValue(Iter);
+				userIDCode = "";
 				if (DoesPropertyExist(ref Iter, Nav, "UserID")) 
 				{
-					keyCode2 = GetCurrentPropertyValue(Iter);
+					userIDCode = GetCurrentPropertyValue(Iter);
 				} //end if
 			} //end if
 
@@ -1547,7 +1534,7 @@ namespace Melratro.Dordanor.Tm
 
 			// this property needs some additional processing to determine if the dial profile
 			// is active, so it gets done here //
-			active = GetProfileActiveValue(Iter, Nav, keyCode, keyCode2);
+			active = GetProfileActiveValue(Iter, Nav, accountCode, userIDCode);
 
 			// set the object properties //
 			thisProfile.Password = password;
@@ -1555,8 +1542,8 @@ namespace Melratro.Dordanor.Tm
 			thisProfile.SecondaryPhoneNumber = secondaryPhoneNumber;
 			thisProfile.Modem = modem;
 					
-			thisProfile.Account = keyCode;
-			thisProfile.UserID = keyCode2;
+			thisProfile.Account = accountCode;
+			thisProfile.UserID = userIDCode;
 			thisProfile.PhoneRetry = phoneRetry;
 			thisProfile.Active = active;
 
@@ -1598,8 +1585,7 @@ namespace Melratro.Dordanor.Tm
 		{
 			// Returned still encrypted. Profile passwords, unlike mailbox ones, are not decrypted
 			// here.
-			string retVal = GetStringSpecificPropertyValue(Iter, Nav, "Password");
-			return retVal;
+			return GetStringSpecificPropertyValue(Iter, Nav, "Password");
 		}
 
 		/// <summary>
@@ -1704,7 +1690,7 @@ namespace Melratro.Dordanor.Tm
 		private bool IsProfileActive(string account, string userID) {
 			// Networks refer to a profile by "account.userid". For example, account "ABC" and user
 			// "X1" match a network with Profile=ABC.X1, compared case-sensitively.
-			string profileUp = account + "." + userID;
+			string thisProfileKey = account + "." + userID;
 			bool profileActive = false;
 			// Reads every NETWORK section regardless of ActionCode, so deleted or updated networks
 			// count too.
@@ -1717,7 +1703,7 @@ namespace Melratro.Dordanor.Tm
 				
 				// get the profile key //
 				string profileKey = GetStringSpecificPropertyValue(aIter, aNav, "Profile");
-				if (profileKey.Length > 0 && profileUp == profileKey) {
+				if (profileKey.Length > 0 && thisProfileKey == profileKey) {
 					// get the network's key value //
 					string networkKey = GetStringSpecificPropertyValue(aIter, aNav, "Key");
 
@@ -1799,8 +1785,7 @@ namespace Melratro.Dordanor.Tm
 		/// <returns>A mailbox object</returns>
 		private Mailbox CopyXMLContentsToMailbox(System.Xml.XPath.XPathNodeIterator Iter, System.Xml.XPath.XPathNavigator Nav) {
 			// Process Property Nodes //
-			Mailbox mailbox = ProcessMailboxItem(Iter, Nav);
-			return mailbox;
+			return ProcessMailboxItem(Iter, Nav);
 		}
 
 		/// <summary>
@@ -1841,8 +1826,7 @@ namespace Melratro.Dordanor.Tm
 			} 
 			else if (DoesPropertyExist(ref Iter, Nav, "Account")) 
 			{
-				string accountValue = GetCurrentPropertyValue(Iter);
-				accountCode = accountValue;
+				accountCode = GetCurrentPropertyValue(Iter);
 				userIDCode = "";
 				if (DoesPropertyExist(ref Iter, Nav, "UserID"))
 				{
@@ -1955,8 +1939,7 @@ namespace Melratro.Dordanor.Tm
 		/// <returns>String containing value</returns>
 		private string GetMailboxPasswordValue(System.Xml.XPath.XPathNodeIterator Iter, System.Xml.XPath.XPathNavigator Nav)
 		{
-			string retVal = GetStringSpecificPropertyValue(Iter, Nav, "Password");
-			return retVal;
+			return GetStringSpecificPropertyValue(Iter, Nav, "Password");
 		}
 
 		/// <summary>
@@ -1967,8 +1950,7 @@ namespace Melratro.Dordanor.Tm
 		/// <returns>String containing value</returns>
 		private string GetMailboxAuthKey1Value(System.Xml.XPath.XPathNodeIterator Iter, System.Xml.XPath.XPathNavigator Nav)
 		{
-			string retVal = GetStringSpecificPropertyValue(Iter, Nav, "AuthKey1");
-			return retVal;
+			return GetStringSpecificPropertyValue(Iter, Nav, "AuthKey1");
 		}
 
 		/// <summary>
@@ -1979,8 +1961,7 @@ namespace Melratro.Dordanor.Tm
 		/// <returns>String containing value</returns>
 		private string GetMailboxAuthKey2Value(System.Xml.XPath.XPathNodeIterator Iter, System.Xml.XPath.XPathNavigator Nav)
 		{
-			string retVal = GetStringSpecificPropertyValue(Iter, Nav, "AuthKey2");
-			return retVal;
+			return GetStringSpecificPropertyValue(Iter, Nav, "AuthKey2");
 		}
 
 		/// <summary>
@@ -1991,8 +1972,7 @@ namespace Melratro.Dordanor.Tm
 		/// <returns>String containing value</returns>
 		private string GetMailboxCustomerDataValue(System.Xml.XPath.XPathNodeIterator Iter, System.Xml.XPath.XPathNavigator Nav)
 		{
-			string retVal = GetStringSpecificPropertyValue(Iter, Nav, "CustomerData");
-			return retVal;
+			return GetStringSpecificPropertyValue(Iter, Nav, "CustomerData");
 		}
 
 		/// <summary>
@@ -2003,8 +1983,7 @@ namespace Melratro.Dordanor.Tm
 		/// <returns>A Group object</returns>
 		private Group CopyXMLContentsToGroup(System.Xml.XPath.XPathNodeIterator Iter, System.Xml.XPath.XPathNavigator Nav) {
 			// Process Property Nodes //
-			Group group = ProcessGroupItem(Iter, Nav);
-			return group;
+			return ProcessGroupItem(Iter, Nav);
 		}
 
 		/// <summary>
@@ -2089,8 +2068,7 @@ namespace Melratro.Dordanor.Tm
 		/// <returns>A receive class object</returns>
 		private ReceiveClass CopyXMLContentsToRecv(System.Xml.XPath.XPathNodeIterator Iter, System.Xml.XPath.XPathNavigator Nav) {
 			// Process Property Nodes //
-			ReceiveClass recv = ProcessReceiveItem(Iter, Nav);
-			return recv;
+			return ProcessReceiveItem(Iter, Nav);
 		}
 
 		/// <summary>
@@ -2226,8 +2204,7 @@ namespace Melratro.Dordanor.Tm
 		/// <returns>String containing value</returns>
 		private string GetRecvClassLocalFileNameValue(System.Xml.XPath.XPathNodeIterator Iter, System.Xml.XPath.XPathNavigator Nav)
 		{
-			string retVal = GetStringSpecificPropertyValue(Iter, Nav, "LocalFileName");
-			return retVal;
+			return GetStringSpecificPropertyValue(Iter, Nav, "LocalFileName");
 		}
 
 		/// <summary>
@@ -2400,8 +2377,7 @@ namespace Melratro.Dordanor.Tm
 		/// <returns>A send class object</returns>
 		private SendClass CopyXMLContentsToSend(System.Xml.XPath.XPathNodeIterator Iter, System.Xml.XPath.XPathNavigator Nav) {
 			// Process Property Nodes //
-			SendClass send = ProcessSendItem(Iter, Nav);
-			return send;
+			return ProcessSendItem(Iter, Nav);
 		}
 
 		/// <summary>
@@ -2608,8 +2584,7 @@ namespace Melratro.Dordanor.Tm
 		/// <returns>A site object</returns>
 		private TMSite CopyXMLContentsToSite(System.Xml.XPath.XPathNodeIterator Iter, System.Xml.XPath.XPathNavigator Nav) {
 			// Process Property Nodes //
-			TMSite site = ProcessSiteItem(Iter, Nav);
-			return site;
+			return ProcessSiteItem(Iter, Nav);
 		}
 
 		/// <summary>
@@ -2630,7 +2605,7 @@ namespace Melratro.Dordanor.Tm
 			bool dialRequired = false;
 			bool dordaNor = false;
 			bool ssl = false;
-			bool prvate = false;
+			bool isPrivate = false;
 			bool active = false;
 
 			// Get the site values //
@@ -2643,7 +2618,7 @@ namespace Melratro.Dordanor.Tm
 
 			serverAddress = GetSiteServerAddressValue(Iter, Nav);
 			dialRequired = GetSiteDialRequirementValue(Iter, Nav);
-			prvate = GetSitePrivateValue(Iter, Nav);
+			isPrivate = GetSitePrivateValue(Iter, Nav);
 			active = GetSiteActiveValue(Iter, Nav);
 			// siteCode is passed but only the DORDANOR property decides. Missing DORDANOR means an IE site.
 			dordaNor = GetSiteDORDANORValue(siteCode, Iter, Nav);
@@ -2656,7 +2631,7 @@ namespace Melratro.Dordanor.Tm
 			thisSite.DialRequired = dialRequired;
 			thisSite.DORDANOR = dordaNor;
 			thisSite.SSL = ssl;
-			thisSite.Private = prvate;
+			thisSite.Private = isPrivate;
 			thisSite.Active = active;
 			// Blacklisting is decided from the server address alone, each time the site is parsed.
 			thisSite.Blacklisted = _blacklistedEndpoints.IsBlacklisted(thisSite.ServerAddress);
@@ -2926,8 +2901,7 @@ namespace Melratro.Dordanor.Tm
 		/// <returns>A pre-process object</returns>
 		private PreProcess CopyXMLContentsToPreProcess(System.Xml.XPath.XPathNodeIterator Iter, System.Xml.XPath.XPathNavigator Nav) {
 			// Process Property Nodes //
-			PreProcess preproc = ProcessPreProcessItem(Iter, Nav);
-			return preproc;
+			return ProcessPreProcessItem(Iter, Nav);
 		}
 
 		/// <summary>
@@ -3031,10 +3005,7 @@ namespace Melratro.Dordanor.Tm
 		/// <returns>Returns the Command</returns>
 		private string GetProcCommandValue(System.Xml.XPath.XPathNodeIterator Iter, System.Xml.XPath.XPathNavigator Nav)
 		{
-			string retVal = "";
-			string propValue = "Command";
-			retVal = GetStringSpecificPropertyValue(Iter, Nav, propValue);
-			return retVal;
+			return GetStringSpecificPropertyValue(Iter, Nav, "Command");
 		}
 
 		/// <summary>
@@ -3138,9 +3109,7 @@ namespace Melratro.Dordanor.Tm
 		/// </summary>
 		private string GetProcProcessCode(System.Xml.XPath.XPathNodeIterator Iter, System.Xml.XPath.XPathNavigator Nav)
 		{
-			string retVal = "";
-			retVal = GetStringSpecificPropertyValue(Iter, Nav, "Key");
-			return retVal;
+			return GetStringSpecificPropertyValue(Iter, Nav, "Key");
 		}
 
 		/// <summary>
@@ -3150,12 +3119,12 @@ namespace Melratro.Dordanor.Tm
 		private string GetProcPropertyValueFromClass(string classTMCCommand, string property, string processCode)
 		{
 			string retVal = "";
-			XPathNodeIterator sendClassIter = GetTMCXMLIterator(classTMCCommand);
+			XPathNodeIterator classIter = GetTMCXMLIterator(classTMCCommand);
 			// Every class is scanned without stopping, so when several classes share the process
 			// code, the last one with the property supplies the value.
-			while ( sendClassIter.MoveNext() )
+			while ( classIter.MoveNext() )
 			{
-				XPathNodeIterator aIter = sendClassIter;
+				XPathNodeIterator aIter = classIter;
 				XPathNavigator aNav = aIter.Current;
 
 				// now go after the class's process code //
@@ -3181,8 +3150,7 @@ namespace Melratro.Dordanor.Tm
 		/// <returns>A post-process object</returns>
 		private PostProcess CopyXMLContentsToPostProcess(System.Xml.XPath.XPathNodeIterator Iter, System.Xml.XPath.XPathNavigator Nav) {
 			// Process Property Nodes //
-			PostProcess postproc = ProcessPostProcessItem(Iter, Nav);
-			return postproc;
+			return ProcessPostProcessItem(Iter, Nav);
 		}
 
 		/// <summary>
@@ -3290,8 +3258,7 @@ namespace Melratro.Dordanor.Tm
 		/// <returns>An AMS object</returns>
 		private AgencyManagementSystem CopyXMLContentsToAms(System.Xml.XPath.XPathNodeIterator Iter, System.Xml.XPath.XPathNavigator Nav) {
 			// Process Property Nodes //
-			AgencyManagementSystem ams = ProcessAmsItem(Iter, Nav);
-			return ams;
+			return ProcessAmsItem(Iter, Nav);
 		}
 
 		/// <summary>
@@ -3347,8 +3314,7 @@ namespace Melratro.Dordanor.Tm
 		private string GetAmsCompanyValue(System.Xml.XPath.XPathNodeIterator Iter, System.Xml.XPath.XPathNavigator Nav)
 		{
 			// Blank when Company is missing, which makes ProcessAmsItem return null.
-			string retVal = GetStringSpecificPropertyValue(Iter, Nav, "Company");
-			return retVal;
+			return GetStringSpecificPropertyValue(Iter, Nav, "Company");
 		}
 
 		/// <summary>
@@ -3359,8 +3325,7 @@ namespace Melratro.Dordanor.Tm
 		/// <returns>String containing value</returns>
 		private string GetAmsProductValue(System.Xml.XPath.XPathNodeIterator Iter, System.Xml.XPath.XPathNavigator Nav)
 		{
-			string retVal = GetStringSpecificPropertyValue(Iter, Nav, "Product");
-			return retVal;
+			return GetStringSpecificPropertyValue(Iter, Nav, "Product");
 		}
 
 		/// <summary>
@@ -3371,8 +3336,7 @@ namespace Melratro.Dordanor.Tm
 		/// <returns>String containing value</returns>
 		private string GetAmsVersionValue(System.Xml.XPath.XPathNodeIterator Iter, System.Xml.XPath.XPathNavigator Nav)
 		{
-			string retVal = GetStringSpecificPropertyValue(Iter, Nav, "Version");
-			return retVal;
+			return GetStringSpecificPropertyValue(Iter, Nav, "Version");
 		}
 
 		/// <summary>
@@ -3383,8 +3347,7 @@ namespace Melratro.Dordanor.Tm
 		/// <returns>String containing value</returns>
 		private string GetAmsCustomerDataValue(System.Xml.XPath.XPathNodeIterator Iter, System.Xml.XPath.XPathNavigator Nav)
 		{
-			string retVal = GetStringSpecificPropertyValue(Iter, Nav, "CustomerData");
-			return retVal;
+			return GetStringSpecificPropertyValue(Iter, Nav, "CustomerData");
 		}
 		#endregion // End Private Methods: Add/Update/Delete Operations
 	}
