@@ -28,8 +28,7 @@ namespace Melratro.Dordanor.Tm
             // A null item is ignored rather than rejected, as with update and delete below.
             if (configItem != null)
             {
-                ArrayList singleItemList = GetSingleItemList(configItem);
-                AddList(singleItemList);
+                AddList(GetSingleItemList(configItem));
             }
         }
 
@@ -41,8 +40,7 @@ namespace Melratro.Dordanor.Tm
         {
             if (configItem != null)
             {
-                ArrayList singleItemList = GetSingleItemList(configItem);
-                UpdateList(singleItemList);
+                UpdateList(GetSingleItemList(configItem));
             }
         }
 
@@ -54,8 +52,7 @@ namespace Melratro.Dordanor.Tm
         {
             if (configItem != null)
             {
-                ArrayList singleItemList = GetSingleItemList(configItem);
-                DeleteList(singleItemList);
+                DeleteList(GetSingleItemList(configItem));
             }
         }
 
@@ -651,15 +648,15 @@ namespace Melratro.Dordanor.Tm
         private static DORDANORDirectory GetDORDANORDirRSMatchInHash(Recordset recordSet, OrderedHashtable tradingPartners)
         {
             // The key is the same set of columns as in DORDANORDirectory.GetConfigCombinationKey
-            string account1 = (string)recordSet.Fields["DORDANORMailboxAccount"].Value;
-            string account2 = (string)recordSet.Fields["DORDANORMailboxUserID"].Value;
-            string account3 = (string)recordSet.Fields["LocalMailboxAccount"].Value;
-            string account4 = (string)recordSet.Fields["LocalMailboxUserID"].Value;
-            string account5 = (string)recordSet.Fields["SiteCode"].Value;
+            string dordanorAccount = (string)recordSet.Fields["DORDANORMailboxAccount"].Value;
+            string dordanorUserID = (string)recordSet.Fields["DORDANORMailboxUserID"].Value;
+            string localAccount = (string)recordSet.Fields["LocalMailboxAccount"].Value;
+            string localUserID = (string)recordSet.Fields["LocalMailboxUserID"].Value;
+            string siteCode = (string)recordSet.Fields["SiteCode"].Value;
 
             // The key joins the five column values with dots, matching
             // DORDANORDirectory.GetConfigCombinationKey.
-            string key = account1 + "." + account2 + "." + account3 + "." + account4 + "." + account5;
+            string key = dordanorAccount + "." + dordanorUserID + "." + localAccount + "." + localUserID + "." + siteCode;
 
             // Returns null when no partner in the hash has this key, which callers treat as "row
             // not part of this batch".
@@ -689,9 +686,7 @@ namespace Melratro.Dordanor.Tm
         {
             // Open the connection and start the transaction
             connection.Open();
-            OleDbTransaction trans = connection.BeginTransaction();
-
-            return trans;
+            return connection.BeginTransaction();
         }
 
         /// <summary>
@@ -815,14 +810,14 @@ namespace Melratro.Dordanor.Tm
         private static string GetDefaultIEResolveCommand(ReceiveClass currentReceiveClass)
         {
             string retVal = "";
-            string sendClassCode = currentReceiveClass.ClassCode;
+            string receiveClassCode = currentReceiveClass.ClassCode;
 
             // Note that this upate only works for the internal schema direction
             if (currentReceiveClass.DefaultIEClass)
             {
                 // Marking one receive class as the default IE class clears the flag on all others.
                 retVal = string.Format("UPDATE [ReceiveClass] SET [DefaultIEClass]={0} WHERE [ClassCode]<>'{1}'",
-                        false, EscapeLiteral(sendClassCode));
+                        false, EscapeLiteral(receiveClassCode));
             }
 
             return retVal;
@@ -1021,8 +1016,8 @@ namespace Melratro.Dordanor.Tm
                     if (activeSiteCode.Length == 0)
                     {
                         string sql = string.Format("UPDATE [Site] SET [Active]=True WHERE [SiteCode]='{0}'", updateSite);
-                        int colsChanged = OleDbHelper.ExecuteNonQuery(currentConnection, trans, sql);
-                        if (colsChanged > 0)
+                        int rowsChanged = OleDbHelper.ExecuteNonQuery(currentConnection, trans, sql);
+                        if (rowsChanged > 0)
                         {
                             activeSiteCode = updateSite;
                         }
@@ -1035,7 +1030,7 @@ namespace Melratro.Dordanor.Tm
 
                     // Clear out the DORDANOR active state
                     string sql = string.Format("UPDATE [Site] SET [Active]=False WHERE [SiteCode]<>'{0}' and [DORDANOR]=True", EscapeLiteral(activeSiteCode));
-                    int colsChanged = OleDbHelper.ExecuteNonQuery(currentConnection, trans, sql);
+                    OleDbHelper.ExecuteNonQuery(currentConnection, trans, sql);
                     
                 }
                 
@@ -1046,7 +1041,7 @@ namespace Melratro.Dordanor.Tm
                     // the active site. A mailbox already present on the active site with the same
                     // account and user id is not checked for here.
                     string sql = string.Format("UPDATE [Site] INNER JOIN [Mailbox] ON [Site].[SiteCode] = [Mailbox].[SiteCode] SET [Mailbox].[SiteCode]='{0}' WHERE [Site].[DORDANOR]=True and [Mailbox].[SiteCode]<>'{1}'", EscapeLiteral(activeSiteCode), EscapeLiteral(activeSiteCode));
-                    int colsChanged = OleDbHelper.ExecuteNonQuery(currentConnection, trans, sql);
+                    OleDbHelper.ExecuteNonQuery(currentConnection, trans, sql);
                 }
             }
         }
@@ -1124,8 +1119,8 @@ namespace Melratro.Dordanor.Tm
                     if (activeSiteCode.Length == 0)
                     {
                         string sql = string.Format("UPDATE [Site] SET [Active]=True WHERE [SiteCode]='{0}'", updateSite);
-                        int colsChanged = OleDbHelper.ExecuteNonQuery(currentConnection, trans, sql);
-                        if (colsChanged > 0)
+                        int rowsChanged = OleDbHelper.ExecuteNonQuery(currentConnection, trans, sql);
+                        if (rowsChanged > 0)
                         {
                             activeSiteCode = updateSite;
                         }
@@ -1288,11 +1283,11 @@ namespace Melratro.Dordanor.Tm
         {
             // The string "0" is written in place of the removed process code, and classes then
             // refer to code "0".
-            string zeroLen = "0";
+            string noneCode = "0";
             string processCode = currentProcess.ProcessCode;
 
             // Update any send class that is using this process as standard none check
-            string sql = string.Format("UPDATE [SendClass] SET [ProcessCode]='{0}' WHERE [ProcessCode]='{1}'", zeroLen, 
+            string sql = string.Format("UPDATE [SendClass] SET [ProcessCode]='{0}' WHERE [ProcessCode]='{1}'", noneCode, 
                                         EscapeLiteral(processCode));
             OleDbHelper.ExecuteNonQuery(currentConnection, trans, sql);
         }
@@ -1306,11 +1301,11 @@ namespace Melratro.Dordanor.Tm
         private static void DetachProcessFromRecvClasses(PostProcess currentProcess, OleDbTransaction trans,
             OleDbConnection currentConnection)
         {
-            string zeroLen = "0";
+            string noneCode = "0";
             string processCode = currentProcess.ProcessCode;
 
             // Update any receive class that is using this process as standard none check
-            string sql = string.Format("UPDATE [ReceiveClass] SET [ProcessCode]='{0}' WHERE [ProcessCode]='{1}'", zeroLen, 
+            string sql = string.Format("UPDATE [ReceiveClass] SET [ProcessCode]='{0}' WHERE [ProcessCode]='{1}'", noneCode, 
                                         EscapeLiteral(processCode));
             OleDbHelper.ExecuteNonQuery(currentConnection, trans, sql);
         }
@@ -1326,16 +1321,16 @@ namespace Melratro.Dordanor.Tm
         {
             // Both send and receive classes may refer to a group, so both tables are cleared of
             // it.
-            string zeroLen = "0";
+            string noneCode = "0";
             string groupCode = currentGroup.GroupCode;
 
             // Update any send class that is using this group as standard none check
-            string sql = string.Format("UPDATE [SendClass] SET [GroupCode]='{0}' WHERE [GroupCode]='{1}'", zeroLen, 
+            string sql = string.Format("UPDATE [SendClass] SET [GroupCode]='{0}' WHERE [GroupCode]='{1}'", noneCode, 
                                         EscapeLiteral(groupCode));
             OleDbHelper.ExecuteNonQuery(currentConnection, trans, sql);
 
             // Update any receive class that is using this group as standard none check
-            sql = string.Format("UPDATE [ReceiveClass] SET [GroupCode]='{0}' WHERE [GroupCode]='{1}'", zeroLen, 
+            sql = string.Format("UPDATE [ReceiveClass] SET [GroupCode]='{0}' WHERE [GroupCode]='{1}'", noneCode, 
                                         EscapeLiteral(groupCode));
             OleDbHelper.ExecuteNonQuery(currentConnection, trans, sql);
         }
