@@ -126,36 +126,36 @@ namespace Melratro.Dordanor.Tm
 
 		public static string GetInfoExchActiveClassCode(string classCode, string overClassCode, string directionComment, StreamWriter sessionLog)
 		{
-			string newclassCode = overClassCode;
+			string activeClassCode = overClassCode;
 			// An override class code takes precedence over the file's class code. A null or empty
 			// override falls back to classCode, so classCode must be non-null or the Length check
 			// below throws.
-			if (newclassCode == null  ||  newclassCode.Length == 0)
+			if (activeClassCode == null  ||  activeClassCode.Length == 0)
 			{
-				newclassCode = classCode;
+				activeClassCode = classCode;
 			}
-			else if (newclassCode == "Z*BLK*Z")
+			else if (activeClassCode == "Z*BLK*Z")
 			{
-				newclassCode = "";
+				activeClassCode = "";
 			}
 
 			// Class codes longer than 8 characters are cut to their first 8. For example,
 			// "ABCDEFGHIJ" becomes "ABCDEFGH", and a warning is written to the session log when
 			// one is given.
-			if (newclassCode.Length > 8)
+			if (activeClassCode.Length > 8)
 			{
-				string newnewclassCode = newclassCode.Substring(0, 8);
+				string truncatedClassCode = activeClassCode.Substring(0, 8);
 				if (sessionLog != null)
 				{
 					string logLine;
 
 					if (directionComment == null)
 					{
-						logLine = string.Format("   Warning: Information Exchange restricts class codes to 8 characters: truncating <{0}> to <{1}>.", newclassCode, newnewclassCode);
+						logLine = string.Format("   Warning: Information Exchange restricts class codes to 8 characters: truncating <{0}> to <{1}>.", activeClassCode, truncatedClassCode);
 					}
 					else
 					{
-						logLine = string.Format("   Warning: Information Exchange restricts {0} class codes to 8 characters: truncating <{1}> to <{2}>.", directionComment, newclassCode, newnewclassCode);
+						logLine = string.Format("   Warning: Information Exchange restricts {0} class codes to 8 characters: truncating <{1}> to <{2}>.", directionComment, activeClassCode, truncatedClassCode);
 					}
 
 					string timeStamp = '[' + DateTime.Now.ToLongTimeString() + ']';
@@ -165,9 +165,9 @@ namespace Melratro.Dordanor.Tm
 					sessionLog.WriteLine(aLogLine);
 				}
 
-				newclassCode = newnewclassCode;
+				activeClassCode = truncatedClassCode;
 			}
-			return newclassCode;
+			return activeClassCode;
 		}
 
 		public static void EnsureRecvClassCode(TransferFile transFile)

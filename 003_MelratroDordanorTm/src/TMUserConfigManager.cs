@@ -238,15 +238,15 @@ namespace Melratro.Dordanor.Tm
             // on first call. Callers can therefore write into the returned path without checking
             // that it exists.
             string exePath = TMUserConfigManager.GetTMExecutionPath();
-            string configPath = exePath + "\\Data\\SendHold";
+            string sendHoldPath = exePath + "\\Data\\SendHold";
 
             // Verify that the created directory exists - if it doesnt, create it
-            if (!Directory.Exists(configPath))
+            if (!Directory.Exists(sendHoldPath))
             {
-                Directory.CreateDirectory(configPath);
+                Directory.CreateDirectory(sendHoldPath);
             }
 
-            return configPath;
+            return sendHoldPath;
         }
 
         /// <summary>
@@ -256,15 +256,15 @@ namespace Melratro.Dordanor.Tm
         public static string GetTMRecvHoldPath()
         {
             string exePath = TMUserConfigManager.GetTMExecutionPath();
-            string configPath = exePath + "\\Data\\RecvHold";
+            string recvHoldPath = exePath + "\\Data\\RecvHold";
 
             // Verify that the created directory exists - if it doesnt, create it
-            if (!Directory.Exists(configPath))
+            if (!Directory.Exists(recvHoldPath))
             {
-                Directory.CreateDirectory(configPath);
+                Directory.CreateDirectory(recvHoldPath);
             }
 
-            return configPath;
+            return recvHoldPath;
         }
 
         /// <summary>
@@ -274,15 +274,15 @@ namespace Melratro.Dordanor.Tm
         public static string GetTMExpediteSendPath()
         {
             string exePath = TMUserConfigManager.GetTMExecutionPath();
-            string configPath = exePath + "\\Data\\ExpediteSend";
+            string expediteSendPath = exePath + "\\Data\\ExpediteSend";
 
             // Verify that the created directory exists - if it doesnt, create it
-            if (!Directory.Exists(configPath))
+            if (!Directory.Exists(expediteSendPath))
             {
-                Directory.CreateDirectory(configPath);
+                Directory.CreateDirectory(expediteSendPath);
             }
 
-            return configPath;
+            return expediteSendPath;
         }
 
         /// <summary>
@@ -314,14 +314,14 @@ namespace Melratro.Dordanor.Tm
         {
             // Lives beneath RecvHold, so creating it also relies on RecvHold being created first.
             string recvHold = TMUserConfigManager.GetTMRecvHoldPath();
-            string configPath = recvHold + "\\NoDestination";
+            string noDestinationPath = recvHold + "\\NoDestination";
 
-            if (!Directory.Exists(configPath))
+            if (!Directory.Exists(noDestinationPath))
             {
-                Directory.CreateDirectory(configPath);
+                Directory.CreateDirectory(noDestinationPath);
             }
 
-            return configPath;
+            return noDestinationPath;
         }
 
         /// <summary>
