@@ -92,16 +92,14 @@ namespace Melratro.Dordanor.Tm
 		public static OrderedHashtable FindOnlineMailboxes()
 		{
 			OrderedHashtable returnHashtable = new OrderedHashtable();
-			OrderedHashtable passedHashtable = TMConfigManager.GetFullConfigList(new Mailbox());
-			string currentKey = "";
+			OrderedHashtable fullConfigList = TMConfigManager.GetFullConfigList(new Mailbox());
 			// Keys come from GetConfigCombinationKey; if two mailboxes share a key,
 			// OrderedHashtable.Add may throw on the duplicate.
-			foreach (Mailbox currentObj in passedHashtable.Values)
+			foreach (Mailbox currentObj in fullConfigList.Values)
 			{
 				if (currentObj.Online)
 				{
-					currentKey = currentObj.GetConfigCombinationKey();
-					returnHashtable.Add(currentKey, currentObj);
+					returnHashtable.Add(currentObj.GetConfigCombinationKey(), currentObj);
 				}
 			}
 			return returnHashtable;
@@ -110,16 +108,14 @@ namespace Melratro.Dordanor.Tm
 		public static OrderedHashtable FindDORDANORMailboxes()
 		{
 			OrderedHashtable returnHashtable = new OrderedHashtable();
-			OrderedHashtable passedHashtable = TMConfigManager.GetFullConfigList(new Mailbox());
-			string currentKey = "";
+			OrderedHashtable fullConfigList = TMConfigManager.GetFullConfigList(new Mailbox());
 			// The returned table keeps the scan order of the full list and is empty, not null,
 			// when nothing matches.
-			foreach (Mailbox currentObj in passedHashtable.Values)
+			foreach (Mailbox currentObj in fullConfigList.Values)
 			{
 				if (currentObj.IsOnDORDANOR())
 				{
-					currentKey = currentObj.GetConfigCombinationKey();
-					returnHashtable.Add(currentKey, currentObj);
+					returnHashtable.Add(currentObj.GetConfigCombinationKey(), currentObj);
 				}
 			}
 			return returnHashtable;
@@ -145,8 +141,8 @@ namespace Melratro.Dordanor.Tm
 		public static TMSite FindActiveDORDANORSite()
 		{
 			TMSite tmConfigValue = null;
-			OrderedHashtable passedHashtable = TMConfigManager.GetFullConfigList(new TMSite());
-			foreach (TMSite currentObj in passedHashtable.Values)
+			OrderedHashtable fullConfigList = TMConfigManager.GetFullConfigList(new TMSite());
+			foreach (TMSite currentObj in fullConfigList.Values)
 			{
 				if (currentObj.DORDANOR && currentObj.Active) 
 				{
@@ -160,16 +156,14 @@ namespace Melratro.Dordanor.Tm
 		public static OrderedHashtable FindAlwaysBatchReceiveClasses()
 		{
 			OrderedHashtable returnHashtable = new OrderedHashtable();
-			OrderedHashtable passedHashtable = TMConfigManager.GetFullConfigList(new ReceiveClass());
-			string currentKey = "";
-			foreach (ReceiveClass currentObj in passedHashtable.Values)
+			OrderedHashtable fullConfigList = TMConfigManager.GetFullConfigList(new ReceiveClass());
+			foreach (ReceiveClass currentObj in fullConfigList.Values)
 			{
 				// "A" is compared by exact, case-sensitive string equality, so "a" or " A" does
 				// not count as always-batch.
 				if (currentObj.BatchMode == "A") 
 				{
-					currentKey = currentObj.GetConfigCombinationKey();
-					returnHashtable.Add(currentKey, currentObj);
+					returnHashtable.Add(currentObj.GetConfigCombinationKey(), currentObj);
 				}
 			}
 			return returnHashtable;
@@ -188,15 +182,13 @@ namespace Melratro.Dordanor.Tm
 		public static OrderedHashtable FindAlwaysBatchSendClasses()
 		{
 			OrderedHashtable returnHashtable = new OrderedHashtable();
-			OrderedHashtable passedHashtable = TMConfigManager.GetFullConfigList(new SendClass());
-			string currentKey = "";
-			foreach (SendClass currentObj in passedHashtable.Values)
+			OrderedHashtable fullConfigList = TMConfigManager.GetFullConfigList(new SendClass());
+			foreach (SendClass currentObj in fullConfigList.Values)
 			{
 				// Same exact "A" match as the receive-class search.
 				if (currentObj.BatchMode == "A") 
 				{
-					currentKey = currentObj.GetConfigCombinationKey();
-					returnHashtable.Add(currentKey, currentObj);
+					returnHashtable.Add(currentObj.GetConfigCombinationKey(), currentObj);
 				}		
 			}
 			return returnHashtable;
@@ -264,8 +256,8 @@ namespace Melratro.Dordanor.Tm
 		public static DialProfile FindActiveDialProfile()
 		{
 			DialProfile tmConfigValue = null;
-			OrderedHashtable passedHashtable = TMConfigManager.GetFullConfigList(new DialProfile());
-			foreach (DialProfile currentObj in passedHashtable.Values)
+			OrderedHashtable fullConfigList = TMConfigManager.GetFullConfigList(new DialProfile());
+			foreach (DialProfile currentObj in fullConfigList.Values)
 			{
 				if (currentObj.Active) 
 				{
@@ -282,8 +274,8 @@ namespace Melratro.Dordanor.Tm
 		public static AgencyManagementSystem FindActiveAms()
 		{
 			AgencyManagementSystem tmConfigValue = null;
-			OrderedHashtable passedHashtable = TMConfigManager.GetFullConfigList(new AgencyManagementSystem());
-			foreach (AgencyManagementSystem currentObj in passedHashtable.Values)
+			OrderedHashtable fullConfigList = TMConfigManager.GetFullConfigList(new AgencyManagementSystem());
+			foreach (AgencyManagementSystem currentObj in fullConfigList.Values)
 			{
 				if (currentObj.Active) 
 				{

@@ -27,8 +27,7 @@ namespace Melratro.Dordanor.Tm
 		public VendorAckLog(VendorAckResult ackCode, string senderAccount, 
 			string receiverAccount, string originalFileName)
 		{
-			int enumValue = (int)ackCode;
-			m_AckCode = enumValue.ToString();
+			m_AckCode = ((int)ackCode).ToString();
 			// Unlike the send and receive records, null values are kept here.
 			m_SenderAccount = senderAccount;
 			m_ReceiverAccount = receiverAccount;

@@ -21,8 +21,7 @@ namespace Melratro.Dordanor.Tm
 		public VendorErrorLog(VendorErrorCode errorCode, string message)
 		{
 			// Newlines and tabs become spaces so the record stays on one line.
-			int enumValue = (int)errorCode;
-			m_ErrorCode = enumValue.ToString();
+			m_ErrorCode = ((int)errorCode).ToString();
 			// these values cause problems in session logs for property window and history window and possibly TF/ZS
 			m_ErrorMessage = message.Replace("\n", " ");
 			m_ErrorMessage = m_ErrorMessage.Replace("\t", " ");

@@ -52,8 +52,7 @@ namespace Melratro.Dordanor.Tm
 				savePath = "";
 			}
 
-			int enumValue = (int)recvCode;
-			m_RecvCode = enumValue.ToString();
+			m_RecvCode = ((int)recvCode).ToString();
 			m_ClassCode = classCode;
 			m_SendFromAccount = sendFromAccount;
 			m_OverClass = overClass;

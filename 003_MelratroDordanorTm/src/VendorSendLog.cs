@@ -32,8 +32,7 @@ namespace Melratro.Dordanor.Tm
 		public VendorSendLog(VendorSendResult sendCode, string classCode, 
 			string sendToAccount, string overClass, string savePath)
 		{
-			int enumValue = (int)sendCode;
-			m_SendCode = enumValue.ToString();
+			m_SendCode = ((int)sendCode).ToString();
 			// Null fields become empty so the padding calls in GetLogItemText never meet a null.
 			if (classCode == null)
 			{

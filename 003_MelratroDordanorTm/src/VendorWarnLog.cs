@@ -21,8 +21,7 @@ namespace Melratro.Dordanor.Tm
 		public VendorWarnLog(VendorWarningCode warnCode, string message)
 		{
 			// Newlines and tabs become spaces so the record stays on one line.
-			int enumValue = (int)warnCode;
-			m_WarnCode = enumValue.ToString();
+			m_WarnCode = ((int)warnCode).ToString();
 			// these values cause problems in session logs for property window and history window and possibly TF/ZS
 			m_WarnMessage = message.Replace("\n", " ");
 			m_WarnMessage = m_WarnMessage.Replace("\t", " ");

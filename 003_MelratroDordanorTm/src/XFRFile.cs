@@ -149,8 +149,7 @@ namespace Melratro.Dordanor.Tm {
 					// Check and see if an archive flag is needed
 					if ((archiveID != null) && (archiveID.Length > 0)) {
 						// need to write the archive line
-						string archiveLine = "[" + archiveID + "]";
-						w.WriteLine(archiveLine);
+						w.WriteLine("[" + archiveID + "]");
 					}
 					
 					// flush the stream writer

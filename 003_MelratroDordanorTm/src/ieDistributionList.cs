@@ -63,7 +63,7 @@ namespace Melratro.Dordanor.Tm
 			{
 				if (box != null)
 				{
-					m_DistMailboxes.Add((object)box);
+					m_DistMailboxes.Add(box);
 				}
 				else
 				{

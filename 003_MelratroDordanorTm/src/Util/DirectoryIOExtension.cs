@@ -79,14 +79,13 @@ namespace Melratro.Dordanor.Tm.Util
 				throw new ArgumentException("Argument cannot be more than 3 characters.", "extension");
 			}
 
-			string dirPath = path;
 			// With a three-character extension, the Windows search pattern also matches longer
 			// extensions, e.g. "*.log" returns "a.logx". The loop below keeps only exact matches.
 			string strExt = "*." + extension;
 			ArrayList alReturn = new ArrayList();
 			
 			// Don't get the files with no extensions, and / or the directories. 
-			string[] foundFiles = Directory.GetFiles(dirPath, strExt);
+			string[] foundFiles = Directory.GetFiles(path, strExt);
 			string strDotExt = "." + extension;
 			foreach(string fileFound in foundFiles)
 			{	

@@ -130,8 +130,7 @@ namespace Melratro.Dordanor.Tm.Util
 			ArrayList values = new ArrayList();
 			foreach(string key in m_InternalList)
 			{
-				object value = Dictionary[key];
-				values.Add(value);
+				values.Add(Dictionary[key]);
 			}
 			return values;
 		}
