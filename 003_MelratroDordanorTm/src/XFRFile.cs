@@ -134,7 +134,7 @@ namespace Melratro.Dordanor.Tm {
 					// Check and see if there is a class override
 					if ((this.m_OverClass != null) && (this.m_OverClass.Length > 0)) {
 						if(this.m_OverClass == "Z*BLK*Z"){
-							receiveInstructionLine = receiveInstructionLine + "/"??"";
+							receiveInstructionLine = receiveInstructionLine + "/";
 						}
 						else{
 							receiveInstructionLine = receiveInstructionLine + "/" + this.m_OverClass;
