@@ -372,20 +372,20 @@ namespace Melratro.Dordanor.Tm.UI
 
 				// Update the IE Base address if it exists and hasn't been changed.
 				string Query = "SELECT [ServerAddress] FROM [Site] WHERE [SiteCode] = 'IE-INT'";
-				string iepath = "";
+				string ieServerAddress = "";
 
 				using (OleDbDataReader dr = OleDbHelper.ExecuteReader(conn, Query)) 
 				{
-					// With no IE-INT row, iepath stays empty and the address is not updated.
+					// With no IE-INT row, ieServerAddress stays empty and the address is not updated.
 					if (dr.Read())
 					{ 
-						iepath = dr.GetString(0); 
+						ieServerAddress = dr.GetString(0); 
 					}
 				}
 
 				// Replaces the address only while it still equals this known default value, so an
 				// address the user changed is kept.
-				if ("ie.ws.exchange-service.example".Equals(iepath, StringComparison.InvariantCultureIgnoreCase) == true)
+				if ("ie.ws.exchange-service.example".Equals(ieServerAddress, StringComparison.InvariantCultureIgnoreCase) == true)
 				{
 					string UpdateQuery = "UPDATE [Site] SET [ServerAddress] = ? WHERE [SiteCode] = 'IE-INT'";
 					using (OleDbCommand updateCommand = new OleDbCommand(UpdateQuery, conn))
@@ -671,8 +671,7 @@ namespace Melratro.Dordanor.Tm.UI
 			// Load the groups first so loose settings in the command line will overwrite the ones in the group
 			foreach ( string cls in m_Groups )
 			{
-				Group testClass = null;
-				testClass = (Group)(groups[cls]);
+				Group testClass = (Group)(groups[cls]);
 
 				if (testClass != null)
 				{

@@ -514,12 +514,9 @@ namespace Melratro.Dordanor.Tm.UI
 
 		private void DisplayAvailableSites()
 		{
-			string siteName = "";
-
 			foreach (TMSite aSite in m_ExistingSites)
 			{
-				siteName = aSite.Name;
-				m_LocationComboBox.Items.Add(siteName);
+				m_LocationComboBox.Items.Add(aSite.Name);
 			}
 		}
 
@@ -587,8 +584,7 @@ namespace Melratro.Dordanor.Tm.UI
 			if (selectedIndex > -1)
 			{
 				bool privateSite = false;
-				TMSite aSite = null;
-				aSite = GetSelectedSite(selectedIndex);
+				TMSite aSite = GetSelectedSite(selectedIndex);
 				privateSite = aSite.Private;
 			}
 		}

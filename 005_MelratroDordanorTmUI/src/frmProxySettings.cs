@@ -322,7 +322,7 @@ namespace Melratro.Dordanor.Tm.UI
 					// dialog is reopened. Flags are stored as lowercase "true" or "false" to match
 					// the comparisons in InitProxyForm.
 					TMUserConfigManager.SetConfigValue("UseProxyServer", m_UseProxyServerCheckbox.Checked.ToString().ToLower());
-					TMUserConfigManager.SetConfigValue("ProxyPort", m_PortTextBox.Text.ToString().ToLower());
+					TMUserConfigManager.SetConfigValue("ProxyPort", m_PortTextBox.Text.ToLower());
 					TMUserConfigManager.SetConfigValue("ProxyAddress", m_ProxyAddressTextBox.Text);
 					TMUserConfigManager.SetConfigValue("ProxyUserID", m_UserIDTextBox.Text);
 					TMUserConfigManager.SetConfigValue("ProxyPassword", m_PasswordTextBox.Text);

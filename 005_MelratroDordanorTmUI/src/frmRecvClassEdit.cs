@@ -392,7 +392,7 @@ namespace Melratro.Dordanor.Tm.UI
 		//*******************************************************************
 		private void ValidateAndSaveEntries()
 		{
-			bool bValue = true;
+			bool valid = true;
 
 			// Clear the previous error providers.
 			ClearErrorProviders();
@@ -402,7 +402,7 @@ namespace Melratro.Dordanor.Tm.UI
 			if (m_CodeTextBox.Text.Length == 0)
 			{
 				m_ErrorProvider.SetError(m_CodeTextBox, "Code cannot be blank.");
-				bValue = false;
+				valid = false;
 				// Only a valid entry sets DialogResult.OK, which closes the form. Leaving the
 				// result at None keeps the dialog open so the errors stay visible.
 				DialogResult = DialogResult.None;
@@ -410,7 +410,7 @@ namespace Melratro.Dordanor.Tm.UI
 			if (m_FilePathTextBox.Text.Trim() == "")
 			{
 				m_ErrorProvider.SetError(m_FilePathTextBox, "File path cannot be blank.");
-				bValue = false;
+				valid = false;
 				DialogResult = DialogResult.None;
 			}
 			// Both combo boxes are drop-down lists and init always selects an index, so their text
@@ -418,17 +418,17 @@ namespace Melratro.Dordanor.Tm.UI
 			if (m_SaveBehaveComboBox.Text == "")
 			{
 				m_ErrorProvider.SetError(m_SaveBehaveComboBox, "Save behavior cannot be blank.");
-				bValue = false;
+				valid = false;
 				DialogResult = DialogResult.None;
 			}
 			if (m_BatchModeComboBox.Text == "")
 			{
 				m_ErrorProvider.SetError(m_BatchModeComboBox, "Batch mode cannot be blank.");
-				bValue = false;
+				valid = false;
 				DialogResult = DialogResult.None;
 			}
 			
-			if (bValue)
+			if (valid)
 			{
 				string classCode = m_CodeTextBox.Text.Trim();
 				ReceiveClass matchRC = FindMatchingRecvClass(classCode);
@@ -436,12 +436,12 @@ namespace Melratro.Dordanor.Tm.UI
 				// not a duplicate, so re-saving a class under its own code succeeds.
 				if ( (matchRC != null) && (m_EditRecvClass != FindMatchingRecvClass(classCode)) )
 				{
-					bValue = false;
+					valid = false;
 					DialogResult = DialogResult.None;				
 					MessageBox.Show(this, "This receive class already exists. Please use a different class code to save.", "Receive Class Exists", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 				}
 			}
-			if (bValue)
+			if (valid)
 			{
 				// If we pass validation, save values.
 				
@@ -464,7 +464,7 @@ namespace Melratro.Dordanor.Tm.UI
 				if (selIndex > -1)
 				{
 					// Get the group code stored with the array object.
-					selGroup = m_ExistingGroups[selIndex] as Group;
+					selGroup = m_ExistingGroups[selIndex];
 					groupCode = selGroup.GroupCode;
 				}
 				else
@@ -545,12 +545,9 @@ namespace Melratro.Dordanor.Tm.UI
 
 			// Populate the group combo box.
 			string groupCode = "";
-			Group tempGroup2 = null;
 			for (int i=0; i < m_ExistingGroups.Length; i++)
 			{
-				tempGroup2 = m_ExistingGroups[i] as Group;
-				
-				groupCode = tempGroup2.GroupCode;
+				groupCode = m_ExistingGroups[i].GroupCode;
 				m_GroupComboBox.Items.Add(groupCode);
 				// The match is exact and case-sensitive. If no group matches, nothing is selected,
 				// and saving then writes an empty group code.

@@ -527,16 +527,16 @@ namespace Melratro.Dordanor.Tm.UI
 					m_EditSendClass.BatchMode = "S";
 				}
 
-				int selGroup = m_GroupComboBox.SelectedIndex;
+				int selGroupIndex = m_GroupComboBox.SelectedIndex;
 				Group groupInfo = null;
 				string groupCode = "";
 				// With no group selected, an empty group code is saved.
-				if (selGroup > -1)
+				if (selGroupIndex > -1)
 				{
 					// The combo items were added from m_ExistingGroups in array order, so the
 					// selected index is also the array index. Reordering either list breaks this
 					// lookup.
-					groupInfo = m_ExistingGroups[selGroup];
+					groupInfo = m_ExistingGroups[selGroupIndex];
 					groupCode = groupInfo.GroupCode;
 				}
 

@@ -66,10 +66,7 @@ namespace Melratro.Dordanor.Tm.UI
 
 		public void StartTimeDisplay(DateTime dateStarted)
 		{
-			DateTime dtDateTime = dateStarted;
-			String strTime = dtDateTime.ToString();
-			
-			m_SessionStartDateTimeLabel.Text = "Session started at " + strTime + ".";
+			m_SessionStartDateTimeLabel.Text = "Session started at " + dateStarted.ToString() + ".";
 		}
 
 		public void SetComplete(bool canceled, DateTime completeDateTime )
@@ -92,7 +89,7 @@ namespace Melratro.Dordanor.Tm.UI
 			catch(Exception e)
 			{
 				MessageBox.Show(
-					(System.Windows.Forms.IWin32Window)this,
+					this,
 					"The session completed with error at " + strTime + ". Error:" + e.Message + ".",
 					"Critical Session Error",
 					MessageBoxButtons.OK,

@@ -104,23 +104,17 @@ namespace Melratro.Dordanor.Tm.UI
 
 		private void PopulateIESiteComboBox()
 		{
-			string name = "";
-
 			foreach (TMSite item in m_IESites)
 			{
-				name = item.Name;
-				m_IESiteComboBox.Items.Add(name);
+				m_IESiteComboBox.Items.Add(item.Name);
 			}
 		}
 
 		private void PopulateDORDANORSiteComboBox()
 		{
-			string name = "";
-
 			foreach (TMSite item in m_DORDANORSites)
 			{
-				name = item.Name;
-				m_DORDANORSiteComboBox.Items.Add(name);
+				m_DORDANORSiteComboBox.Items.Add(item.Name);
 			}
 		}
 
