@@ -336,8 +336,7 @@ namespace Melratro.Dordanor.Tm
                     {
                         while (reader.Read())
                         {
-                            AgencyManagementSystem item = PopulateAms(reader);
-                            matchingItem = item;
+                            matchingItem = PopulateAms(reader);
                         }
                     }
                 }

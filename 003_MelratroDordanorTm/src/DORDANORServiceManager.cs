@@ -236,7 +236,7 @@ namespace Melratro.Dordanor.Tm
             {
                 if (client != null)
                 {
-                    ((IDisposable)client).Dispose();
+                    client.Dispose();
                 }
             }
 
@@ -364,12 +364,12 @@ namespace Melratro.Dordanor.Tm
                 //in the list of new partners.  If the current partner is not in
                 //this list, then we need to either delete or change the status of
                 //the partner.
-                foreach (DORDANORDirectory dordanorTradingPartner1 in currentTradingPartners.Values)
+                foreach (DORDANORDirectory currentTradingPartner in currentTradingPartners.Values)
                 {
-                    compoundKey = dordanorTradingPartner1.GetConfigCombinationKey();
+                    compoundKey = currentTradingPartner.GetConfigCombinationKey();
                     if (!addTradingPartners.ContainsKey(compoundKey))
                     {
-                        deleteTradingPartners.Add(compoundKey, dordanorTradingPartner1);
+                        deleteTradingPartners.Add(compoundKey, currentTradingPartner);
                     }
                 }
 

@@ -314,10 +314,10 @@ namespace Melratro.Dordanor.Tm
             else
             {
                 //test file exists
-                string streamString = Path.GetFileName(searchPath);
+                string fileName = Path.GetFileName(searchPath);
 
                 //we have a file name, see if it exists
-                if (streamString.Length > 0)
+                if (fileName.Length > 0)
                 {
                     if (File.Exists(searchPath))
                     {
@@ -363,7 +363,7 @@ namespace Melratro.Dordanor.Tm
 
             int driveType = drive.IOExtGetDriveType();
 
-            if (driveType == 3 || driveType == 4)
+            if (driveType == (int)Util.DriveType.Fixed || driveType == (int)Util.DriveType.Remote)
             {
                 //must be a local hard disk (3) or remote drive (4) to continue.
                 driveIsValid = true;

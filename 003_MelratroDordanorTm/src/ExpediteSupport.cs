@@ -206,8 +206,6 @@ namespace Melratro.Dordanor.Tm
                     //use a string builder to increase performance.
                     StringBuilder aBuilder = new StringBuilder();
 
-                    lastAsc = 0;
-
                     while ((lastAsc = aFile.ReadByte()) != -1)
                     {
                         currChar = "";
@@ -430,9 +428,9 @@ namespace Melratro.Dordanor.Tm
 
                         paramValue = parameter.Substring(firstOpen + 1, lastClose - (firstOpen + 1));
                     }
-                    catch (System.ArgumentOutOfRangeException exc1)
+                    catch (System.ArgumentOutOfRangeException ex)
                     {
-                        TMExceptionManager.Publish(exc1);
+                        TMExceptionManager.Publish(ex);
                         paramSet = false;
                     }
                 }
@@ -701,7 +699,7 @@ namespace Melratro.Dordanor.Tm
             if (passLen > 0)
             {
                 int subValue = 0;
-                int currAsk = 0;
+                int charCode = 0;
 
                 char internalChar;
                 string internalStr = "";
@@ -715,17 +713,17 @@ namespace Melratro.Dordanor.Tm
                 for (int i = 0; i < passLen; i++)
                 {
                     subValue = (((passLen - i) % 11) + appKey);
-                    currAsk = System.Convert.ToInt32(password[i]);
+                    charCode = System.Convert.ToInt32(password[i]);
 
-                    if (currAsk < subValue)
+                    if (charCode < subValue)
                     {
-                        currAsk = currAsk + 256 - subValue;
+                        charCode = charCode + 256 - subValue;
                     }
                     else
                     {
-                        currAsk -= subValue;
+                        charCode -= subValue;
                     }
-                    internalChar = (char)currAsk;
+                    internalChar = (char)charCode;
                     internalStr = internalChar.ToString();
 
                     decryptStack.Push(internalStr);

@@ -110,45 +110,45 @@ namespace Melratro.Dordanor.Tm
 		
 		public string GetAddConfigCommand()
 		{
-			string text = TMDatabaseHelper.TerminateLiteralItems(this.m_GroupCode);
-			string text2 = TMDatabaseHelper.TerminateLiteralItems(this.m_Name);
-			string result = string.Format("INSERT INTO [Group]([GroupCode],[Name]) values('{0}','{1}')", text, text2);
+			string groupCode = TMDatabaseHelper.TerminateLiteralItems(this.m_GroupCode);
+			string name = TMDatabaseHelper.TerminateLiteralItems(this.m_Name);
+			string result = string.Format("INSERT INTO [Group]([GroupCode],[Name]) values('{0}','{1}')", groupCode, name);
 			return result;
 		}
 		
 		public string GetUpdateConfigCommand()
 		{
-			string text = TMDatabaseHelper.TerminateLiteralItems(this.m_GroupCode);
-			string text2 = TMDatabaseHelper.TerminateLiteralItems(this.m_Name);
+			string groupCode = TMDatabaseHelper.TerminateLiteralItems(this.m_GroupCode);
+			string name = TMDatabaseHelper.TerminateLiteralItems(this.m_Name);
 			// The placeholders run Name first, then GroupCode, the reverse of the insert
 			// statement.
-			string result = string.Format("UPDATE [Group] SET [Name]='{0}' WHERE [GroupCode]='{1}'", text2, text);
+			string result = string.Format("UPDATE [Group] SET [Name]='{0}' WHERE [GroupCode]='{1}'", name, groupCode);
 			return result;
 		}
 		
 		public string GetDeleteConfigCommand()
 		{
-			string text = TMDatabaseHelper.TerminateLiteralItems(this.m_GroupCode);
-			string result = string.Format("DELETE FROM [Group] WHERE [GroupCode]='{0}'", text);
+			string groupCode = TMDatabaseHelper.TerminateLiteralItems(this.m_GroupCode);
+			string result = string.Format("DELETE FROM [Group] WHERE [GroupCode]='{0}'", groupCode);
 			return result;
 		}
 		
 		public string GetSearchConfigCommand()
 		{
-			string text = TMDatabaseHelper.TerminateLiteralItems(this.m_GroupCode);
-			string result = string.Format("SELECT * FROM [Group] WHERE [GroupCode]='{0}'", text);
+			string groupCode = TMDatabaseHelper.TerminateLiteralItems(this.m_GroupCode);
+			string result = string.Format("SELECT * FROM [Group] WHERE [GroupCode]='{0}'", groupCode);
 			return result;
 		}
 		
 		public string GetConfigCombinationKey()
 		{
-			string text = "";
+			string key = "";
 			// A null or empty code gives an empty key, which callers treat as "no key".
 			if (this.m_GroupCode != null && this.m_GroupCode.Length > 0)
 			{
-				text = this.GroupCode;
+				key = this.GroupCode;
 			}
-			return text;
+			return key;
 		}
 		
 		public OrderedHashtable GetConfigFullItemList(OleDbConnection connection)
@@ -201,8 +201,7 @@ namespace Melratro.Dordanor.Tm
 						// code.
 						while (oleDbDataReader.Read())
 						{
-							Group group = this.PopulateGroup(oleDbDataReader);
-							result = group;
+							result = this.PopulateGroup(oleDbDataReader);
 						}
 					}
 				}

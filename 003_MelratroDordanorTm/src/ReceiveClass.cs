@@ -552,8 +552,7 @@ namespace Melratro.Dordanor.Tm
                         // If several rows match, the last one read is the one returned.
                         while (reader.Read())
                         {
-                            ReceiveClass item = PopulateReceiveClass(reader);
-                            matchingItem = item;
+                            matchingItem = PopulateReceiveClass(reader);
                         }
                     }
                 }

@@ -257,14 +257,14 @@ namespace Melratro.Dordanor.Tm {
 		
 		private string ConvertLocalPath( TransferFile currentFile, ReceiveClass currentRecvClass, String siteCode ) {
 			// OK, replace the macros on the local path and return
-			string returnString = currentRecvClass.LocalPath;
-			string resolvedPath = RunReceiveMacros(returnString, currentFile, currentRecvClass, siteCode);
+			string localPath = currentRecvClass.LocalPath;
+			string resolvedPath = RunReceiveMacros(localPath, currentFile, currentRecvClass, siteCode);
 			
 			// What the macros put in stays inside the folder that the path names before them
-			int firstMacro = returnString.IndexOf('%');
-			int folderLength = firstMacro > 0 ? returnString.LastIndexOfAny(new char[] { '\\', '/' }, firstMacro) + 1 : 0;
+			int firstMacro = localPath.IndexOf('%');
+			int folderLength = firstMacro > 0 ? localPath.LastIndexOfAny(new char[] { '\\', '/' }, firstMacro) + 1 : 0;
 			if (folderLength > 0) {
-				CombineInsideFolder(returnString.Substring(0, folderLength), resolvedPath.Substring(folderLength));
+				CombineInsideFolder(localPath.Substring(0, folderLength), resolvedPath.Substring(folderLength));
 			}
 			
 			return resolvedPath;
@@ -331,16 +331,12 @@ namespace Melratro.Dordanor.Tm {
 				receiveItemDecompressed = true;
 				// Before you decompress, begin any instruction set processing
 				// that is needed for the file
-				string[] decompressFile;
-				
 				if (decompressionClass is COMMPRESSCompression) {
 					COMMPRESSCompression curCOMMClass = (COMMPRESSCompression)decompressionClass;
 					curCOMMClass.EncryptKeyIndicator = encryptKey;
 				}
 				
-				decompressFile = decompressionClass.RunDecompress(currentFilePath, decompressedFilesReceiveDir);
-				
-				filesToSave = decompressFile;
+				filesToSave = decompressionClass.RunDecompress(currentFilePath, decompressedFilesReceiveDir);
 			} else {
 				filesToSave = new string[1];
 				filesToSave[0] = currentFilePath;

@@ -203,22 +203,22 @@ namespace Melratro.Dordanor.Tm
 		{
 			// The site runs from after the @ to the / if the / comes later, else to the end;
 			// "a.b@S1/C" gives "S1".
-			int indexOner = sendTo.IndexOf("@");
+			int indexOfAt = sendTo.IndexOf("@");
 			int indexClassCode = sendTo.IndexOf("/");
 			int indexOfLastChar = sendTo.Length;
-			int beginningOfStringToCopy = 0;
-			if (indexOner > -1)
+			int endOfStringToCopy = 0;
+			if (indexOfAt > -1)
 			{
 				// An @ as the last character has no site and is rejected.
-				if ((indexOfLastChar - 1) > indexOner)
+				if ((indexOfLastChar - 1) > indexOfAt)
 				{
-					beginningOfStringToCopy = indexOfLastChar;
-					if (indexClassCode > indexOner)
+					endOfStringToCopy = indexOfLastChar;
+					if (indexClassCode > indexOfAt)
 					{
-						beginningOfStringToCopy = indexClassCode;
+						endOfStringToCopy = indexClassCode;
 					}
 					// The value is stored untrimmed and its case is kept.
-					string overSiteCode = sendTo.Substring(indexOner + 1, (beginningOfStringToCopy - indexOner - 1));
+					string overSiteCode = sendTo.Substring(indexOfAt + 1, (endOfStringToCopy - indexOfAt - 1));
 					currentProfile.OverSiteCode = overSiteCode;
 				}
 				else
@@ -232,21 +232,21 @@ namespace Melratro.Dordanor.Tm
 
 		private void CheckSendToForOverClass(string sendTo, ref SendProfile currentProfile)
 		{
-			int indexOfOne = sendTo.IndexOf("@");
+			int indexOfAt = sendTo.IndexOf("@");
 			int indexOfSendClass = sendTo.IndexOf("/");
 			int indexOfLastChar = sendTo.Length;
-			int beginningOfStringToCopy = 0;
+			int endOfStringToCopy = 0;
 			if (indexOfSendClass > -1)
 			{
 				// For "a.b/C1@S" the class is "C1"; the setter trims it and makes it upper case.
 				if ((indexOfLastChar - 1) > indexOfSendClass)
 				{
-					beginningOfStringToCopy = indexOfLastChar;
-					if (indexOfOne > indexOfSendClass)
+					endOfStringToCopy = indexOfLastChar;
+					if (indexOfAt > indexOfSendClass)
 					{
-						beginningOfStringToCopy = indexOfOne;
+						endOfStringToCopy = indexOfAt;
 					}
-					string overClassCode = sendTo.Substring(indexOfSendClass+1, (beginningOfStringToCopy-indexOfSendClass-1));
+					string overClassCode = sendTo.Substring(indexOfSendClass+1, (endOfStringToCopy-indexOfSendClass-1));
 					currentProfile.OverClassCode = overClassCode;
 				}
 				else// we are at the end of the line
@@ -262,10 +262,10 @@ namespace Melratro.Dordanor.Tm
 		private void CheckSendToForAccount(string sendTo, ref SendProfile currentProfile)
 		{
 			int indexOfDot = sendTo.IndexOf(".");
-			int indexOfOne = sendTo.IndexOf("@");
+			int indexOfAt = sendTo.IndexOf("@");
 			int indexOfSendClass = sendTo.IndexOf("/");
 			int indexOfLastChar = sendTo.Length;
-			int beginningOfStringToCopy = indexOfLastChar;
+			int endOfStringToCopy = indexOfLastChar;
 			
 			// The account is everything before the first dot, so a line without a dot, or ending
 			// in one, is rejected.
@@ -273,12 +273,12 @@ namespace Melratro.Dordanor.Tm
 			{
 				if ((indexOfLastChar - 1) > indexOfDot)
 				{
-					if (indexOfOne > -1)
+					if (indexOfAt > -1)
 					{
 						// An @ before the dot would cut into the account, so it is rejected.
-						if (indexOfOne > indexOfDot)
+						if (indexOfAt > indexOfDot)
 						{
-							beginningOfStringToCopy = indexOfOne;
+							endOfStringToCopy = indexOfAt;
 						}
 						else
 						{
@@ -293,16 +293,16 @@ namespace Melratro.Dordanor.Tm
 						{
 							// The user ID ends at whichever of / and @ comes first;
 							// "acct.user/C@S" gives "user".
-							if (indexOfOne > -1)
+							if (indexOfAt > -1)
 							{
-								if (indexOfSendClass < indexOfOne)
+								if (indexOfSendClass < indexOfAt)
 								{
-									beginningOfStringToCopy = indexOfSendClass;
+									endOfStringToCopy = indexOfSendClass;
 								}
 							}
 							else
 							{
-								beginningOfStringToCopy = indexOfSendClass;
+								endOfStringToCopy = indexOfSendClass;
 							}
 						}
 						else
@@ -313,9 +313,9 @@ namespace Melratro.Dordanor.Tm
 					// we need from the beginning of the string to the dot
 					string sendToAccount = sendTo.Substring(0, indexOfDot);
 					
-					// we need the userID from here to the beginningOfStringToCopy
-					// take all the stuff between the dot and the beginning of the string to copy
-					string sendToUserID = sendTo.Substring(indexOfDot+1, (beginningOfStringToCopy-indexOfDot-1));
+					// we need the userID from here to the endOfStringToCopy
+					// take all the stuff between the dot and the end of the string to copy
+					string sendToUserID = sendTo.Substring(indexOfDot+1, (endOfStringToCopy-indexOfDot-1));
 
 					// now assign them to the current profile
 					currentProfile.ReceiveAccount = sendToAccount;
